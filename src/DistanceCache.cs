@@ -1,0 +1,20 @@
+using UnityEngine;
+
+/// <summary>
+/// Half the box collider's local x size, used for gap measurements.
+/// </summary>
+public class DistanceCache : MonoBehaviour
+{
+    [HideInInspector]
+    public float halfSize;
+    
+
+    public DistanceCache()
+    {
+    }
+
+    private void Awake()
+    {
+        halfSize = GetComponent<BoxCollider>().size.x / 2;
+    }
+}

@@ -1,0 +1,23 @@
+namespace GoogleMobileAds.Api
+{
+    using System;
+
+    /// <summary>
+    /// Android ad failed to load event args.
+    /// </summary>
+    public class AdFailedToLoadEventArgs : EventArgs
+    {
+        /// <summary>
+        /// Message stays null until it is assigned.
+        /// </summary>
+        public AdFailedToLoadEventArgs()
+        {
+        }
+
+        /// <summary>
+        /// Gets the load failure message.
+        /// </summary>
+        /// <value>The message.</value>
+        public string Message { get; set; }
+    }
+}

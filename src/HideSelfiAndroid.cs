@@ -1,0 +1,12 @@
+using UnityEngine;
+using UnityEngine.Bindings;
+
+/// <summary>
+/// Hides its object as soon as it starts.
+/// </summary>
+public class HideSelfiAndroid : MonoBehaviour {
+
+	void Start () {
+        gameObject.SetActive(false);
+	}
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+using UnityEngine.Bindings;
+
+public class HideSelfiOS : MonoBehaviour
+{
+
+
+	// Use this for initialization
+	void Awake ()
+    {
+#if UNITY_ANDROID
+        gameObject.SetActive(false);
+#endif
+    }
+}

@@ -1,0 +1,30 @@
+using UnityEngine;
+
+public class HighScoreMarker : MonoBehaviourEvent {
+
+    public GameObject highScoreMarker;
+
+    void Awake()
+    {
+        RegisterEvents(
+            new KGEvent<RebornStruct>(Events.PlayerCarCreate, OnPlayerCarCreate)
+        );
+    }
+
+    /// <summary>
+    /// The marker is placed only on a fresh start, not on a revive, and never in town 4.
+    /// </summary>
+    void OnPlayerCarCreate(RebornStruct reborn)
+    {        
+        if (!reborn.isReborn && Storage.GetCurTownInd() != 4)
+        {
+            var highScore = Storage.GetHighScore();
+
+            // The marker sits highScore units along x from the spawn point; y and z are fixed in
+            // the scene.
+            var markerPos = new Vector3(reborn.position.x + highScore, 10.88f, 44.4f);
+
+            Instantiate(highScoreMarker, markerPos, Quaternion.identity);
+        }
+    }
+}
