@@ -2,10 +2,11 @@ using UnityEngine;
 
 
 public enum DailyEnum {
-	FastestCar = 0,
-	DistanceTravaled = 1,
-	MoneyCollected = 2,
-	Streak = 3
+	ChangeLane = 0,
+	Distance = 1,
+	DistanceSum = 2,
+	ChangeLaneSum = 3,
+	GameCountSum = 4
 };
 
 public enum DailyReward {
@@ -19,6 +20,7 @@ public enum DailyReward {
 	/// Used for every day after the fifth.
 	/// </summary>
 	Reward200 = 6,	//always reward
+	NoReward = 7,
 };
 
 

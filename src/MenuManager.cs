@@ -76,7 +76,7 @@ public class MenuManager : MonoBehaviourEvent
         AchvManager.Instance.RunOnGameStart();
 
         EventManager.TriggerEvent(Events.CenterOnPlayer, false);
-        EventManager.TriggerEvent(Events.EnableControls);
+        EventManager.TriggerEvent(Events.StartGame);
 
         Analytics.CustomEvent("GameIndex", new Dictionary<string, object>
         {

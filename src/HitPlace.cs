@@ -1,0 +1,10 @@
+/// <summary>
+/// Side of the player car a HitTrigger covers.
+/// </summary>
+public enum HitPlace
+{
+    Back,
+    Left,
+    Right,
+    Forward
+}

@@ -1,0 +1,15 @@
+/// <summary>
+/// A state of CarStateMachine; AbstractCarState holds the shared transitions.
+/// </summary>
+public interface ICarState
+{
+    void ToBreakState();
+    void ToSpeedUpState();
+    void ToStartMovementState();
+    void ToStopState();
+    void UpdateState();
+    void EnterState();
+    void OnEvent(Events eventName);
+    void OnCollision();
+    string GetName();
+}

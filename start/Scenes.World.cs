@@ -1,0 +1,267 @@
+// Scene 1 (game): the world. The road runs along +x; lanes are 4 apart in z (lane 1 at z 0);
+// cars are 4 long. Cars, road pieces and the player's cars are prefabs.
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace GameStart
+{
+    public static partial class Scenes
+    {
+        public const float PieceLength = 40;
+        static readonly string[] townNames = { "Green", "White", "Yellow", "Wrong", "Double", "Holiday", "Factory", "Contrast" };
+        // The missions of each town, as many as NewTownSelector counts; towns 3 and 4 repeat one piece.
+        static readonly int[] townMissions = { 7, 9, 8, 1, 1, 6, 6, 6 };
+
+        static void BuildWorld(NavigationManager nav)
+        {
+            BuildPlayerCars();
+            GameObject creator = Obj("PlayerCreator");
+            PlayerCreator pc = Add<PlayerCreator>(creator);
+            pc.startPostion = Obj("StartPosition", creator.transform).transform;
+            pc.accelArr = new float[] { 0.2f, 0.3f, 0.4f };
+            pc.brakeArr = new float[] { 0.3f, 0.4f, 0.5f };
+            pc.speedArr = new float[] { 14, 17, 20 };
+
+            GameObject cam = Obj("Main Camera", null, new Vector3(-6, 6, -12));
+            cam.tag = "MainCamera";
+            Add<Camera>(cam);
+            CameraDampFollow follow = Add<CameraDampFollow>(cam);
+            follow.smoothTime = 0.3f;
+            follow.preStartPos = new Vector3(-6, 6, -12);
+            follow.playPosNormal = new Vector3(6, 10, -10);
+            follow.playPosWrongTurn = new Vector3(-8, 10, 0);
+            follow.playRotationWrongTurn = new Vector3(30, -90, 0);
+            follow.playPosDoubleTown = new Vector3(6, 12, -14);
+            follow.playRotationDoubleTown = new Vector3(35, 0, 0);
+            follow.rotationSpeed = 1;
+            CameraShake shake = Add<CameraShake>(cam);
+            shake.duration = 0.5f;
+            shake.magnitude = 0.4f;
+
+            ScoreManager score = Add<ScoreManager>(Obj("ScoreManager"));
+            score.odometr = nav.odometr.GetComponent<Odometr>();
+            score.scoreDivider = 1;
+            score.playerStartPosition = pc.startPostion;
+            score.highScorePost = Obj("HighScorePost", null, new Vector3(0, 0, 8));
+            GameObject marker = Obj("HighScoreMarker");
+            Box(marker, new Vector3(1, 4, 16), true, "HighScore").center = new Vector3(0, -10.88f, -44.4f);
+            Add<HighScoreMarker>(Obj("HighScoreMarkers")).highScoreMarker = EngineLoop.MakePrefab(marker);
+
+            BuildRoad();
+            BuildTraffic();
+
+            Add<EngineSoundManager>(Obj("EngineSoundManager"));
+            Add<TextRepository>(Obj("TextRepository"));
+            Add<AchvManager>(Obj("AchvManager"));
+            WeatherManager weather = Add<WeatherManager>(Obj("WeatherManager"));
+            weather.rain = Obj("Rain", weather.transform);
+            weather.rain.SetActive(false);
+            Ligthning lightning = Add<Ligthning>(weather.rain);
+            lightning.light = Add<Light>(Obj("Lightning", weather.rain.transform));
+            lightning.timeMin = 3;
+            lightning.timeMax = 8;
+            lightning.timeApogy = 0.1f;
+            lightning.lightIncVelocity = 20;
+            lightning.lightDecVelocity = 10;
+            lightning.maxIntencity = 3;
+            weather.snow = Obj("Snow", weather.transform);
+            weather.snow.SetActive(false);
+            Add<SnowSoundEnable>(weather.snow);
+            nav.weatherManager = weather;
+
+            Transform main = nav.mainMenu.transform;
+            GameObject sliderObj = Ui("DailySlider", main);
+            DailySlider slider = Add<DailySlider>(sliderObj);
+            Add<Animator>(sliderObj);
+            slider.discrText = Label("Quest", sliderObj.transform);
+            slider.buttonText = Label("DailyButtonText", sliderObj.transform);
+            Btn("DailyButton", sliderObj.transform, slider, "SideButtonPress");
+            slider.dailyStamps = Ui("Stamps", sliderObj.transform);
+            slider.day6Stamp = Ui("Day6Stamp", sliderObj.transform, false);
+            slider.bangs = Ui("Bangs", sliderObj.transform, false);
+            Add<DailyManager>(Obj("DailyManager")).dailySlider = slider;
+        }
+
+        /// <summary>A speech bubble: a hidden canvas with a text and its animator.</summary>
+        static Text Bubble(Transform parent, out GameObject canvas)
+        {
+            canvas = Ui("Speech", parent, false);
+            Add<Canvas>(canvas);
+            Add<Animator>(canvas);
+            return Label("Phrase", canvas.transform);
+        }
+
+        static void BuildPlayerCars()
+        {
+            GameObject particle = Obj("DeathParticle");
+            Add<MeshRenderer>(particle);
+            Add<Rigidbody>(particle);
+            EngineLoop.MakePrefab(particle);
+            foreach (string name in new[] { "PlayerCar", "RocketCar", "HoverCar" }) {
+                GameObject car = Obj(name);
+                Box(car, new Vector3(4, 1.5f, 2), false, "Player", 8);
+                GameObject model = Obj("Model", car.transform);
+                Add<MeshFilter>(model).mesh = new Mesh { bounds = new Bounds(Vector3.zero, new Vector3(2, 1.5f, 4)) };
+                PlayerMove move = Add<PlayerMove>(car);
+                move.stopLights = Obj("StopLights", car.transform);
+                Add<LaneChanger>(car);
+                Add<HitManager>(car);
+                Add<PlayerControls>(car);
+                DeathEmitter emitter = Add<DeathEmitter>(car);
+                emitter.deathParticle = particle;
+                emitter.particleCount = 10;
+                emitter.forceMax = 5;
+                HornManager horn = Add<HornManager>(car);
+                horn.boxSize = new Vector3(12, 2, 6);
+                HitTrigger(car, HitPlace.Back, new Vector3(-2.1f, 0, 0), new Vector3(0.2f, 1, 1.6f));
+                HitTrigger(car, HitPlace.Forward, new Vector3(2.1f, 0, 0), new Vector3(0.2f, 1, 1.6f));
+                HitTrigger(car, HitPlace.Left, new Vector3(0, 0, 1.1f), new Vector3(3.6f, 1, 0.2f));
+                HitTrigger(car, HitPlace.Right, new Vector3(0, 0, -1.1f), new Vector3(3.6f, 1, 0.2f));
+                PlayerSpeech speech = Add<PlayerSpeech>(Obj("PlayerSpeech", car.transform));
+                speech.text = Bubble(speech.transform, out speech.canvas);
+                if (name == "RocketCar")
+                    Add<RocketEngine>(car).rocketParticles = Add<ParticleSystem>(Obj("Flame", car.transform));
+                if (name == "HoverCar") {
+                    HoverEngine hover = Add<HoverEngine>(car);
+                    hover.carModelTranform = model.transform;
+                    hover.maxAngleForward = 10;
+                    hover.angleAccel = 20;
+                    hover.angleDeccel = 20;
+                    hover.bobingAmplitude = 0.1f;
+                    hover.bobingSpeed = 2;
+                }
+                EngineLoop.MakePrefab(car);
+            }
+        }
+
+        static void HitTrigger(GameObject car, HitPlace place, Vector3 position, Vector3 size)
+        {
+            GameObject go = Obj("Hit" + place, car.transform, position);
+            Box(go, size, true, "Player", 8);
+            Add<HitTrigger>(go).hitPlace = place;
+        }
+
+        static GameObject TrafficCar(string name, float length, bool backward)
+        {
+            GameObject car = Obj(name);
+            Box(car, new Vector3(length, 1.5f, 2), false, "Car", 9);
+            Add<DistanceCache>(car);
+            CarStateMachine sm = Add<CarStateMachine>(car);
+            sm.maxSpeed = length > 4 ? 8 : 10;
+            sm.startSpeed = 2;
+            sm.accel = 4;
+            sm.maxStartDelay = 1;
+            sm.startDistance = 8;
+            sm.breakDistance = 6;
+            sm.stopDistance = 2;
+            sm.isWrongWayCar = backward;
+            sm.stopLight = Obj("StopLight", car.transform);
+            CarSpeech speech = Add<CarSpeech>(car);
+            speech.text = Bubble(car.transform, out speech.canvas);
+            Add<InfoDisplay>(car).stateMachine = sm;
+            return EngineLoop.MakePrefab(car);
+        }
+
+        static void BuildTraffic()
+        {
+            CarRepository repository = Add<CarRepository>(Obj("CarRepository"));
+            repository.carTypes = new[] { TrafficCar("Sedan", 4, false), TrafficCar("Truck", 6, false) };
+            repository.carProbabilities = new[] { 70, 30 };
+            repository.backwardCarTypes = new[] { TrafficCar("SedanBack", 4, true), TrafficCar("TruckBack", 6, true) };
+
+            ModeSelector mode = Add<ModeSelector>(Obj("ModeSelector"));
+            mode.carLaneCreatorArr = new CarLaneCreator[3];
+            for (int i = 0; i < 3; i++)
+                mode.carLaneCreatorArr[i] = Lane("Lane" + i, 4 - 4 * i);
+            mode.carLaneDobuleCreatorArr = new CarLaneCreator[2];
+            for (int i = 0; i < 2; i++)
+                mode.carLaneDobuleCreatorArr[i] = Lane("DoubleLane" + i, -4 * i);
+
+            mode.carStall = Obj("CarStall");
+            CarStall stall = Add<CarStall>(mode.carStall);
+            stall.spawnDistance = 60;
+            stall.minSpawnDistance = 25;
+            stall.spawnDistanceCoeff = 0.02f;
+            stall.minDistance = 50;
+            stall.minDiffTime = 0;
+            stall.maxDiffTime = 0.8f;
+            mode.carStallDouble = Obj("CarStallDouble");
+            CarStallDouble stallDouble = Add<CarStallDouble>(mode.carStallDouble);
+            stallDouble.spawnDistance = 60;
+            stallDouble.minSpawnDistance = 25;
+            stallDouble.spawnDistanceCoeff = 0.02f;
+            stallDouble.minDistance = 50;
+            stallDouble.minDiffTime = 0;
+            stallDouble.maxDiffTime = 0.8f;
+            mode.carStall.SetActive(false);
+            mode.carStallDouble.SetActive(false);
+
+            mode.talkTrigger = Obj("TalkTrigger");
+            Box(mode.talkTrigger, new Vector3(1, 4, 12), true);
+            MoveRoadTrigger talk = Add<MoveRoadTrigger>(mode.talkTrigger);
+            talk.chance = 100;
+            talk.minDistance = 30;
+            mode.talkTrigger.SetActive(false);
+
+            // Far enough behind the player that the lanes' own cars (kept 60 around the player) stay.
+            GameObject remover = Obj("CarRemover", mode.carStall.transform, new Vector3(-stall.minDistance - 80, 0, 0));
+            Box(remover, new Vector3(1, 10, 40), true);
+            Add<CarRemover>(remover);
+        }
+
+        static CarLaneCreator Lane(string name, float z)
+        {
+            GameObject lane = Obj(name, null, new Vector3(0, 0, z));
+            Add<DistanceMaintainer>(lane);
+            return Add<CarLaneCreator>(lane);
+        }
+
+        /// <summary>A road piece: a child NextPosition where the next piece starts.</summary>
+        static GameObject Piece(string name)
+        {
+            GameObject piece = Obj(name);
+            Obj("NextPosition", piece.transform, new Vector3(PieceLength, 0, 0));
+            return piece;
+        }
+
+        static void BuildRoad()
+        {
+            GameObject road = Obj("Road");
+            RoadCreator roadCreator = Add<RoadCreator>(road);
+            roadCreator.spawnDistance = 120;
+            roadCreator.baseBlockPos = Obj("Blocks", road.transform, new Vector3(-PieceLength / 2, 0, 0)).transform;
+            TownManager towns = Add<TownManager>(road);
+            Add<MissionManager>(road);
+            towns.towns = new TownManager.Town[townNames.Length];
+            for (int t = 0; t < townNames.Length; t++) {
+                TownManager.Town town = towns.towns[t] = new TownManager.Town();
+                town.baseBlock = EngineLoop.MakePrefab(Piece(townNames[t] + "Base"));
+                town.roadPrefabs = new GameObject[2];
+                for (int i = 0; i < 2; i++)
+                    town.roadPrefabs[i] = EngineLoop.MakePrefab(Piece(townNames[t] + "Road" + i));
+                town.missions = new Mission[townMissions[t]];
+                for (int m = 0; m < town.missions.Length; m++) {
+                    Mission mission = town.missions[m] = new Mission();
+                    mission.placeIndex = 3 + 4 * m;
+                    mission.reward = 50 * (m + 1);
+                    mission.Disc = "Drive to mission point " + (m + 1);
+                    mission.missionId = townNames[t] + "_mission_" + m;
+                    mission.prefab = MissionPiece(townNames[t] + "Mission" + m);
+                }
+            }
+        }
+
+        static GameObject MissionPiece(string name)
+        {
+            GameObject piece = Piece(name);
+            GameObject trigger = Obj("MissionTrigger", piece.transform, new Vector3(PieceLength / 2, 0, 0));
+            Box(trigger, new Vector3(1, 4, 12), true);
+            Add<MissionCompleteTrigger>(trigger).anim = Add<Animator>(trigger);
+            GameObject board = Ui("Bilboard", piece.transform);
+            Bilboard bilboard = Add<Bilboard>(board);
+            bilboard.missionText = Label("MissionText", board.transform);
+            bilboard.rewardText = Label("MissionReward", board.transform);
+            return EngineLoop.MakePrefab(piece);
+        }
+    }
+}

@@ -1,0 +1,122 @@
+// Stand-in for Unity's plain components and assets: nothing is drawn or heard; each keeps the state
+// the scripts set (what plays, what shows) so that a run can read it.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class AudioClip : Object
+    {
+        public AudioClip(string name) { this.name = name; }
+    }
+
+    public class AudioSource : Behaviour
+    {
+        public AudioClip clip;
+        public float volume = 1;
+        public float pitch = 1;
+        public bool loop;
+        public bool mute;
+        public bool isPlaying { get; private set; }
+        /// <summary>The clips PlayOneShot played, oldest first.</summary>
+        public List<AudioClip> oneShots = new List<AudioClip>();
+
+        public void Play() { isPlaying = true; }
+        public void Stop() { isPlaying = false; }
+        public void PlayOneShot(AudioClip clip) { oneShots.Add(clip); }
+    }
+
+    public class Animator : Behaviour
+    {
+        /// <summary>The triggers set, oldest first.</summary>
+        public List<string> triggers = new List<string>();
+        public Dictionary<string, bool> bools = new Dictionary<string, bool>();
+
+        public void SetTrigger(string name) { triggers.Add(name); }
+        public void SetBool(string name, bool value) { bools[name] = value; }
+        public bool GetBool(string name) { return bools.ContainsKey(name) && bools[name]; }
+    }
+
+    public class ParticleSystem : Component
+    {
+        public bool isPlaying { get; private set; }
+        public int emitted;
+        public float startSpeed = 5;
+
+        public void Play() { isPlaying = true; }
+        public void Stop() { isPlaying = false; }
+        public void Emit(int count) { emitted += count; }
+    }
+
+    public class Light : Behaviour
+    {
+        public float intensity = 1;
+        public Color color = Color.white;
+    }
+
+    public class Material : Object
+    {
+        public Color color = Color.white;
+    }
+
+    public class Renderer : Component
+    {
+        public bool enabled = true;
+        public Material sharedMaterial = new Material();
+        public Material material { get { return sharedMaterial; } set { sharedMaterial = value; } }
+    }
+
+    public class MeshRenderer : Renderer { }
+
+    public class Mesh : Object
+    {
+        public Bounds bounds;
+    }
+
+    public class MeshFilter : Component
+    {
+        public Mesh mesh;
+        public Mesh sharedMesh { get { return mesh; } set { mesh = value; } }
+    }
+
+    public class Sprite : Object
+    {
+        public Sprite(string name) { this.name = name; }
+    }
+
+    [System.Serializable]
+    public class RectOffset
+    {
+        public int top;
+        public int bottom;
+    }
+
+    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
+
+    public class Font : Object
+    {
+        public void RequestCharactersInTexture(string characters, int size, FontStyle style) { }
+    }
+
+    public class Camera : Behaviour
+    {
+        public float orthographicSize = 5;
+        public float fieldOfView = 60;
+
+        public static Camera main
+        {
+            get {
+                foreach (GameObject go in EngineLoop.SceneObjects())
+                    if (go.CompareTag("MainCamera") && go.activeInHierarchy && go.GetComponent<Camera>() != null)
+                        return go.GetComponent<Camera>();
+                return null;
+            }
+        }
+
+        /// <summary>An orthographic view of orthographicSize half-height at the screen's aspect.</summary>
+        public Vector3 ViewportToWorldPoint(Vector3 p)
+        {
+            float h = orthographicSize * 2, w = h * Screen.width / Screen.height;
+            return transform.position + new Vector3((p.x - 0.5f) * w, (p.y - 0.5f) * h, p.z);
+        }
+    }
+}
