@@ -40,14 +40,13 @@ public class CarRepository : MonoBehaviour {
         int index = 0;
         int prevValue = 0;
         for (int i = 0; i < carProbIndex.Length; i++) {
-            carProbIndex[i] = index;
-            // Weights are used cumulatively. Because the check is i > prevValue + weight, each
-            // type after the first gets one slot less and the next type one more. Example: weights
-            // 50,50 give type 0 slots 0..50 and type 1 slots 51..99.
-            if (i > prevValue + carProbabilities[index]) {
+            // Weights are used cumulatively. Example: weights 50,50 give type 0 slots 0..49 and
+            // type 1 slots 50..99.
+            while (i >= prevValue + carProbabilities[index]) {
                 prevValue += carProbabilities[index];
                 ++index;
             }
+            carProbIndex[i] = index;
         }
     }
 

@@ -18,9 +18,9 @@ namespace GameStart
             GameObject creator = Obj("PlayerCreator");
             PlayerCreator pc = Add<PlayerCreator>(creator);
             pc.startPostion = Obj("StartPosition", creator.transform).transform;
-            pc.accelArr = new float[] { 0.2f, 0.3f, 0.4f };
+            pc.accelArr = new float[] { 0.1f, 0.15f, 0.2f };
             pc.brakeArr = new float[] { 0.3f, 0.4f, 0.5f };
-            pc.speedArr = new float[] { 14, 17, 20 };
+            pc.speedArr = new float[] { 12, 14, 16 };
 
             GameObject cam = Obj("Main Camera", null, new Vector3(-6, 6, -12));
             cam.tag = "MainCamera";
@@ -147,13 +147,13 @@ namespace GameStart
             Box(car, new Vector3(length, 1.5f, 2), false, "Car", 9);
             Add<DistanceCache>(car);
             CarStateMachine sm = Add<CarStateMachine>(car);
-            sm.maxSpeed = length > 4 ? 8 : 10;
+            sm.maxSpeed = length > 4 ? 9 : 11;
             sm.startSpeed = 2;
-            sm.accel = 4;
-            sm.maxStartDelay = 1;
-            sm.startDistance = 8;
-            sm.breakDistance = 6;
-            sm.stopDistance = 2;
+            sm.accel = 8;
+            sm.maxStartDelay = 0.6f;
+            sm.startDistance = 1;
+            sm.breakDistance = 1.2f;
+            sm.stopDistance = 0.5f;
             sm.isWrongWayCar = backward;
             sm.stopLight = Obj("StopLight", car.transform);
             CarSpeech speech = Add<CarSpeech>(car);
