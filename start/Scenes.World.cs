@@ -42,10 +42,11 @@ namespace GameStart
             score.odometr = nav.odometr.GetComponent<Odometr>();
             score.scoreDivider = 1;
             score.playerStartPosition = pc.startPostion;
-            score.highScorePost = Obj("HighScorePost", null, new Vector3(0, 0, 8));
-            GameObject marker = Obj("HighScoreMarker");
-            Box(marker, new Vector3(1, 4, 16), true, "HighScore").center = new Vector3(0, -10.88f, -44.4f);
-            Add<HighScoreMarker>(Obj("HighScoreMarkers")).highScoreMarker = EngineLoop.MakePrefab(marker);
+            // The post across the lanes is what the player drives past; it waits off the road until
+            // a best distance puts it there.
+            score.highScorePost = Obj("HighScorePost", null, new Vector3(-1000, 0, 0));
+            Box(score.highScorePost, new Vector3(1, 4, 12), true, "HighScore");
+            Add<HighScoreMarker>(Obj("HighScoreMarkers")).highScoreMarker = EngineLoop.MakePrefab(Obj("HighScoreMarker"));
 
             BuildRoad();
             BuildTraffic();

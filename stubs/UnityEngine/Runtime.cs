@@ -129,7 +129,7 @@ namespace UnityEngine
         static bool fingerDown;
         static Touch touch;
         static HashSet<KeyCode> held = new HashSet<KeyCode>();
-        static HashSet<KeyCode> heldLastFrame = new HashSet<KeyCode>();
+        static HashSet<KeyCode> pressedBeforeFrame = new HashSet<KeyCode>();
         static HashSet<KeyCode> pressed = new HashSet<KeyCode>();
 
         public static int touchCount { get { return fingerDown ? 1 : 0; } }
@@ -140,16 +140,19 @@ namespace UnityEngine
         public static void FingerDown(Vector2 position) { fingerEvents.Enqueue(Tuple.Create(TouchPhase.Began, position)); }
         public static void FingerMove(Vector2 position) { fingerEvents.Enqueue(Tuple.Create(TouchPhase.Moved, position)); }
         public static void FingerUp() { fingerEvents.Enqueue(Tuple.Create(TouchPhase.Ended, touch.position)); }
-        public static void KeyDown(KeyCode key) { held.Add(key); }
+        public static void KeyDown(KeyCode key)
+        {
+            held.Add(key);
+            pressedBeforeFrame.Add(key);
+        }
         public static void KeyUp(KeyCode key) { held.Remove(key); }
 
         internal static void BeginFrame()
         {
             if (touch.phase == TouchPhase.Ended)
                 fingerDown = false;
-            pressed = new HashSet<KeyCode>(held);
-            pressed.ExceptWith(heldLastFrame);
-            heldLastFrame = new HashSet<KeyCode>(held);
+            pressed = pressedBeforeFrame;
+            pressedBeforeFrame = new HashSet<KeyCode>();
             touch.deltaPosition = Vector2.zero;
             if (fingerEvents.Count > 0) {
                 Tuple<TouchPhase, Vector2> e = fingerEvents.Dequeue();
@@ -170,7 +173,7 @@ namespace UnityEngine
             fingerDown = false;
             touch = new Touch();
             held.Clear();
-            heldLastFrame.Clear();
+            pressedBeforeFrame.Clear();
             pressed.Clear();
         }
     }
