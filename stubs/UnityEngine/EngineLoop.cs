@@ -42,7 +42,7 @@ namespace UnityEngine
             awakeQueue.Clear(); deferDepth = 0; scenes.Clear(); prefabs.Clear(); touching.Clear();
             pendingScene = -1; pendingOperation = null; scheduler = new FrameScheduler();
             CurrentScene = -1; FrameCount = 0; QuitRequested = false;
-            Time.Reset(); Input.Reset(); Screen.Reset();
+            Time.Reset(); Input.Reset(); Screen.Reset(); Resources.Reset();
         }
 
         public static void RegisterScene(int buildIndex, Action build) { scenes[buildIndex] = build; }

@@ -53,6 +53,8 @@ namespace UnityEngine
         /// <summary>The start registers the assets it builds in code (sprites, clips, fonts).</summary>
         public static void Register(string path, Object asset) { assets[path] = asset; }
 
+        internal static void Reset() { assets.Clear(); }
+
         public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
 
         public static Object Load(string path) { return Load(path, typeof(Object)); }
