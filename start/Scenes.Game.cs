@@ -6,9 +6,13 @@ namespace GameStart
 {
     public static partial class Scenes
     {
+        // What the later parts of scene 1 hang their objects on.
+        static GameObject menu;
+        static Transform menuCanvas, popUpCanvas;
+
         static void BuildGame()
         {
-            GameObject menu = Obj("Menu");
+            menu = Obj("Menu");
             NavigationManager nav = Add<NavigationManager>(menu);
             MenuManager menuManager = Add<MenuManager>(menu);
             PopUpsManager popUps = Add<PopUpsManager>(menu);
@@ -26,7 +30,7 @@ namespace GameStart
             GameObject canvas = Ui("MenuCanvas", null);
             Add<Canvas>(canvas);
             Add<GraphicRaycaster>(canvas);
-            Transform c = canvas.transform;
+            Transform c = menuCanvas = canvas.transform;
             nav.menuCanvasObj = canvas;
 
             nav.mainMenu = Panel("MainMenu", c, true);
@@ -60,11 +64,13 @@ namespace GameStart
             Add<CoinsDisplay>(nav.coinsDisplay).textDisplay = Label("Coins", nav.coinsDisplay.transform);
 
             BuildHud(nav, menuManager, pause);
-            GameObject popUpCanvas = Ui("PopUpCanvas", null);
-            Add<Canvas>(popUpCanvas);
-            BuildPopUps(popUpCanvas.transform, nav, menuManager, popUps, controls, popUpMenu);
+            popUpCanvas = Ui("PopUpCanvas", null).transform;
+            Add<Canvas>(popUpCanvas.gameObject);
+            BuildPopUps(popUpCanvas, nav, menuManager, popUps, controls, popUpMenu);
             BuildLeagueUI(c, nav, leagueUI, leagueData, leagueList, globalList, leagueReward);
             BuildWorld(nav);
+            BuildStore();
+            BuildSettings();
         }
 
         /// <summary>An odometer of digits, each a column of two texts that roll.</summary>
@@ -150,79 +156,6 @@ namespace GameStart
             Btn("PayCoins", cont, menuManager, "PayForRebornButtonClick");
             Btn("WatchAd", cont, menuManager, "WathAdForRebornButtonClick");
             Btn("NoThanks", cont, menuManager, "ContinuePopUpClose");
-        }
-
-        static GameObject ListItem(string name, bool medals)
-        {
-            GameObject row = Ui(name, null);
-            LeagueListItem item = Add<LeagueListItem>(row);
-            item.placeText = Label("Place", row.transform);
-            item.scoreText = Label("Score", row.transform);
-            item.nameText = Label("Name", row.transform);
-            item.playerColor = Color.yellow;
-            item.medals = new GameObject[medals ? 3 : 0];
-            for (int i = 0; i < item.medals.Length; i++)
-                item.medals[i] = Ui("Medal" + (i + 1), row.transform, false);
-            ((RectTransform)row.transform).sizeDelta = new Vector2(900, 80);
-            return EngineLoop.MakePrefab(row);
-        }
-
-        static void BuildLeagueUI(Transform c, NavigationManager nav, LeagueUI ui, LeagueDataUI data, LeagueListUI list, GlobalListUI global, LeagueRewardUI reward)
-        {
-            ui.mainMenuPosition = (RectTransform)Ui("LeagueMainAnchor", nav.mainMenu.transform).transform;
-            ui.loseMenuPosition = (RectTransform)Ui("LeagueLoseAnchor", nav.loseMenu.transform).transform;
-            ui.noEnter = Panel("LeagueNoEnterPanel", c);
-            ui.noInet = Panel("LeagueNoInternet", c);
-            ui.results = Panel("LeagueResults", c);
-            ui.loading = Panel("LeagueLoading", c);
-            ui.leagueList = nav.leagueListMenu;
-            ui.loadingListIndicator = Ui("ListLoading", nav.leagueListMenu.transform, false);
-            ui.dailyTab = Ui("DailyTab", nav.leagueListMenu.transform);
-            ui.globalTab = Ui("GlobalTab", nav.leagueListMenu.transform, false);
-
-            Transform results = ui.results.transform;
-            data.placeText = Label("Place", results);
-            data.timeText = Label("Time", results);
-            data.timeLeftText = Label("TimeLeft", results);
-            data.dayNumText = Label("Day", results);
-            data.listDayNumText = Label("ListDay", ui.dailyTab.transform);
-            data.indicatorRoot = (RectTransform)Ui("Indicator", results).transform;
-            data.upIndicator = Ui("Up", data.indicatorRoot, false);
-            data.downIndicator = Ui("Down", data.indicatorRoot, false);
-            data.noChangeIndicator = Ui("Same", data.indicatorRoot, false);
-            data.miniLeagueList = new LeagueListItem[3];
-            GameObject miniRow = ListItem("MiniRow", false);
-            for (int i = 0; i < 3; i++) {
-                data.miniLeagueList[i] = Instantiate<LeagueListItem>(miniRow, results);
-                ((RectTransform)data.miniLeagueList[i].transform).anchoredPosition = new Vector2(0, -80 * i);
-            }
-
-            list.listItemPrefab = ListItem("LeagueRow", true);
-            GameObject rewardRow = Ui("RewardRow", null);
-            RewardListItem rewardItem = Add<RewardListItem>(rewardRow);
-            rewardItem.cointText = Label("Coins", rewardRow.transform);
-            rewardItem.medalsText = Label("Medals", rewardRow.transform);
-            list.rewardItemPrefab = EngineLoop.MakePrefab(rewardRow);
-            list.listRoot = (RectTransform)Ui("DailyList", ui.dailyTab.transform).transform;
-            Add<VerticalLayoutGroup>(list.listRoot.gameObject);
-            list.medalDisplay = Label("Medals", nav.leagueListMenu.transform);
-
-            global.listItemPrefab = ListItem("GlobalRow", true);
-            global.listItemVipPrefab = ListItem("GlobalVipRow", true);
-            global.listRoot = (RectTransform)Ui("GlobalList", ui.globalTab.transform).transform;
-            global.nameText = Label("MyName", ui.globalTab.transform);
-            global.scoreText = Label("MySum", ui.globalTab.transform);
-            global.placeText = Label("MyPlace", ui.globalTab.transform);
-
-            Transform rewardPopUp = nav.GetComponent<MenuPopUpManager>().leagueReward.transform;
-            reward.rewardCoinsText = Label("RewardCoins", rewardPopUp);
-            reward.rewardMedalsText = Label("RewardMedals", rewardPopUp);
-            reward.rewardPlaceText = Label("RewardPlace", rewardPopUp);
-        }
-
-        static T Instantiate<T>(GameObject prefab, Transform parent) where T : Component
-        {
-            return Object.Instantiate(prefab, parent).GetComponent<T>();
         }
     }
 }
