@@ -12,8 +12,34 @@ namespace GameStart
         // The missions of each town, as many as NewTownSelector counts; towns 3 and 4 repeat one piece.
         static readonly int[] townMissions = { 7, 9, 8, 1, 1, 6, 6, 6 };
 
+        static void BuildTownMenu(NavigationManager nav)
+        {
+            Transform town = nav.townMenu.transform;
+            GameObject list = Ui("TownList", town);
+            NewTownSelector selector = Add<NewTownSelector>(list);
+            SaneHorizontalSnap snap = Add<SaneHorizontalSnap>(list);
+            snap.content = (RectTransform)Ui("Pages", list.transform).transform;
+            for (int t = 0; t < townNames.Length; t++) {
+                GameObject page = Ui(townNames[t] + "Town", snap.content);
+                ((RectTransform)page.transform).anchoredPosition = new Vector2(t * snap.pageWidth, 0);
+                Label("TownName", page.transform, TrafficAssets.GetTowns()[t].Description);
+            }
+            Btn("PlayWrongTurn", snap.content.GetChild(3), selector, "PlayWrongTurn");
+            Btn("PlayTwoWay", snap.content.GetChild(4), selector, "PlayTwoWay");
+            Btn("ScrollLeft", town, snap, "ScrollLeft");
+            Btn("ScrollRight", town, snap, "ScrollRight");
+            selector.playButton = Btn("PlayTown", town, selector, "PlaySelected").gameObject;
+            selector.missionCount = Label("MissionCount", town);
+            selector.onPlayButtonPress = new UnityEngine.Events.UnityEvent();
+            selector.onPlayButtonPress.AddPersistentListener(menu.GetComponent<MenuManager>(), "RestartGame");
+            GameObject tapToStart = Ui("TapToStart", nav.mainMenu.transform);
+            Label("TapText", tapToStart.transform, "TAP TO START");
+            Add<TapToStartMover>(tapToStart).moveLeftTo = -300;
+        }
+
         static void BuildWorld(NavigationManager nav)
         {
+            BuildTownMenu(nav);
             BuildPlayerCars();
             GameObject creator = Obj("PlayerCreator");
             PlayerCreator pc = Add<PlayerCreator>(creator);
@@ -236,20 +262,80 @@ namespace GameStart
             towns.towns = new TownManager.Town[townNames.Length];
             for (int t = 0; t < townNames.Length; t++) {
                 TownManager.Town town = towns.towns[t] = new TownManager.Town();
-                town.baseBlock = EngineLoop.MakePrefab(Piece(townNames[t] + "Base"));
-                town.roadPrefabs = new GameObject[2];
-                for (int i = 0; i < 2; i++)
-                    town.roadPrefabs[i] = EngineLoop.MakePrefab(Piece(townNames[t] + "Road" + i));
+                town.baseBlock = EngineLoop.MakePrefab(BasePiece(townNames[t] + "Base"));
+                town.roadPrefabs = new[] { CoinPiece(townNames[t] + "Road0"), CarPickupPiece(townNames[t] + "Road1") };
                 town.missions = new Mission[townMissions[t]];
                 for (int m = 0; m < town.missions.Length; m++) {
                     Mission mission = town.missions[m] = new Mission();
-                    mission.placeIndex = 3 + 4 * m;
+                    mission.placeIndex = 4 * m;
                     mission.reward = 50 * (m + 1);
                     mission.Disc = "Drive to mission point " + (m + 1);
                     mission.missionId = townNames[t] + "_mission_" + m;
                     mission.prefab = MissionPiece(townNames[t] + "Mission" + m);
                 }
             }
+        }
+
+        /// <summary>A coin or a car to pick up: a trigger in a lane with its pop-up animator.</summary>
+        static RewardTrigger Pickup(string name, Transform parent, Vector3 position)
+        {
+            GameObject go = Obj(name, parent, position);
+            Box(go, new Vector3(1, 2, 1), true);
+            RewardTrigger reward = Add<RewardTrigger>(go);
+            reward.anim = Add<Animator>(go);
+            return reward;
+        }
+
+        /// <summary>The first piece of a town, with a block at the roadside that steps while the game runs.</summary>
+        static GameObject BasePiece(string name)
+        {
+            GameObject piece = Piece(name);
+            GameObject block = Obj("MovingBlock", piece.transform, new Vector3(PieceLength / 2, 0, 10));
+            block.transform.localRotation = Quaternion.Euler(0, 90, 0);
+            Add<BlockMove>(block);
+            string[] names = { "Slow", "Fast" };
+            for (int i = 0; i < names.Length; i++) {
+                BlockMoveSettings settings = Add<BlockMoveSettings>(block);
+                settings.name = names[i];
+                settings.minDist = -1 - i;
+                settings.maxDist = 1 + i;
+                settings.minTime = 1f / (i + 1);
+                settings.maxTime = 2f / (i + 1);
+            }
+            return piece;
+        }
+
+        /// <summary>A piece with rows of coins, one row in one lane enabled at random.</summary>
+        static GameObject CoinPiece(string name)
+        {
+            GameObject piece = Piece(name);
+            GameObject rows = Obj("CoinRows", piece.transform);
+            Add<RandomChildEnabler>(rows);
+            for (int lane = 0; lane < 3; lane++) {
+                GameObject row = Obj("CoinRow" + lane, rows.transform, new Vector3(0, 0, 4 - 4 * lane));
+                for (int i = 0; i < 5; i++)
+                    Pickup("Coin", row.transform, new Vector3(10 + 4 * i, 0, 0));
+                row.SetActive(false);
+            }
+            return EngineLoop.MakePrefab(piece);
+        }
+
+        /// <summary>A piece with a car to pick up and a secret car that shows by chance while not owned.</summary>
+        static GameObject CarPickupPiece(string name)
+        {
+            GameObject piece = Piece(name);
+            RewardTrigger car = Pickup("CarPickup", piece.transform, new Vector3(20, 0, 4));
+            car.giveCar = true;
+            car.car_id = "Car_orange_id";
+            SecretCarEnabler secret = Add<SecretCarEnabler>(Obj("Secret", piece.transform));
+            secret.car_id = "hammer_id";
+            secret.probabilitySantis = 2500;
+            RewardTrigger secretCar = Pickup("SecretCar", secret.transform, new Vector3(30, 0, -4));
+            secretCar.giveCar = true;
+            secretCar.car_id = secret.car_id;
+            secret.secretObject = secretCar.gameObject;
+            secret.secretObject.SetActive(false);
+            return EngineLoop.MakePrefab(piece);
         }
 
         static GameObject MissionPiece(string name)
