@@ -81,19 +81,10 @@ namespace GameStart
             Add<TextRepository>(Obj("TextRepository"));
             Add<AchvManager>(Obj("AchvManager"));
             WeatherManager weather = Add<WeatherManager>(Obj("WeatherManager"));
-            weather.rain = Obj("Rain", weather.transform);
+            weather.rain = Rain(weather.transform);
             weather.rain.SetActive(false);
-            Ligthning lightning = Add<Ligthning>(weather.rain);
-            lightning.light = Add<Light>(Obj("Lightning", weather.rain.transform));
-            lightning.timeMin = 3;
-            lightning.timeMax = 8;
-            lightning.timeApogy = 0.1f;
-            lightning.lightIncVelocity = 20;
-            lightning.lightDecVelocity = 10;
-            lightning.maxIntencity = 3;
-            weather.snow = Obj("Snow", weather.transform);
+            weather.snow = Snow(weather.transform);
             weather.snow.SetActive(false);
-            Add<SnowSoundEnable>(weather.snow);
             nav.weatherManager = weather;
 
             Transform main = nav.mainMenu.transform;
@@ -286,10 +277,37 @@ namespace GameStart
             return reward;
         }
 
-        /// <summary>The first piece of a town, with a block at the roadside that steps while the game runs.</summary>
+        /// <summary>Rain that flashes lightning, with thunder.</summary>
+        static GameObject Rain(Transform parent)
+        {
+            GameObject rain = Obj("Rain", parent);
+            Ligthning lightning = Add<Ligthning>(rain);
+            lightning.light = Add<Light>(Obj("Lightning", rain.transform));
+            lightning.timeMin = 3;
+            lightning.timeMax = 8;
+            lightning.timeApogy = 0.1f;
+            lightning.lightIncVelocity = 20;
+            lightning.lightDecVelocity = 10;
+            lightning.maxIntencity = 3;
+            return rain;
+        }
+
+        static GameObject Snow(Transform parent)
+        {
+            GameObject snow = Obj("Snow", parent);
+            Add<SnowSoundEnable>(snow);
+            return snow;
+        }
+
+        /// <summary>The first piece of a town, with a block at the roadside that steps while the game
+        /// runs; the white town has its snow, the factory town its rain.</summary>
         static GameObject BasePiece(string name)
         {
             GameObject piece = Piece(name);
+            if (name == "WhiteBase")
+                Snow(piece.transform);
+            if (name == "FactoryBase")
+                Rain(piece.transform);
             GameObject block = Obj("MovingBlock", piece.transform, new Vector3(PieceLength / 2, 0, 10));
             block.transform.localRotation = Quaternion.Euler(0, 90, 0);
             Add<BlockMove>(block);
