@@ -71,6 +71,7 @@ namespace GameStart
             BuildWorld(nav);
             BuildStore();
             BuildSettings();
+            BuildExtras();
         }
 
         /// <summary>An odometer of digits, each a column of two texts that roll.</summary>

@@ -239,6 +239,7 @@ namespace GameStart
         {
             GameObject piece = Obj(name);
             Obj("NextPosition", piece.transform, new Vector3(PieceLength, 0, 0));
+            Decorate(piece);
             return piece;
         }
 

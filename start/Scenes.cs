@@ -113,6 +113,7 @@ namespace GameStart
             Add<FirebaseCheckDependencies>(Obj("FirebaseCheckDependencies"));
             Add<SoomlaInit>(Obj("SoomlaInit"));
             Add<SocialProvider>(Obj("SocialProvider"));
+            BuildLoadingTests();
         }
     }
 }
