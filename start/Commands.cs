@@ -114,13 +114,15 @@ namespace GameStart
 
         static bool Click(string name)
         {
-            Button button = EngineLoop.SceneObjects().Where(go => go.name == name && Shown(go))
-                .Select(go => go.GetComponent<Button>()).FirstOrDefault(b => b != null && b.enabled && b.interactable);
+            Selectable button = EngineLoop.SceneObjects().Where(go => go.name == name && Shown(go))
+                .Select(go => go.GetComponent<Button>() ?? (Selectable)go.GetComponent<Toggle>()).FirstOrDefault(b => b != null && b.enabled && b.interactable);
             if (button == null) {
                 Console.WriteLine("no active button named " + name);
                 return true;
             }
-            EngineLoop.Run(() => button.onClick.Invoke());
+            Toggle toggle = button as Toggle;
+            // A tapped toggle turns on in its group, else it flips.
+            EngineLoop.Run(() => { if (toggle == null) ((Button)button).onClick.Invoke(); else toggle.isOn = toggle.group != null || !toggle.isOn; });
             return true;
         }
 
@@ -146,7 +148,7 @@ namespace GameStart
         {
             List<GameObject> all = EngineLoop.SceneObjects().Where(Shown).ToList();
             Console.WriteLine("menus: " + string.Join(", ", all.Where(go => Scenes.IsPanel(go)).Select(go => go.name)));
-            Console.WriteLine("buttons: " + string.Join(", ", all.Where(go => go.GetComponent<Button>() != null && go.GetComponent<Button>().interactable).Select(go => go.name)));
+            Console.WriteLine("buttons: " + string.Join(", ", all.Where(go => (go.GetComponent<Button>() ?? (Selectable)go.GetComponent<Toggle>()) is Selectable s && s.interactable).Select(go => go.name)));
             foreach (GameObject go in all) {
                 Text text = go.GetComponent<Text>();
                 if (text != null && text.enabled && text.text != "")

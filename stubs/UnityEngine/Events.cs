@@ -14,6 +14,7 @@ namespace UnityEngine.Events
     {
         public Object target;
         public string methodName;
+        public object argument;
     }
 
     [Serializable]
@@ -21,10 +22,10 @@ namespace UnityEngine.Events
     {
         public List<PersistentCall> persistentCalls = new List<PersistentCall>();
 
-        /// <summary>The scene's wiring (the inspector's part): calls a public method of an object by name.</summary>
-        public void AddPersistentListener(Object target, string methodName)
+        /// <summary>The scene's wiring (the inspector's part): calls a public method of an object by name, with a fixed argument if given.</summary>
+        public void AddPersistentListener(Object target, string methodName, object argument = null)
         {
-            persistentCalls.Add(new PersistentCall { target = target, methodName = methodName });
+            persistentCalls.Add(new PersistentCall { target = target, methodName = methodName, argument = argument });
         }
 
         protected void InvokePersistent(object[] args)
@@ -34,7 +35,7 @@ namespace UnityEngine.Events
                     continue;
                 MethodInfo mi = call.target.GetType().GetMethod(call.methodName, BindingFlags.Instance | BindingFlags.Public);
                 try {
-                    mi.Invoke(call.target, mi.GetParameters().Length == 0 ? null : args);
+                    mi.Invoke(call.target, mi.GetParameters().Length == 0 ? null : call.argument != null ? new[] { call.argument } : args);
                 } catch (TargetInvocationException e) {
                     Debug.LogException(e.InnerException);
                 }

@@ -89,17 +89,24 @@ namespace UnityEngine.UI
 
         bool on;
         public ToggleEvent onValueChanged = new ToggleEvent();
+        public ToggleGroup group;
 
+        /// <summary>Turning one toggle of a group on turns the group's others off first.</summary>
         public bool isOn
         {
             get { return on; }
             set {
                 on = value;
+                if (value && group != null)
+                    foreach (Toggle other in group.GetComponentsInChildren<Toggle>(true))
+                        if (other != this && other.on)
+                            other.isOn = false;
                 onValueChanged.Invoke(value);
             }
         }
     }
 
+    public class ToggleGroup : Behaviour { }
     public class Canvas : Behaviour { }
     public class GraphicRaycaster : Behaviour { }
 
