@@ -42,7 +42,8 @@ public class LeagueManager : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-
+        isLeagueEnabled = Storage.IsLeagueEnabled();
+        InitLeague(Storage.GetLeagueName());
     }
 
     // Initializes the league component, creates an instance, set the callbacks.
@@ -73,6 +74,9 @@ public class LeagueManager : MonoBehaviour
 
     public void AcceptLeague(string userName)
     {
+        Storage.SetLeagueEnabled();
+        isLeagueEnabled = true;
+        InitLeague(userName, true);
     }
 
     public void ReportGame(int score)
@@ -102,6 +106,7 @@ public class LeagueManager : MonoBehaviour
     public void ShowUI(bool isMainMenu)
     {
         this.isCurMainMenu = isMainMenu;
+        ShowUIWithStatus();
     }
     
     /// <summary>
