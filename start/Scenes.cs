@@ -15,6 +15,7 @@ namespace GameStart
             panels.Clear();
             EngineLoop.RegisterScene(0, BuildLoading);
             EngineLoop.RegisterScene(1, BuildGame);
+            EngineLoop.RegisterScene(2, BuildLeagueTest);
         }
 
         /// <summary>A menu or pop-up, as `screen` lists them.</summary>
