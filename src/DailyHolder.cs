@@ -85,10 +85,9 @@ public class DailyHolder {
         // Counts are added only to the active type and only until the quest is finished.
         if (!curDaily.CheckFinished()) {
             if (dailyType == curDaily.GetDailyType()) {
+                Storage.SetLastDailyCount(Storage.GetLastDailyCount() + amount);
                 if (curDaily.IncCount(amount)) {
                     isPendingReward = true;
-                    // Only the finished flag is stored; the progress count itself is not saved
-                    // here.
                     Storage.SetLastDailyFinished(true);
                 }
             }

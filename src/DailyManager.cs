@@ -124,7 +124,7 @@ public class DailyManager : MonoBehaviourEvent {
         holder.OnGameStart();        
     }
 
-    public void OnEnable()
+    protected override void onenable()
     {
         isShowing = true;
     }

@@ -34,6 +34,14 @@ public class EndPlayScoreManager : MonoBehaviour
         hasGivenCoins = false;
         hasGivenDailyCoins = false;
 
+        DailyReward daily = DailyManager.Instance.TryUnlockDaily();
+        if (daily == DailyReward.RewardTank)
+            StoreInventory.GiveItem("Tank_id", 1);
+        else if (daily != DailyReward.NoReward)
+            StoreInventory.GiveItem(TrafficAssets.COIN_CURRENCY.ItemId, int.Parse(daily.ToString().Substring("Reward".Length)));
+        if (daily != DailyReward.NoReward)
+            DailyManager.Instance.SetRewardGiven();
+
         DisplayErnedCoins(ScoreManager.score);
     }
 

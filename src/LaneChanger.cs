@@ -73,6 +73,8 @@ public class LaneChanger : MonoBehaviour
 		AchvManager.Instance.IncAchv(AchvType.ChangeLane , 1);
 		AchvManager.Instance.IncAchv(AchvType.ChangeLaneSum , 1);
 		AchvManager.Instance.IncAchv(AchvType.ChangeLaneReward , 1);
+		DailyManager.Instance.IncDaily(DailyEnum.ChangeLane);
+		DailyManager.Instance.IncDaily(DailyEnum.ChangeLaneSum);
 	}
 
 	IEnumerator ChangeLaneIteration (bool goLeft)

@@ -179,6 +179,9 @@ public class MenuManager : MonoBehaviourEvent
         AchvManager.Instance.IncAchv(AchvType.DistanceSumReward, roundedScore);
         AchvManager.Instance.UnlockAchv(AchvType.DistanceReward, roundedScore);
         AchvManager.Instance.RunOnGameEnd();
+        DailyManager.Instance.IncDaily(DailyEnum.Distance, roundedScore);
+        DailyManager.Instance.IncDaily(DailyEnum.DistanceSum, roundedScore);
+        DailyManager.Instance.IncDaily(DailyEnum.GameCountSum);
 
         // This resets the per-run grant flags and grants the run's coins.
         endPlayScoreManager.ShowEndGameCoins();

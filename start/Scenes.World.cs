@@ -70,8 +70,7 @@ namespace GameStart
             Add<SnowSoundEnable>(weather.snow);
             nav.weatherManager = weather;
 
-            Transform main = nav.mainMenu.transform;
-            GameObject sliderObj = Ui("DailySlider", main);
+            GameObject sliderObj = Ui("DailySlider", menuCanvas);
             DailySlider slider = Add<DailySlider>(sliderObj);
             Add<Animator>(sliderObj);
             slider.discrText = Label("Quest", sliderObj.transform);
