@@ -1,0 +1,132 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text.RegularExpressions;
+using GameStart;
+using MySoomla.Store;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The daily quest played from the start: the slider, progress, finishing and the reward.</summary>
+public class DailyJobsTests : GameTest, IDisposable
+{
+    readonly string file = Path.Combine(Path.GetTempPath(), "daily-test-" + Guid.NewGuid() + ".json");
+    const BindingFlags Any = BindingFlags.Static | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+    public new void Dispose()
+    {
+        base.Dispose();
+        File.Delete(file);
+    }
+
+    /// <summary>Starts the program on the prefs file, with today's quest chosen first if a type is given.</summary>
+    void Start(DailyEnum? type = null, int count = 0, int index = 0)
+    {
+        typeof(SoomlaStore).GetProperty("Initialized", Any).SetValue(null, false);
+        typeof(RateUsManager).GetField("sessionGameIndex", Any).SetValue(null, 0);
+        PlayerPrefs.Open(file);
+        if (type != null) {
+            Storage.SetLastDailyDay(DateTime.Now.Day);
+            Storage.SetLastDailyType(type.Value);
+            Storage.SetLastDailyCount(count);
+            Storage.SetLastDailyIndex(index);
+        }
+        Commands.Begin(file);
+        Do("wait 2", "click Consent", "wait 2", "click Close");
+    }
+
+    static string Do(params string[] lines)
+    {
+        TextWriter console = Console.Out;
+        var output = new StringWriter();
+        Console.SetOut(output);
+        try {
+            foreach (string line in lines)
+                Commands.Execute(line);
+        } finally {
+            Console.SetOut(console);
+        }
+        return output.ToString();
+    }
+
+    static bool Dead { get { return GameObject.Find("PlayerCar(Clone)").GetComponent<HitManager>().hasBeenHit; } }
+    static int CoinBalance { get { return StoreInventory.GetItemBalance(Coins); } }
+
+    /// <summary>A run: starts it, swipes to each x in turn (a lane change each), drives on into the
+    /// traffic and waits for the lose menu. Returns the coins the lose menu paid.</summary>
+    static int Run(params int[] swipes)
+    {
+        Do(GameObject.Find("LoseMenu") != null ? "click Restart" : "click Play", "click StandardControls", "click Close", "touch 540 900");
+        foreach (int x in swipes)
+            Do("wait 0.5", "drag " + x + " 900");
+        for (int i = 0; i < 300 && !Dead; i++)
+            Do("wait 0.1");
+        Assert.True(Dead);
+        int before = CoinBalance;
+        Do("release", "wait 1.6", "click NoThanks");
+        Assert.NotNull(GameObject.Find("LoseMenu"));
+        return CoinBalance - before - Mathf.FloorToInt(ScoreManager.score * 0.1f);
+    }
+
+    static GameObject Slider(string part) { return EngineLoop.SceneObjects().First(g => g.name == part && g.transform.parent.name == "DailySlider"); }
+
+    [Fact]
+    public void Slider_ShowsDayAndQuest_ButtonOpensAndCloses_GameStartCloses()
+    {
+        Start(DailyEnum.ChangeLaneSum, 0, 2);
+        Assert.Contains("MenuCanvas/DailySlider/Quest: <size=34>DAY 3:</size>  Change lane 15 times in total", Do("screen"));
+        Assert.True(Slider("Stamps").activeSelf);
+        Assert.False(Slider("Day6Stamp").activeSelf);
+        var anim = GameObject.Find("DailySlider").GetComponent<Animator>();
+        Do("click DailyButton", "click DailyButton", "click DailyButton");
+        Assert.Equal(new[] { "Open", "Close", "Open" }, anim.triggers);
+        Do("click Play");
+        Assert.Equal("Close", anim.triggers.Last());
+    }
+
+    [Fact]
+    public void SingleGameQuest_StartsOverEachRun()
+    {
+        Start(DailyEnum.ChangeLane);
+        Assert.Equal(0, Run(900, 540, 180));
+        Assert.Equal(0, Run(900, 540, 180));
+        Assert.False(Storage.GetLastDailyFinished());
+        Assert.Contains("DailySlider/Quest: <size=34>DAY 1:</size>  Change lane 4 times", Do("screen"));
+    }
+
+    [Fact]
+    public void TotalQuest_AddsUpAcrossRunsAndStarts_DayFivePaysTheTank()
+    {
+        Start(DailyEnum.GameCountSum, 8, 4);
+        Run();
+        Assert.Equal(9, Storage.GetLastDailyCount());
+        Start();
+        Assert.Equal(0, Run());
+        Assert.Equal(1, StoreInventory.GetItemBalance("Tank_id"));
+        Assert.True(Slider("Day6Stamp").activeSelf);
+        Assert.False(Slider("Stamps").activeSelf);
+    }
+
+    [Fact]
+    public void Finishing_PaysAtLoseMenu_ComeBackLater_NewDayBringsAnotherQuestWithBangs()
+    {
+        Start(DailyEnum.ChangeLane);
+        Assert.Equal(75, Run(900, 540, 180, 540));
+        Assert.True(Storage.GetLastDailyFinished());
+        Assert.Equal(1, Storage.GetLastDailyIndex());
+        string screen = Do("wait 1.5", "screen");
+        Assert.Contains("DailySlider/Quest: Come back later", screen);
+        Assert.Matches(@"DailySlider/DailyButtonText: \d+ <size=20>(hour|min)</size>", screen);
+        Assert.False(Slider("Bangs").activeSelf);
+
+        // Midnight passes: the day of the month the holder keeps is no longer today's.
+        object holder = typeof(DailyManager).GetField("holder", Any).GetValue(DailyManager.Instance);
+        typeof(DailyHolder).GetField("currentDay", Any).SetValue(holder, DateTime.Now.Day % 28 + 1);
+        screen = Do("wait 1.5", "screen");
+        Assert.NotEqual(DailyEnum.ChangeLane, Storage.GetLastDailyType());
+        Assert.Matches(@"DailySlider/Quest: <size=34>DAY 2:</size>  \w", screen);
+        Assert.Contains("DailySlider/DailyButtonText: Daily quest", screen);
+        Assert.True(Slider("Bangs").activeSelf);
+    }
+}
