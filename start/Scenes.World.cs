@@ -87,8 +87,7 @@ namespace GameStart
             weather.snow.SetActive(false);
             nav.weatherManager = weather;
 
-            Transform main = nav.mainMenu.transform;
-            GameObject sliderObj = Ui("DailySlider", main);
+            GameObject sliderObj = Ui("DailySlider", menuCanvas);
             DailySlider slider = Add<DailySlider>(sliderObj);
             Add<Animator>(sliderObj);
             slider.discrText = Label("Quest", sliderObj.transform);
