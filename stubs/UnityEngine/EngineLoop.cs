@@ -89,12 +89,14 @@ namespace UnityEngine
         internal static void AddRoot(GameObject go) { if (!go.isPrefab && !roots.Contains(go)) roots.Add(go); }
         internal static void RemoveRoot(GameObject go) { roots.Remove(go); }
 
-        /// <summary>Runs an action as the frame loop would: ContinueWith continuations come back to this loop.</summary>
+        /// <summary>Runs an action as the frame loop would: ContinueWith continuations come back to this loop,
+        /// and what it destroys is gone before the next frame's physics.</summary>
         public static void Run(Action action)
         {
             Task task = new Task(action);
             task.RunSynchronously(scheduler);
             scheduler.Pump();
+            ProcessDestroyQueue();
             if (task.Exception != null)
                 ExceptionDispatchInfo.Capture(task.Exception.InnerException).Throw();
         }
