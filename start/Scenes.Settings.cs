@@ -8,6 +8,13 @@ namespace GameStart
     {
         static void BuildSettings()
         {
+            NavigationManager nav = menu.GetComponent<NavigationManager>();
+            MenuPopUpManager popUpMenu = menu.GetComponent<MenuPopUpManager>();
+            // The privacy button opens the consent pop-up; it shows once the player has answered.
+            GDPRSettings gdpr = Add<GDPRSettings>(nav.settingsMenu);
+            gdpr.adsPrivacyButton = Btn("Privacy", nav.settingsMenu.transform, popUpMenu, "ShowGDPR").gameObject;
+            Btn("Consent", popUpMenu.gdprPopUp.transform, gdpr, "OnConsentClick");
+            Btn("Dissent", popUpMenu.gdprPopUp.transform, gdpr, "OnDissentClick");
         }
     }
 }

@@ -107,6 +107,11 @@ namespace GameStart
             sm.snowSound = new AudioClip("snow");
             for (int i = 0; i < 4; i++)
                 Add<AudioSource>(sound);
+            // The engine source hums muted until a run starts.
+            AudioSource engine = sound.GetComponents<AudioSource>()[2];
+            engine.clip = new AudioClip("engine");
+            engine.mute = true;
+            engine.Play();
             Add<Purchaser>(Obj("Purchaser"));
             Add<AdProvider>(Obj("AdProvider"));
             Add<AdmobAd>(Obj("AdmobAd"));
