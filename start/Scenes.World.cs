@@ -44,7 +44,7 @@ namespace GameStart
             GameObject creator = Obj("PlayerCreator");
             PlayerCreator pc = Add<PlayerCreator>(creator);
             pc.startPostion = Obj("StartPosition", creator.transform).transform;
-            pc.accelArr = new float[] { 0.1f, 0.15f, 0.2f };
+            pc.accelArr = new float[] { 0.4f, 0.5f, 0.6f };
             pc.brakeArr = new float[] { 0.3f, 0.4f, 0.5f };
             pc.speedArr = new float[] { 12, 14, 16 };
 
@@ -168,9 +168,9 @@ namespace GameStart
             sm.startSpeed = 2;
             sm.accel = 8;
             sm.maxStartDelay = 0.6f;
-            sm.startDistance = 1;
-            sm.breakDistance = 1.2f;
-            sm.stopDistance = 0.5f;
+            sm.startDistance = 3;
+            sm.breakDistance = 4.5f;
+            sm.stopDistance = 3.5f;
             sm.isWrongWayCar = backward;
             sm.stopLight = Obj("StopLight", car.transform);
             CarSpeech speech = Add<CarSpeech>(car);
