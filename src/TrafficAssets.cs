@@ -263,7 +263,7 @@ public class TrafficAssets : IStoreAssets
 
     public static bool hasNoAds()
     {
-        return false;
+        return StoreInventory.GetItemBalance(NO_ADS.ItemId) > 0;
     }
 
     public VirtualCurrencyPack[] GetCurrencyPacks() {
