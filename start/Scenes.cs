@@ -109,7 +109,6 @@ namespace GameStart
                 Add<AudioSource>(sound);
             Add<Purchaser>(Obj("Purchaser"));
             Add<AdProvider>(Obj("AdProvider"));
-            Add<AdmobAd>(Obj("AdmobAd"));
             Add<FirebaseCheckDependencies>(Obj("FirebaseCheckDependencies"));
             Add<SoomlaInit>(Obj("SoomlaInit"));
             Add<SocialProvider>(Obj("SocialProvider"));
