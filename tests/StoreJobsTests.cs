@@ -1,0 +1,324 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using GameStart;
+using GDPRAdmob;
+using GoogleMobileAds.Api;
+using MySoomla.Store;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>Consent, the store, purchases, ads, achievements and rate rewards, played from the start.</summary>
+public class StoreJobsTests : GameTest, IDisposable
+{
+    readonly string file = Path.Combine(Path.GetTempPath(), "store-jobs-" + Guid.NewGuid() + ".json");
+    readonly StringWriter log = new StringWriter();
+    readonly TextWriter console = Console.Out;
+
+    public StoreJobsTests()
+    {
+        Console.SetOut(log);
+        GDPRAdmobPlugin.IsInEU = true;
+        GDPRAdmobPlugin.Answers = true;
+        Social.reportedScores.Clear();
+    }
+
+    public new void Dispose()
+    {
+        Console.SetOut(console);
+        base.Dispose();
+        File.Delete(file);
+    }
+
+    /// <summary>A new start of the program on this test's prefs, some set as earlier runs would have left them.</summary>
+    void Begin(params string[] prefs)
+    {
+        // What a new process starts without.
+        typeof(SoomlaStore).GetProperty("Initialized").SetValue(null, false);
+        typeof(RateUsManager).GetField("sessionGameIndex", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
+        typeof(Storage).GetField("townIndexCahce", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, -1);
+        PlayerPrefs.Open(file);
+        for (int i = 0; i < prefs.Length; i += 2)
+            PlayerPrefs.SetString(prefs[i], prefs[i + 1]);
+        Commands.Begin(file);
+    }
+
+    /// <summary>Starts and goes on past the consent panel and the league invitation to the main menu.</summary>
+    string StartGame(params string[] prefs)
+    {
+        Begin(prefs);
+        return Do("wait 2", "click Consent", "wait 2", "click Close");
+    }
+
+    string Do(params string[] lines)
+    {
+        int from = log.GetStringBuilder().Length;
+        foreach (string line in lines)
+            Commands.Execute(line);
+        return log.ToString().Substring(from);
+    }
+
+    /// <summary>Holds the accelerator into the traffic until the lose menu shows (or the continue pop-up, if kept).</summary>
+    string Die(bool keepContinue = false)
+    {
+        int from = log.GetStringBuilder().Length;
+        Commands.Execute("touch 540 900");
+        for (int i = 0; i < 1800 && !Shown("LoseMenu") && !Shown("ContinuePopUp"); i++)
+            EngineLoop.Step();
+        Commands.Execute("release");
+        if (!keepContinue && Shown("ContinuePopUp"))
+            Commands.Execute("click NoThanks");
+        return log.ToString().Substring(from);
+    }
+
+    static GameObject Find(string name, string parent = null)
+    {
+        return EngineLoop.SceneObjects().First(go => go.name == name && (parent == null || go.transform.parent.name == parent));
+    }
+
+    static bool Shown(string name) { return EngineLoop.SceneObjects().Any(go => go.name == name && go.activeInHierarchy); }
+    static string Text(string name, string parent = null) { return Find(name, parent).GetComponent<Text>().text; }
+    static int Balance(string id) { return StoreInventory.GetItemBalance(id); }
+
+    // ---- 1. consent ----
+
+    [Fact]
+    public void Consent_InEUPanelWaitsForAnswer_AdsPersonalisedAfterConsent()
+    {
+        Begin();
+        Do("wait 3");
+        Assert.True(Shown("ConsentPanel"));
+        Assert.Equal(0, EngineLoop.CurrentScene);
+        Do("click Consent", "wait 1");
+        Assert.Equal(1, EngineLoop.CurrentScene);
+        Assert.True(GDPRStorage.hadAskedGDPR() && GDPRStorage.GetGDPRAskedConsent());
+        Assert.False(AdRequest.LastLoaded.Extras.ContainsKey("npa"));
+    }
+
+    [Theory]
+    [InlineData(true, true, null, "Dissent", true)]
+    [InlineData(false, true, null, null, false)]
+    [InlineData(true, false, "0", null, true)]
+    [InlineData(true, false, "1", null, false)]
+    public void Consent_AnswerOutsideEUOrStoredChoiceAfterTimeout_DecideAds(bool inEU, bool answers, string stored, string click, bool npa)
+    {
+        GDPRAdmobPlugin.IsInEU = inEU;
+        GDPRAdmobPlugin.Answers = answers;
+        Begin(stored == null ? new string[0] : new[] { "GDPR_ASKED_CONSENT", "1", "GDPR_GIVEN_CONSENT", stored });
+        Do("wait 9", click == null ? "" : "click " + click, "wait 0.5");
+        Assert.Equal(answers ? 1 : 0, EngineLoop.CurrentScene);
+        Do("wait 2");
+        Assert.Equal(1, EngineLoop.CurrentScene);
+        Assert.Equal(!npa, GDPRStorage.GetAdsPersonalisation());
+        Assert.Equal(npa, AdRequest.LastLoaded.Extras.ContainsKey("npa"));
+    }
+
+    [Fact]
+    public void Consent_NoAnswerNeverAsked_PanelAfterTenSeconds()
+    {
+        GDPRAdmobPlugin.Answers = false;
+        Begin();
+        Do("wait 9.5");
+        Assert.False(Shown("ConsentPanel"));
+        Do("wait 1");
+        Assert.True(Shown("ConsentPanel"));
+        Assert.Equal(0, EngineLoop.CurrentScene);
+    }
+
+    // ---- 2-5. store start, coins, buying ----
+
+    [Fact]
+    public void StoreStart_FirstRunOwnsFirstCarAndTowns_LaterRunsChangeNothing()
+    {
+        StartGame();
+        Assert.Equal(1, Balance("classic_id"));
+        Assert.All(TrafficAssets.GetTowns(), town => Assert.Equal(1, Balance(town.ItemId)));
+        Storage.SetCurCarInd(8);
+        StartGame();
+        Assert.Equal(8, Storage.GetCurCarInd());
+        Assert.Equal(1, Balance("classic_id"));
+        Assert.Equal(1, Balance("green_town_ID"));
+    }
+
+    [Fact]
+    public void CoinsDisplay_ShowsBalance_EarnedCoinsPlaySoundAndScale()
+    {
+        StartGame(Coins, "40");
+        Assert.Equal("40", Text("Coins", "CoinsDisplay"));
+        Do("click Play", "click StandardControls", "click Close");
+        Die();
+        Assert.True(Balance(Coins) > 40);
+        Assert.Equal(Balance(Coins).ToString(), Text("Coins", "CoinsDisplay"));
+        Assert.True(Find("CoinsDisplay").transform.localScale.x > 1.2f);
+        Assert.Contains(SoundManager.Instance.coin, SoundManager.Instance.GetComponent<AudioSource>().oneShots);
+        Do("wait 1");
+        Assert.Equal(1, Find("CoinsDisplay").transform.localScale.x);
+    }
+
+    [Fact]
+    public void Garage_BuyWithCoins_TakesPriceOwnsCarRaisesPurchase()
+    {
+        StartGame(Coins, "2000");
+        string bought = null;
+        Action<PurchasableVirtualItem, string> heard = (item, payload) => bought = item.ItemId;
+        StoreEvents.OnItemPurchased += heard;
+        Do("click Garage", "click BuyTaxi");
+        StoreEvents.OnItemPurchased -= heard;
+        Assert.Equal("taxi_id", bought);
+        Assert.Equal(1, Balance("taxi_id"));
+        Assert.Equal("500", Text("Coins", "CoinsDisplay"));
+    }
+
+    [Fact]
+    public void CoinMarket_UnpaidGrantsNothing_ApprovedGrantsPackAndNoAds()
+    {
+        StartGame();
+        string text = Do("click GetMoreCoins", "click Buy3000Coins", "click BuyNoAds");
+        Assert.Contains("OnPurchaseFailed: FAIL. Product: 'coins_3k2_prod_id'", text);
+        Assert.Contains("OnPurchaseFailed: FAIL. Product: 'no_ads_prod_id'", text);
+        Assert.Equal(0, Balance(Coins) + Balance("no_ads_ID"));
+        UnityPurchasing.ApprovePurchases = true;
+        Do("click Buy9000Coins", "click BuyNoAds");
+        Assert.Equal(9000, Balance(Coins));
+        Assert.Equal("9000", Text("Coins", "CoinsDisplay"));
+        Assert.True(TrafficAssets.hasNoAds());
+    }
+
+    // ---- 6-8. ads ----
+
+    [Theory]
+    [InlineData("4", "0", true)]
+    [InlineData("3", "0", false)]
+    [InlineData("4", "1", false)]
+    public void Interstitial_AtLoseMenuEveryFifthGame_UnlessNoAds(string gamesBefore, string noAds, bool shown)
+    {
+        StartGame("KG_game_index", gamesBefore, "no_ads_ID", noAds);
+        Do("click Play", "click StandardControls", "click Close");
+        string text = Die();
+        Assert.True(Shown("LoseMenu"));
+        Assert.Equal(shown, text.Contains("Ads: showing interstitial"));
+        Assert.True(AdmobAd.Instance.isInterstitialReady());
+    }
+
+    [Fact]
+    public void CoinsForAd_PaidAFrameAfterVideo_VideoAskedAgain()
+    {
+        StartGame();
+        string text = Do("click GetMoreCoins", "click CoinsForAd");
+        Assert.Contains("Ads: showing rewarded video", text);
+        Assert.Equal(0, Balance(Coins));
+        Assert.True(AdmobAd.Instance.isVideoReady());
+        Do("wait 0.02");
+        Assert.Equal(250, Balance(Coins));
+    }
+
+    [Fact]
+    public void CarForAd_BuysCarThroughStore()
+    {
+        StartGame();
+        Do("click Garage", "click AdForRedCar", "wait 0.02");
+        Assert.Equal(1, Balance("redcar2_id"));
+        Assert.Equal(0, Balance(Coins));
+    }
+
+    [Fact]
+    public void RebornForAd_RunGoesOn()
+    {
+        StartGame();
+        Do("click Play", "click StandardControls", "click Close");
+        // As if the run had gone far enough since the last continue.
+        MenuManager menu = Find("Menu").GetComponent<MenuManager>();
+        typeof(MenuManager).GetField("lastScore", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(menu, -100f);
+        Die(true);
+        float score = ScoreManager.score;
+        Do("click WatchAd", "wait 0.5");
+        Assert.True(menu.isGameRunning);
+        Assert.False(Shown("ContinuePopUp") || Shown("LoseMenu"));
+        Assert.True(ScoreManager.score >= score);
+    }
+
+    // ---- 9. achievements ----
+
+    [Fact]
+    public void Achievements_RunUnlocksTiersSavesCountsReportsScore_OneRunCountsStartOver()
+    {
+        Assert.Contains("Authentication status: False", StartGame());
+        Do("click Play", "click StandardControls", "click Close", "touch 540 900", "hold 1", "drag 900 900", "hold 0.5", "release");
+        Die();
+        Assert.True(Social.reportedProgress.ContainsKey("ACHIEVEMENT_ID_10"));
+        Assert.Equal(1, StorageProvider.GetInt("Achv_GameCount_count"));
+        Assert.Equal(Mathf.FloorToInt(ScoreManager.score), Social.reportedScores["YOUR_LEADERBOARD_ID_DEFAULT"]);
+        Do("click Restart");
+        Assert.Equal(0, AchvManager.Instance.GetCount(AchvType.ChangeLane));
+        Assert.Equal(1, AchvManager.Instance.GetCount(AchvType.ChangeLaneSum));
+    }
+
+    [Fact]
+    public void MedalButton_CountsMedal_FirstTierGivesCar()
+    {
+        StartGame();
+        Do("click MoreGames", "wait 0.1", "click Medal");
+        Assert.Equal(1, Balance("katafalk_id"));
+        Assert.True(Social.reportedProgress.ContainsKey("ACHIEVEMENT_ID_16"));
+    }
+
+    [Fact]
+    public void ExtraAchiv_RechecksMedalsASecondAfterSceneStarts()
+    {
+        StartGame();
+        // Five medals at once, as a league reward gives them, unlock one tier.
+        EngineLoop.Run(() => AchvManager.Instance.IncAchv(AchvType.MedalsCount, 5));
+        Assert.Equal(0, Balance("hammer_id"));
+        Begin("GDPR_ASKED_CONSENT", "1");
+        for (int i = 0; i < 600 && EngineLoop.CurrentScene != 1; i++)
+            EngineLoop.Step();
+        Do("wait 0.9");
+        Assert.Equal(0, Balance("hammer_id"));
+        Do("wait 0.2");
+        Assert.Equal(1, Balance("hammer_id"));
+        Assert.True(Social.reportedProgress.ContainsKey("ACHIEVEMENT_ID_17"));
+    }
+
+    // ---- 10-11. rate rewards, rate-us ----
+
+    [Fact]
+    public void RateRewards_OpenAddressPayOnceASecondLater_CountShows()
+    {
+        StartGame();
+        Do("click MoreGames", "wait 0.1");
+        Assert.Equal("3", Text("RewardsLeft"));
+        Assert.Contains("OpenURL: https://twitter.com/CalsazaGames", Do("click Twitter", "wait 0.9"));
+        Assert.Equal(0, Balance(Coins));
+        Do("wait 0.2");
+        Assert.Equal(100, Balance(Coins));
+        Assert.Equal("2", Text("RewardsLeft"));
+        Assert.False(Find("Reward", "Twitter").activeSelf);
+        Do("click Twitter", "wait 1.5");
+        Assert.Equal(100, Balance(Coins));
+        StartGame();
+        Do("click MoreGames", "wait 0.1");
+        Assert.Equal("2", Text("RewardsLeft"));
+        Assert.False(Find("Reward", "Twitter").activeSelf);
+    }
+
+    [Fact]
+    public void RateUs_ShowsOnceOnThirdRestartOfAnotherDay_StoreButtonOpensStoreAndGoesBack()
+    {
+        StartGame("KG_game_index", "10", "KG_hiscore", "41", "rateus_day", (DateTime.Now.Day % 28 + 1).ToString());
+        Do("click Play", "click StandardControls", "click Close");
+        for (int i = 0; i < 3; i++) {
+            Assert.False(Shown("RateUs"));
+            Die();
+            Do("click Restart");
+        }
+        Assert.True(Shown("RateUs"));
+        Assert.Contains("OpenURL: https://play.google.com/store/apps/details?id=com.examplestudio.traffic", Do("click RateStore"));
+        Assert.False(Shown("RateUs"));
+        Die();
+        Do("click Restart");
+        Assert.False(Shown("RateUs"));
+    }
+}
