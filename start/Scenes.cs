@@ -115,7 +115,6 @@ namespace GameStart
             engine.Play();
             Add<Purchaser>(Obj("Purchaser"));
             Add<AdProvider>(Obj("AdProvider"));
-            Add<AdmobAd>(Obj("AdmobAd"));
             Add<FirebaseCheckDependencies>(Obj("FirebaseCheckDependencies"));
             Add<SoomlaInit>(Obj("SoomlaInit"));
             Add<SocialProvider>(Obj("SocialProvider"));
