@@ -44,7 +44,7 @@ namespace GameStart
             GameObject creator = Obj("PlayerCreator");
             PlayerCreator pc = Add<PlayerCreator>(creator);
             pc.startPostion = Obj("StartPosition", creator.transform).transform;
-            pc.accelArr = new float[] { 0.4f, 0.5f, 0.6f };
+            pc.accelArr = new float[] { 0.2f, 0.3f, 0.4f };
             pc.brakeArr = new float[] { 0.3f, 0.4f, 0.5f };
             pc.speedArr = new float[] { 12, 14, 16 };
 
