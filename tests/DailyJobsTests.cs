@@ -58,8 +58,11 @@ public class DailyJobsTests : GameTest, IDisposable
     static int Run(params int[] swipes)
     {
         Do(GameObject.Find("LoseMenu") != null ? "click Restart" : "click Play", "click StandardControls", "click Close", "touch 540 900");
+        Traffic(false);
         foreach (int x in swipes)
             Do("wait 0.5", "drag " + x + " 900");
+        Do("wait 0.5");
+        Traffic(true);
         for (int i = 0; i < 300 && !Dead; i++)
             Do("wait 0.1");
         Assert.True(Dead);

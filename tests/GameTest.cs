@@ -7,7 +7,7 @@ using UnityEngine.Purchasing;
 /// <summary>Each test starts from fresh prefs, an empty engine and a declining store.</summary>
 public abstract class GameTest : IDisposable
 {
-    readonly string prefs = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid() + ".json");
+    protected readonly string prefs = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid() + ".json");
 
     protected GameTest()
     {
@@ -52,6 +52,16 @@ public abstract class GameTest : IDisposable
         car.AddComponent<BoxCollider>().size = new Vector3(4, 1, 1);
         car.AddComponent<DistanceCache>();
         return EngineLoop.MakePrefab(car);
+    }
+
+    /// <summary>Takes the lanes' traffic off the road (or puts it back), for tests whose job is not the traffic.</summary>
+    protected static void Traffic(bool on)
+    {
+        EngineLoop.Run(() => {
+            foreach (var go in EngineLoop.SceneObjects())
+                if (go.transform.parent == null && (go.name == "Cars" || go.name == "BackwardsCars"))
+                    go.SetActive(on);
+        });
     }
 
     /// <summary>An inactive object: its components wake on activation, after their fields are set.</summary>

@@ -98,6 +98,7 @@ public class SettingsJobsTests : GameTest
     public void AlternativeControls_BottomBandBrakesAboveAcceleratesSwipesChangeLane()
     {
         Install();
+        Traffic(false);
         Run("click Play", "click AlternativeControls", "click Close", "touch 540 900", "hold 2");
         float speed = Speed(), z = Player().transform.position.z;
         Assert.True(speed > 0);
@@ -152,6 +153,7 @@ public class SettingsJobsTests : GameTest
     public void Sound_EffectsEngineAndRainPlayOnTheirSources()
     {
         Install();
+        Traffic(false);
         var sm = SoundManager.Instance;
         EngineLoop.Run(() => Menu<NavigationManager>().weatherManager.rain.SetActive(true));
         Assert.Equal(sm.rainSound, Source(3).clip);
@@ -175,6 +177,7 @@ public class SettingsJobsTests : GameTest
         Assert.Equal(pitch + 0.7f, Source(2).pitch, 3);
         Run("wait 0.4");
         Assert.Equal(Speed() / max + 1, Source(2).pitch, 3);
+        Traffic(true);
         Crash();
         Assert.True(Source(2).mute);
         Assert.Contains(sm.playerCollision, Source(0).oneShots);
@@ -206,6 +209,7 @@ public class SettingsJobsTests : GameTest
     public void Camera_DampsBehindShakesOnDeathKeepsItsPlaceOnARebornSnapsBackOnANewCar()
     {
         Install();
+        Traffic(false);
         Transform cam = Find("Main Camera").transform;
         var follow = cam.GetComponent<CameraDampFollow>();
         Run("click Play", "click StandardControls", "click Close", "touch 540 900", "hold 2.5", "drag 900 900", "hold 1");
@@ -213,6 +217,9 @@ public class SettingsJobsTests : GameTest
         Assert.InRange(Player().transform.position.x - follow.playPosNormal.x - cam.position.x, 0.1f, 4);
         Assert.Equal(follow.playPosNormal.y, cam.position.y, 2);
         Assert.Equal(follow.playPosNormal.z, cam.position.z, 2);
+        // Far enough for the continue pop-up once the traffic is back.
+        Run("hold 2.5");
+        Traffic(true);
         Crash();
         // Damping alone would move it on steadily towards the view over the wreck; the shake throws it back.
         var path = Enumerable.Range(0, 30).Select(i => { EngineLoop.Step(); return cam.position; }).ToList();
