@@ -27,7 +27,7 @@ public class LaneChanger : MonoBehaviour
 
 	public void Set4LaneMode (bool is4LaneMode)
 	{
-		minLane = is4LaneMode ? -2 : 0;
+		minLane = is4LaneMode ? -1 : 0;
 	}
 	
 	public float RelativeLanePos()
