@@ -41,9 +41,11 @@ public class RoadCreator : MonoBehaviourEvent
 
     public void Initialise()
     {
-        // Clears the previous road so Initialise can be run again.
+        // Clears the previous road so Initialise can be run again, turned off at once so its weather
+        // is off before the new road's starts.
         foreach (Transform child in baseBlockPos)
         {
+            child.gameObject.SetActive(false);
             Destroy(child.gameObject);
         }
         
