@@ -1,0 +1,292 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using GameStart;
+using MySoomla.Store;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Towns, the wrong-way and two-way towns, missions, pickups and weather, from the start.</summary>
+public class TownJobsTests : GameTest
+{
+    const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static;
+
+    /// <summary>Starts the program; on a first start, consent and the league invitation's answer.</summary>
+    void Begin(params string[] first)
+    {
+        typeof(SoundManager).GetField("_instance", Any).SetValue(null, null);
+        typeof(AdProvider).GetField("_instance", Any).SetValue(null, null);
+        typeof(Purchaser).GetField("Instance", Any).SetValue(null, null);
+        typeof(AdmobAd).GetField("Instance", Any).SetValue(null, null);
+        typeof(SoomlaStore).GetProperty("Initialized").SetValue(null, false);
+        typeof(Storage).GetField("townIndexCahce", Any).SetValue(null, -1);
+        Social.reportedScores.Clear();
+        Random.InitState(1);
+        Commands.Begin(prefs);
+        Run("wait 2", "click Consent", "wait 2");
+        Run(first.Length > 0 ? first : new[] { "click Close" });
+    }
+
+    static string Run(params string[] lines)
+    {
+        TextWriter was = System.Console.Out;
+        var output = new StringWriter();
+        System.Console.SetOut(output);
+        foreach (string line in lines)
+            Commands.Execute(line);
+        System.Console.SetOut(was);
+        return output.ToString();
+    }
+
+    static IEnumerable<GameObject> All(string name) { return EngineLoop.SceneObjects().Where(go => go.name == name); }
+    static GameObject Find(string name) { return All(name).First(); }
+    static IEnumerable<T> Each<T>() where T : Component { return EngineLoop.SceneObjects().Select(go => go.GetComponent<T>()).Where(c => c != null); }
+    static Transform Player() { return Each<PlayerMove>().First().transform; }
+    static bool On(string name) { return Find(name).activeSelf; }
+    static List<Transform> Kids(string name) { return All(name).SelectMany(p => p.transform.Cast<Transform>()).ToList(); }
+    static List<Transform> Pieces() { return Kids("Blocks"); }
+    static AudioSource Source(int i) { return SoundManager.Instance.GetComponents<AudioSource>()[i]; }
+    static int Balance(string id = Coins) { return StoreInventory.GetItemBalance(id); }
+    static bool Dead { get { return Player().GetComponent<HitManager>().hasBeenHit; } }
+    static void Near(Vector3 want, Vector3 got) { Assert.True(Vector3.Distance(want, got) < 0.1f, got + " is not " + want); }
+
+    static string Until(System.Func<bool> done, float seconds = 12)
+    {
+        string log = "";
+        for (int i = 0; i < seconds * 60 && !done(); i++)
+            log += Run("wait 0.02");
+        return log;
+    }
+
+    static void Drive(float x, float seconds = 12) { Until(() => Player().position.x > x, seconds); }
+    static void Go() { Run("click StandardControls", "click Close", "touch 540 900"); }
+
+    /// <summary>A run in the current town with the lanes' traffic off.</summary>
+    static void Play()
+    {
+        Run("click Play");
+        Go();
+        Traffic(false);
+    }
+    static void Swipe(bool left) { Run("drag " + (left ? 180 : 900) + " 900", "wait 0.4", "release", "touch 540 900"); }
+
+    static void Town(int pages, string button = "PlayTown")
+    {
+        Run(new[] { "click Town", "wait 0.1" }.Concat(Enumerable.Repeat("click ScrollRight", pages)).Concat(new[] { "wait 2", "click " + button }).ToArray());
+    }
+
+    /// <summary>The traffic back until the player hits it; the lose menu.</summary>
+    static void Crash()
+    {
+        Traffic(true);
+        Run("touch 540 900");
+        Until(() => Dead, 30);
+        Run("release", "wait 1.6", "click NoThanks", "wait 0.1");
+    }
+
+    [Fact]
+    public void TownMenu_PagePerTown_PlayHiddenWhileScrolling_DoneOfTotal_PlayStartsThere()
+    {
+        PlayerPrefs.Open(prefs);
+        Storage.SetCurMissionInTown(1, 2);
+        Begin();
+        GameObject car = Player().gameObject, road = Pieces()[0].gameObject;
+        List<Transform> cars = Kids("Cars");
+        string shown = Run("click Town", "wait 0.1", "screen");
+        Assert.All(TrafficAssets.GetTowns(), t => Assert.Contains("TownName: " + t.Description + "\n", shown));
+        Assert.Contains("MissionCount: 0 / 7\n", shown);
+        Assert.DoesNotContain("PlayTown", Run("click ScrollRight", "screen"));
+        shown = Run("wait 0.4", "screen");
+        Assert.Contains(", PlayTown,", shown);
+        Assert.Contains("MissionCount: 2 / 9\n", shown);
+        string log = Run("click PlayTown", "wait 0.1", "screen");
+        Assert.Contains("TownIndex: 1\n", log);
+        Assert.Contains("menus: HowToPlay", log);
+        Assert.True(car == null && road == null && cars.Count > 0 && cars.All(c => c == null));
+        Assert.Equal("WhiteBase(Clone)", Pieces()[0].name);
+        Assert.NotEmpty(Kids("Cars"));
+    }
+
+    [Fact]
+    public void Road_TownsPieces_MissionsAtPlaceIndex_BillboardsShowCurrent()
+    {
+        Begin();
+        Town(2);
+        Go();
+        Traffic(false);
+        Drive(210, 30);
+        List<Transform> pieces = Pieces();
+        Assert.True(pieces.Count > 8);
+        Assert.Equal("YellowBase(Clone)", pieces[0].name);
+        for (int i = 1; i < pieces.Count; i++) {
+            Assert.Equal(pieces[i - 1].position.x + Scenes.PieceLength, pieces[i].position.x);
+            Assert.Matches(i % 4 == 1 ? "^YellowMission" + i / 4 + @"\(" : @"^YellowRoad[01]\(", pieces[i].name);
+        }
+        Assert.Equal(2, Storage.GetCurMissionInTown(2));
+        Assert.All(Each<Bilboard>(), b => Assert.Equal("Drive to mission point 3 150", b.missionText.text + " " + b.rewardText.text));
+    }
+
+    [Fact]
+    public void Mission_PaysPopsShowsNextCounts_NextRunTriggerOff()
+    {
+        Begin();
+        Play();
+        MissionCompleteTrigger trigger = Pieces()[1].GetComponentInChildren<MissionCompleteTrigger>();
+        int coins = Balance();
+        Until(() => !trigger.gameObject.activeSelf);
+        Assert.Equal(coins + 50, Balance());
+        Assert.Equal(new[] { "Activ" }, trigger.anim.triggers);
+        Assert.All(Each<Bilboard>(), b => Assert.Equal("Drive to mission point 2 100", b.missionText.text + " " + b.rewardText.text));
+        Assert.Equal(1, AchvManager.Instance.GetCount(AchvType.Missions));
+        Crash();
+        Assert.Contains("MissionCount: 1 / 7\n", Run("click Town", "wait 0.1", "screen"));
+        Run("click PlayTown", "wait 0.1");
+        Assert.False(Pieces()[1].GetComponentInChildren<MissionCompleteTrigger>(true).gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void WrongWay_OncomingCarsTalkOnceRemoved_Camera_EveryFifth_TownRules()
+    {
+        Begin("click Enter", "wait 0.1", "type NameField Ann", "click OK", "wait 0.5");
+        Town(3, "PlayWrongTurn");
+        Assert.All(new[] { "Lane0", "Lane1", "Lane2", "CarStallDouble" }, n => Assert.False(On(n)));
+        Assert.True(On("CarStall") && On("TalkTrigger"));
+        Go();
+        Run("wait 2");
+        Near(new Vector3(30, 270, 0), Find("Main Camera").transform.rotation.eulerAngles);
+        var seen = new HashSet<CarStateMachine>();
+        string log = Until(() => { seen.UnionWith(Each<CarStateMachine>().Where(c => c.isWrongWayCar)); return Dead; });
+        Assert.Equal(5, Pieces().FindIndex(p => p.name == "WrongMission0(Clone)"));
+        Assert.All(seen, c => Assert.Contains(Mathf.Round(c.transform.position.z), new[] { -4f, 0f, 4f }));
+        // Those past the talk trigger and not in the crash said one phrase.
+        float talk = Find("TalkTrigger").transform.position.x;
+        var passed = seen.Where(c => c != null && c.transform.position.x < talk && !(c.currentState is CollisionState)).ToList();
+        Assert.NotEmpty(passed);
+        Assert.All(passed, c => Assert.Equal(new[] { "Activ" }, c.GetComponent<CarSpeech>().canvas.GetComponent<Animator>().triggers));
+        float score = ScoreManager.score;
+        int coins = Balance();
+        log += Run("release", "wait 1.6", "screen");
+        // Past a normal town's 50 points for a continue, not this town's 170.
+        Assert.InRange(score, 51, 170);
+        Assert.Contains("menus: LoseMenu, LeagueLoading\n", log);
+        Assert.Equal(coins + Mathf.FloorToInt(score * 0.15f), Balance());
+        Assert.Equal(new[] { "YOUR_LEADERBOARD_ID_TOWN_3" }, Social.reportedScores.Keys);
+        Assert.DoesNotContain("League:: Report score", log);
+        Run("wait 10");
+        Assert.Contains(seen, c => c == null);
+    }
+
+    [Fact]
+    public void TwoWay_Lanes_FourForPlayer_EveryThird_Camera_TapText_NoHighScore()
+    {
+        PlayerPrefs.Open(prefs);
+        Storage.isNewHighScore(100);
+        Begin();
+        int markers = All("HighScoreMarker(Clone)").Count();
+        Town(4, "PlayTwoWay");
+        Assert.All(new[] { "Lane0", "Lane1", "Lane2", "CarStall", "TalkTrigger", "HighScorePost" }, n => Assert.False(On(n)));
+        Assert.True(On("DoubleLane0") && On("DoubleLane1") && On("CarStallDouble"));
+        Assert.Equal(markers, All("HighScoreMarker(Clone)").Count());
+        Go();
+        for (int i = 0; i < 4; i++)
+            Swipe(true);
+        Assert.Equal(8, Player().position.z);
+        Assert.Equal(3, Pieces().FindIndex(p => p.name == "DoubleMission0(Clone)"));
+        Near(new Vector3(35, 0, 0), Find("Main Camera").transform.rotation.eulerAngles);
+        Until(() => Each<CarStateMachine>().Any(c => c.isWrongWayCar));
+        Assert.All(Each<CarStateMachine>().Where(c => c.isWrongWayCar), c => Assert.Contains(Mathf.Round(c.transform.position.z), new[] { 4f, 8f }));
+        Begin("wait 1");
+        Assert.Equal(-300, ((RectTransform)Find("TapToStart").transform).anchoredPosition.y);
+    }
+
+    [Fact]
+    public void HighScore_PostAndMarkerAtBest_PassingSpeaksOnce()
+    {
+        PlayerPrefs.Open(prefs);
+        Storage.isNewHighScore(100);
+        Begin();
+        Play();
+        Assert.Equal(new Vector3(101, 0, 0), Find("HighScorePost").transform.position);
+        Assert.Contains(All("HighScoreMarker(Clone)"), m => m.transform.position.x == 100);
+        PlayerSpeech speech = Player().GetComponentInChildren<PlayerSpeech>();
+        Assert.False(speech.canvas.activeSelf);
+        Drive(106, 20);
+        Assert.True(speech.canvas.activeSelf);
+        Assert.NotEmpty(speech.text.text);
+        Assert.Equal(new[] { "Activ" }, speech.canvas.GetComponent<Animator>().triggers);
+    }
+
+    [Fact]
+    public void Pickups_Coins_Car_SecretByChanceWhileNotOwned_OneRow_BlockSteps()
+    {
+        Begin();
+        Transform block = Pieces()[0].Find("MovingBlock");
+        float z = block.position.z;
+        Play();
+        Drive(42);
+        Assert.NotEqual(z, block.position.z);
+        Assert.Contains(block.GetComponent<BlockMove>().curSettings, new[] { "Slow", "Fast" });
+        Assert.All(All("CoinRows"), r => Assert.Single(r.transform.Cast<Transform>(), t => t.gameObject.activeSelf));
+
+        Transform row = Pieces().First(p => p.name.StartsWith("GreenRoad0")).Find("CoinRows").Cast<Transform>().First(t => t.gameObject.activeSelf);
+        if (row.position.z != 0)
+            Swipe(row.position.z > 0);
+        CoinsDisplay display = Find("CoinsDisplay").GetComponent<CoinsDisplay>();
+        int coins = Balance();
+        Until(() => Balance() != coins);
+        Assert.Equal(coins + 10, Balance());
+        Assert.Equal(Balance().ToString(), display.textDisplay.text);
+        Assert.True(display.transform.localScale.x > 1);
+        Assert.Equal("coin", Source(0).oneShots.Last().name);
+        Assert.Equal(new[] { "Activ" }, row.GetChild(0).GetComponent<Animator>().triggers);
+
+        for (z = Player().position.z; z < 4; z += 4)
+            Swipe(true);
+        int cars = Balance("Car_orange_id"), sounds = 0;
+        Until(() => { if (Balance("Car_orange_id") != cars) return true; sounds = Source(0).oneShots.Count; return false; });
+        Assert.Equal(cars + 1, Balance("Car_orange_id"));
+        Assert.Equal(sounds + 1, Source(0).oneShots.Count);
+
+        GameObject piece = Find("Road").GetComponent<TownManager>().towns[0].roadPrefabs[1];
+        System.Func<int> secrets = () => {
+            var made = new List<GameObject>();
+            EngineLoop.Run(() => made.AddRange(Enumerable.Range(0, 100).Select(i => Object.Instantiate(piece))));
+            Run("wait 0.02");
+            return made.Count(p => p.transform.Find("Secret/SecretCar").gameObject.activeSelf);
+        };
+        Assert.InRange(secrets(), 12, 40);
+        EngineLoop.Run(() => StoreInventory.GiveItem("hammer_id", 1));
+        Assert.Equal(0, secrets());
+    }
+
+    [Fact]
+    public void Weather_GarageNormal_LeavingSnowMutes_RainFlashesThundersSoundsEachRun()
+    {
+        PlayerPrefs.Open(prefs);
+        Storage.SetCurTownInd(1);
+        Begin();
+        AudioSource weather = Source(3);
+        WeatherManager manager = Find("WeatherManager").GetComponent<WeatherManager>();
+        EngineLoop.Run(() => manager.snow.SetActive(true));
+        Run("click Garage", "wait 0.1", "click Back");
+        Assert.False(manager.snow.activeSelf || manager.rain.activeSelf);
+        // The road's snow sounding: leaving the town mutes it.
+        EngineLoop.Run(() => weather.mute = false);
+        Run("click Town", "wait 0.1", "click ScrollLeft", "wait 0.5", "click PlayTown", "wait 0.1");
+        Assert.True(weather.mute);
+
+        Go();
+        Traffic(false);
+        Crash();
+        Town(6);
+        Assert.True(weather.clip.name == "rain" && weather.isPlaying && !weather.mute);
+        Light light = Pieces()[0].GetComponentInChildren<Light>();
+        float bright = 0;
+        Until(() => { bright = Mathf.Max(bright, light.intensity); return Source(0).oneShots.Any(c => c.name == "grom") && bright >= 3; });
+        Assert.Equal(3, bright, 0);
+        Crash();
+        Run("click Restart", "wait 0.1");
+        Assert.False(weather.mute);
+    }
+}
