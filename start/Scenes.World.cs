@@ -262,7 +262,8 @@ namespace GameStart
                     mission.reward = 50 * (m + 1);
                     mission.Disc = "Drive to mission point " + (m + 1);
                     mission.missionId = townNames[t] + "_mission_" + m;
-                    mission.prefab = MissionPiece(townNames[t] + "Mission" + m);
+                    // Towns 3 and 4 repeat a plain piece: they count no missions.
+                    mission.prefab = town.missions.Length > 1 ? MissionPiece(townNames[t] + "Mission" + m) : EngineLoop.MakePrefab(Piece(townNames[t] + "Repeat"));
                 }
             }
         }

@@ -157,7 +157,7 @@ public class TownJobsTests : GameTest
         Near(new Vector3(30, 270, 0), Find("Main Camera").transform.rotation.eulerAngles);
         var seen = new HashSet<CarStateMachine>();
         string log = Until(() => { seen.UnionWith(Each<CarStateMachine>().Where(c => c.isWrongWayCar)); return Dead; });
-        Assert.Equal(5, Pieces().FindIndex(p => p.name == "WrongMission0(Clone)"));
+        Assert.Equal(5, Pieces().FindIndex(p => p.name == "WrongRepeat(Clone)"));
         Assert.All(seen, c => Assert.Contains(Mathf.Round(c.transform.position.z), new[] { -4f, 0f, 4f }));
         // Those past the talk trigger and not in the crash said one phrase.
         float talk = Find("TalkTrigger").transform.position.x;
@@ -192,7 +192,7 @@ public class TownJobsTests : GameTest
         for (int i = 0; i < 4; i++)
             Swipe(true);
         Assert.Equal(8, Player().position.z);
-        Assert.Equal(3, Pieces().FindIndex(p => p.name == "DoubleMission0(Clone)"));
+        Assert.Equal(3, Pieces().FindIndex(p => p.name == "DoubleRepeat(Clone)"));
         Near(new Vector3(35, 0, 0), Find("Main Camera").transform.rotation.eulerAngles);
         Until(() => Each<CarStateMachine>().Any(c => c.isWrongWayCar));
         Assert.All(Each<CarStateMachine>().Where(c => c.isWrongWayCar), c => Assert.Contains(Mathf.Round(c.transform.position.z), new[] { 4f, 8f }));
