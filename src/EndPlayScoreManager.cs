@@ -78,6 +78,7 @@ public class EndPlayScoreManager : MonoBehaviour
             anim.SetTrigger("CoinMove");
 
             AddCoins();
+            StartCoroutine(RotateOdometr());
         }
     }
 

@@ -230,7 +230,10 @@ namespace GameStart
         {
             GameObject lane = Obj(name, null, new Vector3(0, 0, z));
             Add<DistanceMaintainer>(lane);
-            return Add<CarLaneCreator>(lane);
+            // Sixteen cars take about 130 of road: kept within 80 of the player they stay put.
+            CarLaneCreator creator = Add<CarLaneCreator>(lane);
+            creator.distance = 60;
+            return creator;
         }
 
         /// <summary>A road piece: a child NextPosition where the next piece starts.</summary>
