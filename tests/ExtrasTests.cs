@@ -7,48 +7,20 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>The scripts no other job needs: the debug panel, the frame-rate counters, the self-tests
-/// and the rain package's own code.</summary>
-public class ExtrasTests : GameTest
+/// <summary>The scripts no other job needs: the debug panel, the frame-rate counters and the self-tests.</summary>
+public class ExtrasTests : StartTest
 {
-    readonly string file = Path.Combine(Path.GetTempPath(), "extras-" + Guid.NewGuid() + ".json");
-
-    string Do(params string[] lines)
-    {
-        TextWriter console = Console.Out;
-        var output = new StringWriter();
-        Console.SetOut(output);
-        try {
-            foreach (string line in lines)
-                Commands.Execute(line);
-        } finally {
-            Console.SetOut(console);
-        }
-        return output.ToString();
-    }
-
-    string Install()
-    {
-        typeof(MySoomla.Store.SoomlaStore).GetProperty("Initialized").SetValue(null, false);
-        var output = new StringWriter();
-        TextWriter console = Console.Out;
-        Console.SetOut(output);
-        Commands.Begin(file);
-        Console.SetOut(console);
-        return output + Do("wait 2", "click Consent", "wait 2", "click Close");
-    }
-
     [Fact]
     public void SelfTests_RunAtStart_TwentyPatternsLogged()
     {
-        string log = Install();
+        string log = Do("wait 0.1");
         Assert.Equal(20, log.Split('\n').Count(l => System.Text.RegularExpressions.Regex.IsMatch(l, "^[01]{4}  r:[1-6]$")));
     }
 
     [Fact]
     public void Cheats_TogglesLights_CyclesResolutions()
     {
-        Install();
+        ToMainMenu();
         Do("click Settings", "wait 0.1");
         Assert.Contains("Cheats/Resolution: 1080 x 1920", Do("screen"));
         Do("click CycleResolutions", "click CycleResolutions");
@@ -65,16 +37,23 @@ public class ExtrasTests : GameTest
     [Fact]
     public void Fps_ShownEveryHalfSecond_ReportedOnTheFirstGameOnly()
     {
-        Install();
+        ToMainMenu();
         Assert.Matches(@"HudCanvas/FPS: 60 FPS <size=24>\[60 - 60\]</size>", Do("wait 0.5", "screen"));
         string log = Do("click Play", "wait 2.9");
         Assert.DoesNotContain("First_time_fps", log);
         Assert.Contains("First_time_fps", Do("wait 0.2"));
         // The next start, after a first game, has it off.
-        Install();
+        FreshInstall();
+        Commands.Begin(prefs);
+        ToMainMenu();
         Assert.Null(GameObject.Find("FPSReporter"));
     }
 
+}
+
+/// <summary>The rain package's own code, through its public calls.</summary>
+public class RainTests : GameTest
+{
     [Fact]
     public void DemoScript_ArrowsPanTheCamera_SliderSetsRain_ToggleSetsCollisions()
     {
