@@ -36,19 +36,7 @@ public class DailyJobsTests : GameTest, IDisposable
         Do("wait 2", "click Consent", "wait 2", "click Close");
     }
 
-    static string Do(params string[] lines)
-    {
-        TextWriter console = Console.Out;
-        var output = new StringWriter();
-        Console.SetOut(output);
-        try {
-            foreach (string line in lines)
-                Commands.Execute(line);
-        } finally {
-            Console.SetOut(console);
-        }
-        return output.ToString();
-    }
+    static string Do(params string[] lines) { return StartTest.Do(lines); }
 
     static bool Dead { get { return GameObject.Find("PlayerCar(Clone)").GetComponent<HitManager>().hasBeenHit; } }
     static int CoinBalance { get { return StoreInventory.GetItemBalance(Coins); } }

@@ -36,19 +36,7 @@ public class SettingsJobsTests : GameTest
         Run("wait 2", "click Consent", "wait 2", "click Close");
     }
 
-    static string Run(params string[] lines)
-    {
-        TextWriter was = Console.Out;
-        var output = new StringWriter();
-        Console.SetOut(output);
-        try {
-            foreach (string line in lines)
-                Commands.Execute(line);
-        } finally {
-            Console.SetOut(was);
-        }
-        return output.ToString();
-    }
+    static string Run(params string[] lines) { return StartTest.Do(lines); }
 
     static GameObject Find(string name) { return EngineLoop.SceneObjects().First(go => go.name == name); }
     static T Get<T>(object o, string field) { return (T)o.GetType().GetField(field, Any).GetValue(o); }

@@ -41,7 +41,7 @@ public abstract class StartTest : GameTest
     }
 
     /// <summary>Types the lines; returns what the program printed meanwhile.</summary>
-    protected static string Do(params string[] lines)
+    public static string Do(params string[] lines)
     {
         TextWriter console = Console.Out;
         var output = new StringWriter();

@@ -28,16 +28,7 @@ public class TownJobsTests : GameTest
         Run(first.Length > 0 ? first : new[] { "click Close" });
     }
 
-    static string Run(params string[] lines)
-    {
-        TextWriter was = System.Console.Out;
-        var output = new StringWriter();
-        System.Console.SetOut(output);
-        foreach (string line in lines)
-            Commands.Execute(line);
-        System.Console.SetOut(was);
-        return output.ToString();
-    }
+    static string Run(params string[] lines) { return StartTest.Do(lines); }
 
     static IEnumerable<GameObject> All(string name) { return EngineLoop.SceneObjects().Where(go => go.name == name); }
     static GameObject Find(string name) { return All(name).First(); }
