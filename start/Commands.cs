@@ -74,11 +74,6 @@ namespace GameStart
                     string json = line.Substring(line.IndexOf(args[0], 2) + args[0].Length).Trim();
                     EngineLoop.Run(() => Firebase.Database.FirebaseDatabase.DefaultInstance.GetReference(args[0]).SetValueAsync(Firebase.Database.FirebaseDatabase.ParseJson(json)));
                     return true;
-                case "dbg":
-                    foreach (GameObject go in EngineLoop.SceneObjects())
-                        if (go.CompareTag("Car") || go.CompareTag("Player") && go.transform.parent == null)
-                            Console.WriteLine(PathOf(go.transform) + " " + go.transform.position + " " + (go.GetComponent<CarStateMachine>() != null ? go.GetComponent<CarStateMachine>().currentState.GetType().Name + " " + go.GetComponent<CarStateMachine>().curSpeed : ""));
-                    return true;
                 case "quit":
                     EngineLoop.QuitRequested = true;
                     return true;
