@@ -149,7 +149,7 @@ public class TownJobsTests : GameTest
         var seen = new HashSet<CarStateMachine>();
         string log = Until(() => { seen.UnionWith(Each<CarStateMachine>().Where(c => c.isWrongWayCar)); return Dead; });
         Assert.Equal(5, Pieces().FindIndex(p => p.name == "WrongRepeat(Clone)"));
-        Assert.All(seen, c => Assert.Contains(Mathf.Round(c.transform.position.z), new[] { -4f, 0f, 4f }));
+        Assert.All(seen, c => Assert.Contains(System.MathF.Round(c.transform.position.z), new[] { -4f, 0f, 4f }));
         // Those past the talk trigger and not in the crash said one phrase.
         float talk = Find("TalkTrigger").transform.position.x;
         var passed = seen.Where(c => c != null && c.transform.position.x < talk && !(c.currentState is CollisionState)).ToList();
@@ -186,7 +186,7 @@ public class TownJobsTests : GameTest
         Assert.Equal(3, Pieces().FindIndex(p => p.name == "DoubleRepeat(Clone)"));
         Near(new Vector3(35, 0, 0), Find("Main Camera").transform.rotation.eulerAngles);
         Until(() => Each<CarStateMachine>().Any(c => c.isWrongWayCar));
-        Assert.All(Each<CarStateMachine>().Where(c => c.isWrongWayCar), c => Assert.Contains(Mathf.Round(c.transform.position.z), new[] { 4f, 8f }));
+        Assert.All(Each<CarStateMachine>().Where(c => c.isWrongWayCar), c => Assert.Contains(System.MathF.Round(c.transform.position.z), new[] { 4f, 8f }));
         Begin("wait 1");
         Assert.Equal(-300, ((RectTransform)Find("TapToStart").transform).anchoredPosition.y);
     }

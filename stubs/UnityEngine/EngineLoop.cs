@@ -407,8 +407,6 @@ namespace UnityEngine
                 c.waitingFor = current;
                 if (current is WaitForSeconds)
                     c.resumeTime = Time.time + ((WaitForSeconds)current).seconds;
-                if (current is WaitForSecondsRealtime)
-                    c.resumeTime = Time.unscaledTime + ((WaitForSecondsRealtime)current).seconds;
                 return;
             }
         }
@@ -422,8 +420,6 @@ namespace UnityEngine
                 return false;
             if (w is WaitForSeconds)
                 return Time.time >= c.resumeTime - 1e-5f;
-            if (w is WaitForSecondsRealtime)
-                return Time.unscaledTime >= c.resumeTime - 1e-5f;
             if (w is WaitUntil)
                 return ((WaitUntil)w).predicate();
             if (w is Coroutine)
@@ -445,8 +441,6 @@ namespace UnityEngine
         {
             invokes.Add(Tuple.Create(mb, method, Time.time + delay));
         }
-
-        internal static void CancelInvoke(MonoBehaviour mb) { invokes.RemoveAll(i => i.Item1 == (object)mb); }
 
         static void RunInvokes()
         {

@@ -11,9 +11,6 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime { get { return EngineLoop.FrameTime; } }
-        public static float realtimeSinceStartup { get { return unscaledTime; } }
-        public static float timeSinceLevelLoad { get { return time; } }
         public static int frameCount { get { return EngineLoop.FrameCount; } }
 
         public static float timeScale
@@ -58,8 +55,6 @@ namespace UnityEngine
     {
         public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
-        public static bool isEditor { get { return false; } }
-        public static int targetFrameRate { get; set; }
 
         public static void Quit()
         {

@@ -107,15 +107,9 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene
-    {
-        public int buildIndex;
-    }
-
     public static class SceneManager
     {
         public static void LoadScene(int sceneBuildIndex) { EngineLoop.RequestScene(sceneBuildIndex); }
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return EngineLoop.RequestSceneAsync(sceneBuildIndex); }
-        public static Scene GetActiveScene() { return new Scene { buildIndex = EngineLoop.CurrentScene }; }
     }
 }
