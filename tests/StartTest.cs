@@ -88,7 +88,7 @@ public abstract class StartTest : GameTest
     protected static float PlayerX { get { return Player.transform.position.x; } }
     protected static bool Dead { get { return Player.GetComponent<HitManager>().hasBeenHit; } }
     protected static float Score { get { return ScoreManager.score; } }
-    protected static int Coins { get { return StoreInventory.GetItemBalance(TrafficAssets.COIN_CURRENCY.ItemId); } }
+    protected static int CoinBalance { get { return StoreInventory.GetItemBalance(TrafficAssets.COIN_CURRENCY.ItemId); } }
 
     protected static List<GameObject> Cars()
     {

@@ -113,14 +113,14 @@ public class StartTests : StartTest
         Assert.Equal("menus: ", Menus());
         Do("wait 0.3");
         Assert.True(Shows("ContinuePopUp"));
-        int coins = Coins, score = Mathf.FloorToInt(Score);
+        int coins = CoinBalance, score = Mathf.FloorToInt(Score);
         Do("wait 5.5");
         Assert.Equal(new[] { "0" }, Texts("PopUpCanvas/ContinuePopUp/Countdown"));
         Do("wait 0.6");
         Assert.Equal("menus: LoseMenu", Menus());
         Assert.Equal(new[] { score.ToString() }, Texts("MenuCanvas/LoseMenu/Score"));
         Assert.Equal(new[] { "+" + (Score * 0.1f).ToString("F0") }, Texts("MenuCanvas/LoseMenu/FloatingCoins"));
-        Assert.Equal(coins + Mathf.FloorToInt(Score * 0.1f), Coins);
+        Assert.Equal(coins + Mathf.FloorToInt(Score * 0.1f), CoinBalance);
         Assert.Equal(new[] { "NEW BEST!" }, Texts("MenuCanvas/LoseMenu/HighScoreFlag"));
         Assert.Equal(1, AchvManager.Instance.GetCount(AchvType.GameCount));
     }
@@ -132,10 +132,10 @@ public class StartTests : StartTest
         EngineLoop.Run(() => StoreInventory.GiveItem(TrafficAssets.COIN_CURRENCY.ItemId, 299));
         CrashAfter(60);
         Assert.True(Until(() => Shows("ContinuePopUp"), 2));
-        int coins = Coins;
+        int coins = CoinBalance;
         float x = PlayerX, score = Score;
         Do("click PayCoins", "wait 0.5");
-        Assert.Equal(coins - 299, Coins);
+        Assert.Equal(coins - 299, CoinBalance);
         Assert.Equal("menus: ", Menus());
         Assert.False(Dead);
         Assert.Equal(x, PlayerX);
