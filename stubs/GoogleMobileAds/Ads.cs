@@ -13,24 +13,20 @@ namespace GoogleMobileAds.Api
     {
     }
 
-    public class InterstitialAd
+    /// <summary>What both kinds of ad share: loading makes it ready, showing plays it through once.</summary>
+    public abstract class Ad
     {
-        private readonly string adUnitId;
+        protected string adUnitId;
         private bool loaded;
 
         public event EventHandler<EventArgs> OnAdOpening;
         public event EventHandler<EventArgs> OnAdClosed;
 
-        public InterstitialAd(string adUnitId)
-        {
-            this.adUnitId = adUnitId;
-        }
-
-        public void LoadAd(AdRequest request)
+        protected void Load(AdRequest request, string kind)
         {
             AdRequest.LastLoaded = request;
             loaded = true;
-            UnityEngine.Debug.Log("Ads: interstitial " + adUnitId + " loaded");
+            UnityEngine.Debug.Log("Ads: " + kind + " " + adUnitId + " loaded");
         }
 
         public bool IsLoaded()
@@ -38,15 +34,16 @@ namespace GoogleMobileAds.Api
             return loaded;
         }
 
-        public void Show()
+        protected void Play(string kind, Action middle)
         {
             if (!loaded)
             {
                 return;
             }
             loaded = false;
-            UnityEngine.Debug.Log("Ads: showing interstitial " + adUnitId);
+            UnityEngine.Debug.Log("Ads: showing " + kind + " " + adUnitId);
             if (OnAdOpening != null) OnAdOpening(this, EventArgs.Empty);
+            middle();
             if (OnAdClosed != null) OnAdClosed(this, EventArgs.Empty);
         }
 
@@ -56,16 +53,29 @@ namespace GoogleMobileAds.Api
         }
     }
 
-    public class RewardBasedVideoAd
+    public class InterstitialAd : Ad
+    {
+        public InterstitialAd(string adUnitId)
+        {
+            this.adUnitId = adUnitId;
+        }
+
+        public void LoadAd(AdRequest request)
+        {
+            Load(request, "interstitial");
+        }
+
+        public void Show()
+        {
+            Play("interstitial", () => { });
+        }
+    }
+
+    public class RewardBasedVideoAd : Ad
     {
         public static RewardBasedVideoAd Instance { get; } = new RewardBasedVideoAd();
 
-        private string adUnitId;
-        private bool loaded;
-
-        public event EventHandler<EventArgs> OnAdOpening;
         public event EventHandler<Reward> OnAdRewarded;
-        public event EventHandler<EventArgs> OnAdClosed;
 
         private RewardBasedVideoAd()
         {
@@ -73,28 +83,13 @@ namespace GoogleMobileAds.Api
 
         public void LoadAd(AdRequest request, string adUnitId)
         {
-            AdRequest.LastLoaded = request;
             this.adUnitId = adUnitId;
-            loaded = true;
-            UnityEngine.Debug.Log("Ads: rewarded video " + adUnitId + " loaded");
-        }
-
-        public bool IsLoaded()
-        {
-            return loaded;
+            Load(request, "rewarded video");
         }
 
         public void Show()
         {
-            if (!loaded)
-            {
-                return;
-            }
-            loaded = false;
-            UnityEngine.Debug.Log("Ads: showing rewarded video " + adUnitId);
-            if (OnAdOpening != null) OnAdOpening(this, EventArgs.Empty);
-            if (OnAdRewarded != null) OnAdRewarded(this, new Reward());
-            if (OnAdClosed != null) OnAdClosed(this, EventArgs.Empty);
+            Play("rewarded video", () => { if (OnAdRewarded != null) OnAdRewarded(this, new Reward()); });
         }
     }
 }
