@@ -34,13 +34,20 @@ public class EndPlayScoreManager : MonoBehaviour
         hasGivenCoins = false;
         hasGivenDailyCoins = false;
 
+        // The day's quest reward: the tank, or the coins its name says (Reward75 pays 75).
         DailyReward daily = DailyManager.Instance.TryUnlockDaily();
         if (daily == DailyReward.RewardTank)
+        {
             StoreInventory.GiveItem("Tank_id", 1);
+        }
         else if (daily != DailyReward.NoReward)
+        {
             StoreInventory.GiveItem(TrafficAssets.COIN_CURRENCY.ItemId, int.Parse(daily.ToString().Substring("Reward".Length)));
+        }
         if (daily != DailyReward.NoReward)
+        {
             DailyManager.Instance.SetRewardGiven();
+        }
 
         DisplayErnedCoins(ScoreManager.score);
     }
