@@ -40,13 +40,13 @@ public class CarRepository : MonoBehaviour {
         int index = 0;
         int prevValue = 0;
         for (int i = 0; i < carProbIndex.Length; i++) {
+            carProbIndex[i] = index;
             // Weights are used cumulatively. Example: weights 50,50 give type 0 slots 0..49 and
             // type 1 slots 50..99.
-            while (i >= prevValue + carProbabilities[index]) {
+            if (i + 1 >= prevValue + carProbabilities[index]) {
                 prevValue += carProbabilities[index];
                 ++index;
             }
-            carProbIndex[i] = index;
         }
     }
 

@@ -3,13 +3,8 @@
 /// </summary>
 public interface ICarState
 {
-    void ToBreakState();
-    void ToSpeedUpState();
-    void ToStartMovementState();
-    void ToStopState();
     void UpdateState();
     void EnterState();
     void OnEvent(Events eventName);
     void OnCollision();
-    string GetName();
 }

@@ -3,8 +3,5 @@
 /// </summary>
 public interface IInterstitialAd
 {
-    bool isInterstitialReady();
     bool TryShowInterstitial();
-    void HandleOnAdClosed(object sender, System.EventArgs args);
-    void HandleOnAdOpened(object sender, System.EventArgs args);
 }

@@ -1,5 +1,3 @@
-using GoogleMobileAds.Api;
-
 /// <summary>
 /// Video ad that pays a reward when watched.
 /// </summary>
@@ -7,7 +5,4 @@ public interface IRewardedVideoAd
 {
     bool isVideoReady();
     bool TryShowVideo();
-    void HandleRewardBasedVideoClosed(object sender, System.EventArgs args);
-    void HandleRewardBasedVideoRewarded(object sender, Reward args);
-    void HandleRewardBasedVideoOpened(object sender, System.EventArgs args);
 }

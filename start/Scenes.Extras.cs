@@ -33,8 +33,8 @@ namespace GameStart
             Text score = nav.loseMenu.transform.Find("Score").GetComponent<Text>();
             score.font = new Font();
             Add<FontCache>(score.gameObject);
-            Add<HideSelfiAndroid>(Ui("IosOnlyRate", nav.moreGamesMenu.transform));
-            Add<HideSelfiOS>(Ui("AndroidOnlyRate", nav.moreGamesMenu.transform));
+            Add<HideSelfiAndroid>(Ui("AndroidOnlyRate", nav.moreGamesMenu.transform));
+            Add<HideSelfiOS>(Ui("IosOnlyRate", nav.moreGamesMenu.transform));
         }
 
         /// <summary>A road piece's decoration: a building of random colour and a turning sign.</summary>

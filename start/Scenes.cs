@@ -1,4 +1,4 @@
-// Builds what the game's scenes would hold (see ../shared/PLAN.md): the game's scripts on objects,
+// Builds what the game's scenes would hold: the game's scripts on objects,
 // their inspector fields set and their buttons wired; art is a blank placeholder.
 using System.Collections.Generic;
 using UnityEngine;

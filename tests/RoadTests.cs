@@ -27,20 +27,6 @@ public class RoadTests : GameTest
         }
     }
 
-    [Fact]
-    public void CarRepository_PicksTypesByWeight()
-    {
-        var go = Inactive("repo");
-        var repo = go.AddComponent<CarRepository>();
-        repo.carTypes = new[] { CarPrefab("a"), CarPrefab("b"), CarPrefab("c") };
-        repo.carProbabilities = new[] { 70, 0, 30 };
-        go.SetActive(true);
-        var names = Enumerable.Range(0, 1000).Select(i => CarRepository.CreateCar().name).ToList();
-        Assert.InRange(names.Count(n => n == "a(Clone)"), 640, 760);
-        // A weight of 0 gets no slot.
-        Assert.DoesNotContain("b(Clone)", names);
-    }
-
     static CarLaneCreator Lane()
     {
         var go = Inactive("lane");

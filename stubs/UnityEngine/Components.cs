@@ -29,28 +29,18 @@ namespace UnityEngine
     {
         /// <summary>The triggers set, oldest first.</summary>
         public List<string> triggers = new List<string>();
-        public Dictionary<string, bool> bools = new Dictionary<string, bool>();
 
         public void SetTrigger(string name) { triggers.Add(name); }
-        public void SetBool(string name, bool value) { bools[name] = value; }
-        public bool GetBool(string name) { return bools.ContainsKey(name) && bools[name]; }
     }
 
     public class ParticleSystem : Component
     {
-        public bool isPlaying { get; private set; }
-        public int emitted;
         public float startSpeed = 5;
-
-        public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
-        public void Emit(int count) { emitted += count; }
     }
 
     public class Light : Behaviour
     {
         public float intensity = 1;
-        public Color color = Color.white;
     }
 
     public class Material : Object
@@ -60,7 +50,6 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        public bool enabled = true;
         public Material sharedMaterial = new Material();
         public Material material { get { return sharedMaterial; } set { sharedMaterial = value; } }
     }
@@ -75,7 +64,6 @@ namespace UnityEngine
     public class MeshFilter : Component
     {
         public Mesh mesh;
-        public Mesh sharedMesh { get { return mesh; } set { mesh = value; } }
     }
 
     public class Sprite : Object
@@ -90,7 +78,7 @@ namespace UnityEngine
         public int bottom;
     }
 
-    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
+    public enum FontStyle { }
 
     public class Font : Object
     {
@@ -100,7 +88,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float orthographicSize = 5;
-        public float fieldOfView = 60;
 
         public static Camera main
         {

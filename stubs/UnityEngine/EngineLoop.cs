@@ -46,7 +46,6 @@ namespace UnityEngine
         }
 
         public static void RegisterScene(int buildIndex, Action build) { scenes[buildIndex] = build; }
-        public static bool HasScene(int buildIndex) { return scenes.ContainsKey(buildIndex); }
 
         /// <summary>Takes an object tree out of the scene; Instantiate copies it in, Resources finds it by name.</summary>
         public static GameObject MakePrefab(GameObject go)

@@ -33,8 +33,6 @@ namespace UnityEngine
 
     public class Rigidbody : Component
     {
-        public bool isKinematic;
-        public bool useGravity = true;
         public Vector3 velocity;
 
         public void AddForce(Vector3 force) { velocity += force; }
@@ -45,8 +43,6 @@ namespace UnityEngine
         public Collider collider;
         public Vector3 point;
         public float distance;
-
-        public Transform transform { get { return collider.transform; } }
     }
 
     public static class Physics
@@ -97,11 +93,6 @@ namespace UnityEngine
         {
             Bounds box = new Bounds(center, halfExtents * 2);
             return Colliders(layerMask).FindAll(c => c.bounds.Intersects(box)).ToArray();
-        }
-
-        public static Collider[] OverlapBox(Vector3 center, Vector3 halfExtents)
-        {
-            return OverlapBox(center, halfExtents, Quaternion.identity);
         }
     }
 

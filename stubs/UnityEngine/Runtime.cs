@@ -11,7 +11,6 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
         public static float deltaTime { get; private set; }
-        public static int frameCount { get { return EngineLoop.FrameCount; } }
 
         public static float timeScale
         {
@@ -37,9 +36,7 @@ namespace UnityEngine
     {
         public static void Log(object message) { Console.WriteLine(message); }
         public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
-        public static void LogWarning(object message) { Log("Warning: " + message); }
         public static void LogError(object message) { Log("Error: " + message); }
-        public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
         /// <summary>The exception and where it was thrown, without the engine's frames.</summary>
         public static void LogException(Exception exception)
         {
@@ -49,12 +46,10 @@ namespace UnityEngine
     }
 
     public enum SystemLanguage { English, Russian, Unknown }
-    public enum RuntimePlatform { Android, IPhonePlayer, LinuxPlayer }
 
     public static class Application
     {
         public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
-        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
 
         public static void Quit()
         {
@@ -109,13 +104,12 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId;
         public Vector2 position;
         public Vector2 deltaPosition;
         public TouchPhase phase;
     }
 
-    public enum KeyCode { None, Escape, LeftArrow, RightArrow, UpArrow, DownArrow, Space, Return }
+    public enum KeyCode { Escape, LeftArrow, RightArrow, UpArrow }
 
     /// <summary>The start feeds the finger and the keys; each frame takes one finger event.</summary>
     public static class Input
@@ -176,7 +170,7 @@ namespace UnityEngine
 
 namespace UnityEngine.Rendering
 {
-    public enum GraphicsDeviceType { OpenGLES2, OpenGLES3, Vulkan, Metal }
+    public enum GraphicsDeviceType { OpenGLES3, Vulkan }
 }
 
 namespace UnityEngine.Bindings

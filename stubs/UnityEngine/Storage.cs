@@ -19,21 +19,9 @@ namespace UnityEngine
             values = File.Exists(file) ? JsonConvert.DeserializeObject<Dictionary<string, JToken>>(File.ReadAllText(file)) : new Dictionary<string, JToken>();
         }
 
-        public static int GetInt(string key, int defaultValue = 0) { return values.ContainsKey(key) ? values[key].Value<int>() : defaultValue; }
-        public static float GetFloat(string key, float defaultValue = 0) { return values.ContainsKey(key) ? values[key].Value<float>() : defaultValue; }
         public static string GetString(string key, string defaultValue = "") { return values.ContainsKey(key) ? values[key].Value<string>() : defaultValue; }
-        public static bool HasKey(string key) { return values.ContainsKey(key); }
-        public static void SetInt(string key, int value) { Set(key, value); }
-        public static void SetFloat(string key, float value) { Set(key, value); }
-        public static void SetString(string key, string value) { Set(key, value); }
 
-        public static void DeleteKey(string key)
-        {
-            values.Remove(key);
-            Save();
-        }
-
-        static void Set(string key, JToken value)
+        public static void SetString(string key, string value)
         {
             values[key] = value;
             Save();

@@ -75,17 +75,16 @@ namespace UnityEngine.Purchasing
         public ConfigurationBuilder AddProduct(string id, ProductType type)
         {
             products.RemoveAll(p => p.id == id);
-            products.Add(new ProductDefinition(id, type));
+            products.Add(new ProductDefinition(id));
             return this;
         }
     }
 
     public class ProductDefinition
     {
-        internal ProductDefinition(string id, ProductType type)
+        internal ProductDefinition(string id)
         {
             this.id = id;
-            this.type = type;
         }
 
         public string id { get; private set; }
@@ -95,8 +94,6 @@ namespace UnityEngine.Purchasing
         {
             get { return id; }
         }
-
-        public ProductType type { get; private set; }
     }
 
     public class ProductMetadata

@@ -46,7 +46,6 @@ namespace DigitalRuby.RainMaker
                 // 1.7% at 60 fps.
                 float volume = Mathf.Lerp(AudioSource.volume, TargetVolume, Time.deltaTime);
                 AudioSource.volume = volume;
-                // The fade never reaches exactly zero, so a fade-out stops once it can't be heard (-60 dB).
                 if (TargetVolume == 0.0f && volume < 0.001f)
                 {
                     AudioSource.Stop();

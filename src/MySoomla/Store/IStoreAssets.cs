@@ -2,11 +2,5 @@ namespace MySoomla.Store {
     /// <summary>
     /// The store catalogue: currencies, goods, currency packs and categories.
     /// </summary>
-    public interface IStoreAssets {
-        int GetVersion();
-        VirtualCurrency[] GetCurrencies();
-        VirtualGood[] GetGoods();
-        VirtualCurrencyPack[] GetCurrencyPacks();
-        VirtualCategory[] GetCategories();
-    }
+    public interface IStoreAssets { }
 }

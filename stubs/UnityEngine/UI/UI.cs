@@ -24,11 +24,7 @@ namespace UnityEngine.UI
         public Sprite sprite;
     }
 
-    public class Shadow : Behaviour
-    {
-        public Vector2 effectDistance = new Vector2(1, -1);
-        public Color effectColor = Color.black;
-    }
+    public class Shadow : Behaviour { }
 
     public class Selectable : Behaviour
     {
@@ -58,24 +54,6 @@ namespace UnityEngine.UI
                 if (this.value == value)
                     return;
                 this.value = value;
-                onValueChanged.Invoke(value);
-            }
-        }
-    }
-
-    public class Slider : Selectable
-    {
-        [Serializable]
-        public class SliderEvent : UnityEvent<float> { }
-
-        float current;
-        public SliderEvent onValueChanged = new SliderEvent();
-
-        public float value
-        {
-            get { return current; }
-            set {
-                current = value;
                 onValueChanged.Invoke(value);
             }
         }
