@@ -43,11 +43,10 @@ public class Bilboard : MonoBehaviourEvent
             if (missionData.cost != 0)
             {
                 rewardText.text = missionData.cost.ToString();
+                rewardText.gameObject.SetActive(true);
             }
             else
             {
-                // The label stays hidden afterwards; a later nonzero cost sets its text but does
-                // not reactivate it.
                 rewardText.gameObject.SetActive(false);
             }
         }

@@ -17,7 +17,7 @@ public class SaneHorizontalSnap : MonoBehaviour
     private int curPage;
     private bool isScrolling;
 
-    void Start()
+    void OnEnable()
     {
         // Starts on the current town.
         curPage = Storage.GetCurTownInd();

@@ -3,17 +3,19 @@ using UnityEngine;
 public class WeatherManager : MonoBehaviour
 {
     /// <summary>
-    /// Holds Ligthning.
+    /// The road's pieces; a town's base block holds its rain (Ligthning) or snow (SnowSoundEnable).
     /// </summary>
-    public GameObject rain;
-    /// <summary>
-    /// Holds SnowSoundEnable.
-    /// </summary>
-    public GameObject snow;
+    public Transform road;
 
     public void SetNormalWeather()
     {
-        rain.SetActive(false);
-        snow.SetActive(false);
+        foreach (Ligthning rain in road.GetComponentsInChildren<Ligthning>())
+        {
+            rain.gameObject.SetActive(false);
+        }
+        foreach (SnowSoundEnable snow in road.GetComponentsInChildren<SnowSoundEnable>())
+        {
+            snow.gameObject.SetActive(false);
+        }
     }
 }

@@ -74,17 +74,14 @@ namespace GameStart
             Box(score.highScorePost, new Vector3(1, 4, 12), true, "HighScore");
             Add<HighScoreMarker>(Obj("HighScoreMarkers")).highScoreMarker = EngineLoop.MakePrefab(Obj("HighScoreMarker"));
 
-            BuildRoad();
+            Transform road = BuildRoad();
             BuildTraffic();
 
             Add<EngineSoundManager>(Obj("EngineSoundManager"));
             Add<TextRepository>(Obj("TextRepository"));
             Add<AchvManager>(Obj("AchvManager"));
             WeatherManager weather = Add<WeatherManager>(Obj("WeatherManager"));
-            weather.rain = Rain(weather.transform);
-            weather.rain.SetActive(false);
-            weather.snow = Snow(weather.transform);
-            weather.snow.SetActive(false);
+            weather.road = road;
             nav.weatherManager = weather;
 
             GameObject sliderObj = Ui("DailySlider", menuCanvas);
@@ -245,7 +242,7 @@ namespace GameStart
             return piece;
         }
 
-        static void BuildRoad()
+        static Transform BuildRoad()
         {
             GameObject road = Obj("Road");
             RoadCreator roadCreator = Add<RoadCreator>(road);
@@ -269,6 +266,7 @@ namespace GameStart
                     mission.prefab = town.missions.Length > 1 ? MissionPiece(townNames[t] + "Mission" + m) : EngineLoop.MakePrefab(Piece(townNames[t] + "Repeat"));
                 }
             }
+            return roadCreator.baseBlockPos;
         }
 
         /// <summary>A coin or a car to pick up: a trigger in a lane with its pop-up animator.</summary>

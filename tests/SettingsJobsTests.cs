@@ -140,10 +140,11 @@ public class SettingsJobsTests : GameTest
     [Fact]
     public void Sound_EffectsEngineAndRainPlayOnTheirSources()
     {
+        // The factory town's road holds its rain.
+        Storage.SetCurTownInd(6);
         Install();
         Traffic(false);
         var sm = SoundManager.Instance;
-        EngineLoop.Run(() => Menu<NavigationManager>().weatherManager.rain.SetActive(true));
         Assert.Equal(sm.rainSound, Source(3).clip);
         Assert.True(Source(3).isPlaying && !Source(3).mute);
         // The garage shows normal weather: the rain stops.
@@ -176,11 +177,11 @@ public class SettingsJobsTests : GameTest
     [Fact]
     public void Sound_AudioOffKeepsTheEngineAndRainMuted()
     {
+        Storage.SetCurTownInd(6);
+        Storage.ToggleEnableAudio();
         Install();
-        EngineLoop.Run(() => Storage.ToggleEnableAudio());
         Run("click Play", "click StandardControls", "click Close", "wait 1");
         Assert.True(Source(2).mute);
-        EngineLoop.Run(() => Menu<NavigationManager>().weatherManager.rain.SetActive(true));
         Assert.Equal(SoundManager.Instance.rainSound, Source(3).clip);
         Assert.True(Source(3).isPlaying && Source(3).mute);
     }

@@ -100,6 +100,17 @@ public class TownJobsTests : GameTest
     }
 
     [Fact]
+    public void TownMenu_EachOpenStartsOnTheCurrentTown_ShowsItsCount()
+    {
+        Begin();
+        Run("click Town", "wait 0.1", "click ScrollRight", "wait 0.4", "click Back");
+        Play();
+        Until(() => Storage.GetCurMissionInTown(0) == 1);
+        Crash();
+        Assert.Contains("MissionCount: 1 / 7\n", Run("click Town", "wait 0.1", "screen"));
+    }
+
+    [Fact]
     public void Road_TownsPieces_MissionsAtPlaceIndex_BillboardsShowCurrent()
     {
         Begin();
@@ -252,30 +263,23 @@ public class TownJobsTests : GameTest
     }
 
     [Fact]
-    public void Weather_GarageNormal_LeavingSnowMutes_RainFlashesThundersSoundsEachRun()
+    public void Weather_RainFlashesThunders_GarageStopsIt_SoundsEachRun()
     {
         PlayerPrefs.Open(prefs);
-        Storage.SetCurTownInd(1);
+        Storage.SetCurTownInd(6);
         Begin();
         AudioSource weather = Source(3);
-        WeatherManager manager = Find("WeatherManager").GetComponent<WeatherManager>();
-        EngineLoop.Run(() => manager.snow.SetActive(true));
-        Run("click Garage", "wait 0.1", "click Back");
-        Assert.False(manager.snow.activeSelf || manager.rain.activeSelf);
-        // The road's snow sounding: leaving the town mutes it.
-        EngineLoop.Run(() => weather.mute = false);
-        Run("click Town", "wait 0.1", "click ScrollLeft", "wait 0.5", "click PlayTown", "wait 0.1");
-        Assert.True(weather.mute);
-
-        Go();
-        Traffic(false);
-        Crash();
-        Town(6);
+        GameObject rain = Pieces()[0].Find("Rain").gameObject;
         Assert.True(weather.clip.name == "rain" && weather.isPlaying && !weather.mute);
-        Light light = Pieces()[0].GetComponentInChildren<Light>();
+        Light light = rain.GetComponentInChildren<Light>();
         float bright = 0;
         Until(() => { bright = Mathf.Max(bright, light.intensity); return Source(0).oneShots.Any(c => c.name == "grom") && bright >= 3; });
         Assert.Equal(3, bright, 0);
+        Run("click Garage", "wait 0.1");
+        Assert.True(!rain.activeSelf && weather.mute);
+
+        Run("click Back");
+        Play();
         Crash();
         Run("click Restart", "wait 0.1");
         Assert.False(weather.mute);

@@ -62,7 +62,9 @@ namespace UnityEngine
     {
         public bool enabled = true;
         public Material sharedMaterial = new Material();
-        public Material material { get { return sharedMaterial; } set { sharedMaterial = value; } }
+        [System.NonSerialized] Material own;
+        /// <summary>The renderer's own copy of its material, made on first use; sharedMaterial is then that copy.</summary>
+        public Material material { get { if (own != sharedMaterial) own = sharedMaterial = new Material { color = sharedMaterial.color }; return own; } }
     }
 
     public class MeshRenderer : Renderer { }
