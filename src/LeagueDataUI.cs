@@ -75,9 +75,7 @@ public class LeagueDataUI : MonoBehaviour
         // The first place is reserved to indicate animation direction.
         // Top place does not need to be shown. Player should always
         // be the second elemet in the list.
-        int listMin = Mathf.Max(playerIndex - 2, 0);
-        // Window of at most three rows ending on the player, e.g. playerIndex 5 shows places 4..6
-        // (indices 3..5); near the top it starts at 0.
+        int listMin = Mathf.Max(playerIndex - 1, 0);
         int max = Mathf.Min(listMin + 3, scoreList.Count);
 
         int itemIndex = 0;

@@ -41,19 +41,25 @@ public class RefManager
     {
         Debug.LogFormat("Register global league callback, user: {0}", userId);
 
+        if (globalRef != null)
+        {
+            globalRef.ValueChanged -= OnGlobalChange;
+        }
+
         // An ascending OrderByChild with LimitToLast(100) keeps the 100 highest "sum" entries,
         // delivered lowest first.
         globalRef = FirebaseDatabase.DefaultInstance.GetReference("globalLeague").OrderByChild("sum").LimitToLast(100);
         globalRef.ValueChanged += OnGlobalChange;
     }
 
-    /// <summary>
-    /// Each call adds a listener without removing earlier ones, and so does each reward
-    /// registration.
-    /// </summary>
     public void RegisterGlobalPlaceCallback()
     {
         Debug.LogFormat("Register global place callback, user: {0}", userId);
+
+        if (globalPlaceRef != null)
+        {
+            globalPlaceRef.ValueChanged -= OnGlobalPlaceChange;
+        }
 
         globalPlaceRef = FirebaseDatabase.DefaultInstance.GetReference("globalLeague").Child(userId);
         globalPlaceRef.ValueChanged += OnGlobalPlaceChange;
@@ -77,6 +83,11 @@ public class RefManager
     public void RegisterRewardCalback()
     {
         Debug.LogFormat("Register reward callback, user: {0}", userId);
+        if (rewardRef != null)
+        {
+            rewardRef.ValueChanged -= OnRewardChange;
+        }
+
         rewardRef = FirebaseDatabase.DefaultInstance.GetReference("reward").Child(userId);
         rewardRef.ValueChanged += OnRewardChange;
     }

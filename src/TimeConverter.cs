@@ -74,8 +74,8 @@ public class TimeConverter{
     {
         DateTime dtDate = dtDateTime.AddMilliseconds(timeStamp);
 
-        // This marks the end of the timestamp's hour, not its day.
-        DateTime endOfDay = new DateTime(dtDate.Year, dtDate.Month, dtDate.Day, dtDate.Hour, 59, 59, 999);
+        // This marks the end of the timestamp's UTC day.
+        DateTime endOfDay = new DateTime(dtDate.Year, dtDate.Month, dtDate.Day, 23, 59, 59, 999);
 
         return (DateTime.UtcNow > endOfDay);
     }

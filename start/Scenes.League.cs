@@ -85,6 +85,7 @@ namespace GameStart
             globalTab.onValueChanged.AddPersistentListener(ui, "LeagueGlobalSelect");
 
             NameField(Ui("NameChange", nav.leagueListMenu.transform), nav, "NewName", "ChangeName", "ChangeNameClick");
+            Btn("Relogin", nav.leagueListMenu.transform, league, "Relogin");
             Btn("LeagueTest", nav.leagueListMenu.transform, Add<RunOtherScene>(nav.leagueListMenu), "GotoLeagueScene");
 
             MenuPopUpManager popUps = nav.GetComponent<MenuPopUpManager>();

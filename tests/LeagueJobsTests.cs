@@ -159,17 +159,17 @@ public class LeagueJobsTests : IDisposable
     }
 
     [Fact]
-    public void Standing_MiniListEndsOnPlayer_Indicator_DayAndTimeLeft()
+    public void Standing_MiniListAroundPlayer_Indicator_DayAndTimeLeft()
     {
         Join();
         League(1, ("u2", "Bob", 90), ("u3", "Cy", 70), ("u4", "Di", 50), ("user1", "Ann", 40), ("u5", "Eve", 10));
         LeagueDataUI data = Menu<LeagueDataUI>();
         Func<string> mini = () => string.Join(", ", data.miniLeagueList.Where(r => r.gameObject.activeSelf).Select(Row));
         Func<string> arrow = () => data.upIndicator.activeSelf ? "up" : data.downIndicator.activeSelf ? "down" : data.noChangeIndicator.activeSelf ? "same" : "";
-        Assert.Equal("2 Cy 70, 3 Di 50, 4 Ann 40", mini());
+        Assert.Equal("3 Di 50, 4 Ann 40, 5 Eve 10", mini());
         Assert.Equal("down", arrow());
-        Assert.Equal(Color.yellow, data.miniLeagueList[2].nameText.color);
-        Assert.Equal(data.miniLeagueList[2].transform.localPosition.y, data.indicatorRoot.localPosition.y);
+        Assert.Equal(Color.yellow, data.miniLeagueList[1].nameText.color);
+        Assert.Equal(data.miniLeagueList[1].transform.localPosition.y, data.indicatorRoot.localPosition.y);
         Db("leagues/L1/user1/score", 80);
         Assert.Equal("1 Bob 90, 2 Ann 80, 3 Cy 70", mini());
         Assert.Equal("up", arrow());
@@ -183,6 +183,17 @@ public class LeagueJobsTests : IDisposable
         data.timeLeftText.text = "";
         Do("wait 1.1");
         Assert.NotEqual("", Text("TimeLeft"));
+    }
+
+    [Fact]
+    public void Standing_MiniList_PlayerSecond_NearTheTopFromFirst()
+    {
+        Join();
+        League(1, ("u2", "Bob", 90), ("u3", "Cy", 70), ("u4", "Di", 50), ("user1", "Ann", 40), ("u5", "Eve", 10));
+        Func<string> mini = () => string.Join(", ", Menu<LeagueDataUI>().miniLeagueList.Select(Row));
+        Assert.Equal("3 Di 50, 4 Ann 40, 5 Eve 10", mini());
+        Db("leagues/L1/user1/score", 95);
+        Assert.Equal("1 Ann 95, 2 Bob 90, 3 Cy 70", mini());
     }
 
     [Fact]
@@ -255,6 +266,19 @@ public class LeagueJobsTests : IDisposable
     }
 
     [Fact]
+    public void Reporting_LeagueStampedEarlierToday_NotOld()
+    {
+        Join();
+        int before = Reports();
+        long midnight = new DateTimeOffset(DateTime.UtcNow.Date).ToUnixTimeMilliseconds();
+        Db("users/user1", new D { { "leagueId", "L1" }, { "timestamp", midnight } });
+        Db("users/user1/name", "Ann");
+        Do("wait 1.1");
+        Assert.DoesNotContain("League is Old", log.ToString());
+        Assert.Equal(before, Reports());
+    }
+
+    [Fact]
     public void Global_Top100BySum_MedalsOnFirstThree_PlayerHighlighted_OwnPlace()
     {
         Join();
@@ -321,6 +345,21 @@ public class LeagueJobsTests : IDisposable
         Do("click Restart");
         Die(1);
         Assert.Equal(1L, Inbox("user2")["score"]);
+    }
+
+    [Fact]
+    public void Relogin_FromTheListMenu_TheOldUsersWritesChangeNothing()
+    {
+        Join();
+        League(1, ("user1", "Ann", 40));
+        Do("click LeagueList", "wait 0.1", "click Relogin", "wait 0.1");
+        Assert.Contains("signed in anonymously as user2", log.ToString());
+        Db("globalLeague/user2", new D { { "name", "Ann" }, { "sum", 5 }, { "place", 99 } });
+        Db("globalLeague/user1", new D { { "name", "Ann" }, { "sum", 300 }, { "place", 2 } });
+        Db("reward/user1", new D { { "r1", Reward(100, 1, 1, 0) } });
+        GlobalListUI g = Menu<GlobalListUI>();
+        Assert.Equal("5 99", g.scoreText.text + " " + g.placeText.text);
+        Assert.Equal(0, StoreInventory.GetItemBalance(TrafficAssets.COIN_CURRENCY.ItemId));
     }
 
     [Fact]
