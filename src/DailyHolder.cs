@@ -30,8 +30,6 @@ public class DailyHolder {
         DailyEnum type = Storage.GetLastDailyType();
         curDaily = holder[type];
 
-        // Only the day of the month is compared, so data from the same day in another month still
-        // counts as today.
         if (currentDay == CurrentDay()) {
             int count = Storage.GetLastDailyCount();
             bool isFinished = Storage.GetLastDailyFinished();
@@ -113,7 +111,7 @@ public class DailyHolder {
     }
 
     private int CurrentDay() {
-        return DateTime.Now.Day;
+        return (DateTime.Today - DateTime.MinValue).Days;
     }
 
     public bool CheckNewDay() {

@@ -36,13 +36,16 @@ public class EndPlayScoreManager : MonoBehaviour
 
         // The day's quest reward: the tank, or the coins its name says (Reward75 pays 75).
         DailyReward daily = DailyManager.Instance.TryUnlockDaily();
+        dailyRewardText.text = string.Empty;
         if (daily == DailyReward.RewardTank)
         {
             StoreInventory.GiveItem("Tank_id", 1);
         }
         else if (daily != DailyReward.NoReward)
         {
-            StoreInventory.GiveItem(TrafficAssets.COIN_CURRENCY.ItemId, int.Parse(daily.ToString().Substring("Reward".Length)));
+            string coins = daily.ToString().Substring("Reward".Length);
+            StoreInventory.GiveItem(TrafficAssets.COIN_CURRENCY.ItemId, int.Parse(coins));
+            dailyRewardText.text = "+" + coins;
         }
         if (daily != DailyReward.NoReward)
         {

@@ -45,12 +45,11 @@ public class RateUsManager : MonoBehaviourEvent {
     }
 
     /// <summary>
-    /// Compares day of month only, so day 5 of two different months counts as the same day. The
-    /// first call records today, so the first day never qualifies.
+    /// The first call records today, so the first day never qualifies.
     /// </summary>
     private bool SameDay() {
         int lastRateUsDay = StorageProvider.GetInt(key_rateUsDay, -1);
-        int currentDay = System.DateTime.Now.Day;
+        int currentDay = (System.DateTime.Today - System.DateTime.MinValue).Days;
 
         if (lastRateUsDay == -1) {
             StorageProvider.SetValue(key_rateUsDay, currentDay.ToString());

@@ -45,6 +45,7 @@ public class SoundManager : MonoBehaviour {
             audioSourceMusic = comps[1];
             audioSourceEngine = comps[2];
             audioSourceWeather = comps[3];
+            SetOnSound (Storage.isEnableAudio ());
             DontDestroyOnLoad (transform.gameObject);
         } else {
             Destroy (gameObject);

@@ -15,6 +15,7 @@ namespace GameStart
             gdpr.adsPrivacyButton = Btn("Privacy", nav.settingsMenu.transform, popUpMenu, "ShowGDPR").gameObject;
             Btn("Consent", popUpMenu.gdprPopUp.transform, gdpr, "OnConsentClick");
             Btn("Dissent", popUpMenu.gdprPopUp.transform, gdpr, "OnDissentClick");
+            Btn("Sound", nav.settingsMenu.transform, Add<SoundSwitch>(nav.settingsMenu), "ToggleSound");
         }
     }
 }

@@ -91,11 +91,11 @@ namespace GameStart
             DailySlider slider = Add<DailySlider>(sliderObj);
             Add<Animator>(sliderObj);
             slider.discrText = Label("Quest", sliderObj.transform);
-            slider.buttonText = Label("DailyButtonText", sliderObj.transform);
+            slider.buttonText = Label("DailyButtonText", sliderObj.transform, "Daily quest");
             Btn("DailyButton", sliderObj.transform, slider, "SideButtonPress");
             slider.dailyStamps = Ui("Stamps", sliderObj.transform);
             slider.day6Stamp = Ui("Day6Stamp", sliderObj.transform, false);
-            slider.bangs = Ui("Bangs", sliderObj.transform, false);
+            slider.bangs = Ui("Bangs", sliderObj.transform);
             Add<DailyManager>(Obj("DailyManager")).dailySlider = slider;
         }
 

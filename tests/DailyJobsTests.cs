@@ -20,21 +20,25 @@ public class DailyJobsTests : GameTest, IDisposable
         File.Delete(file);
     }
 
-    /// <summary>Starts the program on the prefs file, with today's quest chosen first if a type is given.</summary>
-    void Start(DailyEnum? type = null, int count = 0, int index = 0)
+    /// <summary>Starts the program on the prefs file, with today's quest chosen first if a type is given.
+    /// Returns what it printed.</summary>
+    string Start(DailyEnum? type = null, int count = 0, int index = 0)
     {
         typeof(SoomlaStore).GetProperty("Initialized", Any).SetValue(null, false);
         typeof(RateUsManager).GetField("sessionGameIndex", Any).SetValue(null, 0);
         PlayerPrefs.Open(file);
         if (type != null) {
-            Storage.SetLastDailyDay(DateTime.Now.Day);
+            Storage.SetLastDailyDay(Today);
             Storage.SetLastDailyType(type.Value);
             Storage.SetLastDailyCount(count);
             Storage.SetLastDailyIndex(index);
         }
         Commands.Begin(file);
-        Do("wait 2", "click Consent", "wait 2", "click Close");
+        return Do("wait 2", "click Consent", "wait 2", "click Close");
     }
+
+    /// <summary>The day number the game keeps for today.</summary>
+    static int Today { get { return (DateTime.Today - DateTime.MinValue).Days; } }
 
     static string Do(params string[] lines) { return StartTest.Do(lines); }
 
@@ -66,7 +70,10 @@ public class DailyJobsTests : GameTest, IDisposable
     public void Slider_ShowsDayAndQuest_ButtonOpensAndCloses_GameStartCloses()
     {
         Start(DailyEnum.ChangeLaneSum, 0, 2);
-        Assert.Contains("MenuCanvas/DailySlider/Quest: <size=34>DAY 3:</size>  Change lane 15 times in total", Do("screen"));
+        string screen = Do("screen");
+        Assert.Contains("MenuCanvas/DailySlider/Quest: <size=34>DAY 3:</size>  Change lane 15 times in total", screen);
+        Assert.Contains("MenuCanvas/DailySlider/DailyButtonText: Daily quest", screen);
+        Assert.True(Slider("Bangs").activeSelf);
         Assert.True(Slider("Stamps").activeSelf);
         Assert.False(Slider("Day6Stamp").activeSelf);
         var anim = GameObject.Find("DailySlider").GetComponent<Animator>();
@@ -111,13 +118,37 @@ public class DailyJobsTests : GameTest, IDisposable
         Assert.Matches(@"DailySlider/DailyButtonText: \d+ <size=20>(hour|min)</size>", screen);
         Assert.False(Slider("Bangs").activeSelf);
 
-        // Midnight passes: the day of the month the holder keeps is no longer today's.
+        // Midnight passes: the day the holder keeps is no longer today.
         object holder = typeof(DailyManager).GetField("holder", Any).GetValue(DailyManager.Instance);
-        typeof(DailyHolder).GetField("currentDay", Any).SetValue(holder, DateTime.Now.Day % 28 + 1);
+        typeof(DailyHolder).GetField("currentDay", Any).SetValue(holder, Today - 1);
         screen = Do("wait 1.5", "screen");
         Assert.NotEqual(DailyEnum.ChangeLane, Storage.GetLastDailyType());
         Assert.Matches(@"DailySlider/Quest: <size=34>DAY 2:</size>  \w", screen);
         Assert.Contains("DailySlider/DailyButtonText: Daily quest", screen);
         Assert.True(Slider("Bangs").activeSelf);
+    }
+
+    [Fact]
+    public void LoseMenu_ShowsTheQuestsCoins_OnlyOnTheRunThatPaysThem()
+    {
+        Start(DailyEnum.ChangeLane);
+        Assert.Equal(75, Run(900, 540, 180, 540));
+        Assert.Contains("LoseMenu/DailyReward: +75", Do("screen"));
+        Assert.Equal(0, Run());
+        Assert.DoesNotContain("DailyReward", Do("screen"));
+    }
+
+    [Fact]
+    public void SaveFromTheSameDayOfAnotherMonth_IsOld_NewQuest()
+    {
+        // A quest finished on this day of the month, as saved before: the day of the month alone.
+        PlayerPrefs.Open(file);
+        Storage.SetLastDailyDay(DateTime.Now.Day);
+        Storage.SetLastDailyType(DailyEnum.ChangeLane);
+        Storage.SetLastDailyFinished(true);
+        Assert.Contains("Daily: data is too old", Start());
+        Assert.Equal(Today, Storage.GetLastDailyDay());
+        Assert.NotEqual(DailyEnum.ChangeLane, Storage.GetLastDailyType());
+        Assert.Matches(@"DailySlider/Quest: <size=34>DAY 1:</size>  \w", Do("screen"));
     }
 }

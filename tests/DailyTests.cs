@@ -24,22 +24,25 @@ public class DailyTests : GameTest
         return Holder();
     }
 
+    // The day number the holder keeps for today.
+    static int Day { get { return (DateTime.Today - DateTime.MinValue).Days; } }
+
     static DailyHolder Today(DailyEnum type, int count, int index)
     {
-        return Saved(DateTime.Now.Day, type, count, index);
+        return Saved(Day, type, count, index);
     }
 
     [Fact]
     public void NewDay_PicksAnotherQuest_KeepsDayIndex()
     {
-        int otherDay = DateTime.Now.Day % 28 + 1;
+        int otherDay = Day - 1;
         for (int i = 0; i < 20; i++) {
             var holder = Saved(otherDay, DailyEnum.DistanceSum, 50, 2, true);
             Assert.NotEqual(DailyEnum.DistanceSum, Storage.GetLastDailyType());
             Assert.False(holder.IsFinishedTotay());
             Assert.Equal(3, holder.DailyIndex());
         }
-        Assert.Equal(DateTime.Now.Day, Storage.GetLastDailyDay());
+        Assert.Equal(Day, Storage.GetLastDailyDay());
         Assert.Equal(0, Storage.GetLastDailyCount());
         Assert.False(Storage.GetLastDailyFinished());
     }

@@ -185,6 +185,21 @@ public class SettingsJobsTests : GameTest
         Assert.True(Source(3).isPlaying && Source(3).mute);
     }
 
+    [Fact]
+    public void Sound_ButtonMutesTheEffectsAndWeather_KeptOnTheNextStart_ThenOnAgain()
+    {
+        Install();
+        Run("click Settings", "click Sound");
+        Assert.False(Storage.isEnableAudio());
+        Assert.True(Source(0).mute && Source(3).mute);
+        Begin();
+        Run("wait 3", "click Settings");
+        Assert.True(Source(0).mute && Source(3).mute);
+        Run("click Sound");
+        Assert.True(Storage.isEnableAudio());
+        Assert.False(Source(0).mute || Source(3).mute);
+    }
+
     /// <summary>Drives on, frame by frame, until the player's car is hit.</summary>
     static void Crash()
     {
