@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using MySoomla.Store;
 using UnityEngine;
 using UnityEngine.Purchasing;
 
@@ -17,6 +18,24 @@ public class AchvManager : MonoBehaviour
     {
         Instance = this;
         InitAchv();
+    }
+
+    /// <summary>
+    /// Each car bought, with coins or for an ad, counts one toward BuyCar.
+    /// </summary>
+    private void OnEnable()
+    {
+        StoreEvents.OnItemPurchased += OnItemPurchased;
+    }
+
+    private void OnDisable()
+    {
+        StoreEvents.OnItemPurchased -= OnItemPurchased;
+    }
+
+    private void OnItemPurchased(PurchasableVirtualItem item, string payload)
+    {
+        IncAchv(AchvType.BuyCar);
     }
 
     /// <summary>

@@ -10,18 +10,14 @@ public class CoinsDisplay : MonoBehaviour
     public Text textDisplay;
     string coinsId;
 
-    // Use this for initialization
-    void Start()
+    // Shows the current balance each time the display shows.
+    void OnEnable()
     {
         coinsId = TrafficAssets.COIN_CURRENCY.ItemId;
         int balance = StoreInventory.GetItemBalance(coinsId);
         AdjustSize(balance);
         textDisplay.text = balance.ToString();
         
-    }
-
-    void OnEnable()
-    {
         // Subscribed only while enabled, so an inactive display gets no balance events.
         StoreEvents.OnCurrencyBalanceChanged += onCurrencyBalanceChanged;
     }

@@ -59,7 +59,6 @@ public class SoomlaInit : MonoBehaviour
         if (count == 0)
         {
             StoreInventory.GiveItem(town_id, 1);
-            Storage.SetCurCarInd(0);
         }
     }
 }

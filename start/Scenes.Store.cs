@@ -14,15 +14,24 @@ namespace GameStart
             Add<AdmobAd>(Obj("AdmobAd"));
             Add<GiveExtraAchiv>(Obj("GiveExtraAchiv"));
 
-            // The garage: a row per car; coin cars are bought with coins, cars with ads for a video.
+            // The garage: a row per car; coin cars are bought with coins, cars with ads for a video;
+            // an owned car is made the current car and driven at once.
+            int carCount = 0;
             foreach (CarInfo car in Resources.Load<CarList>("CarArray").carArray) {
                 string id = car.storeId, name = car.Name.Replace(" ", "");
+                int carInd = carCount++;
                 Transform row = Ui(name, nav.garageMenu.transform).transform;
                 Label("Info", row, car.Name + ": " + (car.currency == Currency.Coin ? car.cost + " coins" : car.Discr));
                 if (car.currency == Currency.Coin)
                     Btn("Buy" + name, row, null, null).onClick.AddListener(() => StoreInventory.BuyItem(id));
                 if (!car.isNoAds)
                     Btn("AdFor" + name, row, null, null).onClick.AddListener(() => AdProvider.Instance.ShowRewardedAd(RewardEnum.Car, id));
+                Btn("Drive" + name, row, null, null).onClick.AddListener(() => {
+                    if (StoreInventory.GetItemBalance(id) > 0) {
+                        Storage.SetCurCarInd(carInd);
+                        menu.GetComponent<MenuManager>().RestartGame();
+                    }
+                });
             }
 
             // The coin market: the packs and no-ads through the billing, coins for a video.

@@ -159,6 +159,14 @@ public class StoreJobsTests : GameTest, IDisposable
     }
 
     [Fact]
+    public void CoinsDisplay_ShownAgain_ShowsBalanceHeld()
+    {
+        StartGame(Coins, "1700");
+        Do("click MoreGames", "wait 0.1", "click Twitter", "wait 1.1", "click Back");
+        Assert.Equal("1800", Text("Coins", "CoinsDisplay"));
+    }
+
+    [Fact]
     public void Garage_BuyWithCoins_TakesPriceOwnsCarRaisesPurchase()
     {
         StartGame(Coins, "2000");
@@ -170,6 +178,20 @@ public class StoreJobsTests : GameTest, IDisposable
         Assert.Equal("taxi_id", bought);
         Assert.Equal(1, Balance("taxi_id"));
         Assert.Equal("500", Text("Coins", "CoinsDisplay"));
+    }
+
+    [Fact]
+    public void Garage_DriveOwnedCar_RunsWithItPaysDouble_CarNotOwnedKeepsCurrent()
+    {
+        StartGame(Coins, "2000");
+        Do("click Garage", "click DriveLimo");
+        Assert.Equal(0, Storage.GetCurCarInd());
+        Assert.True(Shown("GarageMenu"));
+        Do("click BuyTaxi", "click DriveTaxi", "click StandardControls", "click Close");
+        Assert.Equal(8, Storage.GetCurCarInd());
+        Assert.Equal(14f, typeof(PlayerMove).GetField("maxSpeed", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Find("PlayerCar(Clone)").GetComponent<PlayerMove>()));
+        Die();
+        Assert.Equal(500 + Mathf.FloorToInt(ScoreManager.score * 2f * 0.1f), Balance(Coins));
     }
 
     [Fact]
@@ -254,6 +276,16 @@ public class StoreJobsTests : GameTest, IDisposable
         Do("click Restart");
         Assert.Equal(0, AchvManager.Instance.GetCount(AchvType.ChangeLane));
         Assert.Equal(1, AchvManager.Instance.GetCount(AchvType.ChangeLaneSum));
+    }
+
+    [Fact]
+    public void BuyCarAchievement_EachCarBoughtCounts_FirstReportsFirstTier()
+    {
+        StartGame(Coins, "2000");
+        Assert.Contains("Social: progress 100 on achievement ACHIEVEMENT_ID_01", Do("click Garage", "click BuyTaxi"));
+        Do("click AdForRedCar", "wait 0.02", "click Back", "click Play", "click StandardControls", "click Close");
+        Die();
+        Assert.Equal(2, StorageProvider.GetInt("Achv_BuyCar_count"));
     }
 
     [Fact]
