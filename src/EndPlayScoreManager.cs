@@ -81,7 +81,7 @@ public class EndPlayScoreManager : MonoBehaviour
         // Under one coin, nothing is shown or granted.
         if (earnedCoins >= 1)
         {
-            floatingCoins.text = "+" + earnedCoins.ToString("F0");
+            floatingCoins.text = "+" + Mathf.FloorToInt(earnedCoins).ToString();
             anim.SetTrigger("CoinMove");
 
             AddCoins();

@@ -3,6 +3,7 @@ using UnityEngine;
 public class HighScoreMarker : MonoBehaviourEvent {
 
     public GameObject highScoreMarker;
+    GameObject marker;
 
     void Awake()
     {
@@ -16,6 +17,11 @@ public class HighScoreMarker : MonoBehaviourEvent {
     /// </summary>
     void OnPlayerCarCreate(RebornStruct reborn)
     {        
+        // A fresh start removes the marker that the previous run placed.
+        if (!reborn.isReborn)
+        {
+            Destroy(marker);
+        }
         if (!reborn.isReborn && Storage.GetCurTownInd() != 4)
         {
             var highScore = Storage.GetHighScore();
@@ -24,7 +30,7 @@ public class HighScoreMarker : MonoBehaviourEvent {
             // the scene.
             var markerPos = new Vector3(reborn.position.x + highScore, 10.88f, 44.4f);
 
-            Instantiate(highScoreMarker, markerPos, Quaternion.identity);
+            marker = Instantiate(highScoreMarker, markerPos, Quaternion.identity);
         }
     }
 }

@@ -15,8 +15,8 @@ public class HornManager : MonoBehaviourEvent {
 
     private void Honk()
     {
-        // The layer mask excludes layer 8; all other colliders in the box count as cars.
-        var nearCars = Physics.OverlapBox(transform.position + centerCor, boxSize, Quaternion.identity, ~(1 << 8));
+        // Only the cars' layer 9 answers a honk.
+        var nearCars = Physics.OverlapBox(transform.position + centerCor, boxSize, Quaternion.identity, 1 << 9);
 
         if (nearCars.Length == 0)
         {

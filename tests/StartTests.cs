@@ -119,10 +119,25 @@ public class StartTests : StartTest
         Do("wait 0.6");
         Assert.Equal("menus: LoseMenu", Menus());
         Assert.Equal(new[] { score.ToString() }, Texts("MenuCanvas/LoseMenu/Score"));
-        Assert.Equal(new[] { "+" + (Score * 0.1f).ToString("F0") }, Texts("MenuCanvas/LoseMenu/FloatingCoins"));
+        Assert.Equal(new[] { "+" + Mathf.FloorToInt(Score * 0.1f) }, Texts("MenuCanvas/LoseMenu/FloatingCoins"));
         Assert.Equal(coins + Mathf.FloorToInt(Score * 0.1f), CoinBalance);
         Assert.Equal(new[] { "NEW BEST!" }, Texts("MenuCanvas/LoseMenu/HighScoreFlag"));
         Assert.Equal(1, AchvManager.Instance.GetCount(AchvType.GameCount));
+    }
+
+    [Fact]
+    public void J7_LoseMenuShowsTheFlooredCoinsItPays()
+    {
+        ToMainMenu();
+        EngineLoop.Run(() => { StoreInventory.GiveItem("taxi_id", 1); Storage.SetCurCarInd(8); });
+        FreshInstall();
+        Commands.Begin(prefs);
+        Do("wait 2", "click Play", "touch 540 900", "drag 900 900");
+        Crash();
+        Assert.True(Until(() => Shows("LoseMenu"), 3));
+        // The taxi doubles: about 13.6 points earn 2.7 coins, and 2 are paid.
+        Assert.Equal(new[] { "+2" }, Texts("MenuCanvas/LoseMenu/FloatingCoins"));
+        Assert.Equal(2, CoinBalance);
     }
 
     [Fact]
@@ -143,6 +158,17 @@ public class StartTests : StartTest
         Do("touch 540 900", "hold 0.5", "release");
         Assert.True(PlayerX > x + 1);
         Assert.True(Score > score + 1);
+    }
+
+    [Fact]
+    public void J8_PayingToContinue_CoinsDisplayShowsTheNewBalance()
+    {
+        StartRun();
+        EngineLoop.Run(() => StoreInventory.GiveItem(TrafficAssets.COIN_CURRENCY.ItemId, 299));
+        CrashAfter(60);
+        Assert.True(Until(() => Shows("ContinuePopUp"), 2));
+        Do("click PayCoins", "wait 0.5", "click Pause");
+        Assert.Equal(new[] { CoinBalance.ToString() }, Texts("MenuCanvas/CoinsDisplay/Coins"));
     }
 
     [Fact]
@@ -220,5 +246,15 @@ public class StartTests : StartTest
         Do("click Resume", "hold 0.2");
         Assert.Equal(1, Time.timeScale);
         Assert.True(PlayerX > x);
+    }
+
+    [Fact]
+    public void J12_HornAtTheMissionPoint_OnlyCarsAnswer()
+    {
+        StartRun();
+        Traffic(false);
+        Do("touch 540 900");
+        Assert.True(Until(() => PlayerX > 28, 10));
+        Assert.DoesNotContain("NullReferenceException", Do("click Horn", "click Horn", "click Horn"));
     }
 }

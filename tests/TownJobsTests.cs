@@ -174,11 +174,10 @@ public class TownJobsTests : GameTest
         PlayerPrefs.Open(prefs);
         Storage.isNewHighScore(100);
         Begin();
-        int markers = All("HighScoreMarker(Clone)").Count();
         Town(4, "PlayTwoWay");
         Assert.All(new[] { "Lane0", "Lane1", "Lane2", "CarStall", "TalkTrigger", "HighScorePost" }, n => Assert.False(On(n)));
         Assert.True(On("DoubleLane0") && On("DoubleLane1") && On("CarStallDouble"));
-        Assert.Equal(markers, All("HighScoreMarker(Clone)").Count());
+        Assert.Empty(All("HighScoreMarker(Clone)"));
         Go();
         for (int i = 0; i < 4; i++)
             Swipe(true);
@@ -206,6 +205,16 @@ public class TownJobsTests : GameTest
         Assert.True(speech.canvas.activeSelf);
         Assert.NotEmpty(speech.text.text);
         Assert.Equal(new[] { "Activ" }, speech.canvas.GetComponent<Animator>().triggers);
+    }
+
+    [Fact]
+    public void HighScore_AFreshRunRemovesTheLastRunsMarker()
+    {
+        Begin();
+        Play();
+        Crash();
+        Run("click Restart", "wait 0.1");
+        Assert.Single(All("HighScoreMarker(Clone)"));
     }
 
     [Fact]

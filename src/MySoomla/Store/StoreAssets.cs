@@ -84,9 +84,9 @@ namespace MySoomla.Store {
         }
 
         public static void TakeItem(string itemId, int amount) {
-            int curValue = StorageProvider.GetInt(itemId, 0);
-            // No lower bound; taking more than is held leaves a negative count.
-            StorageProvider.SetInt(itemId, curValue - amount);
+            // As GiveItem: coins go through the currency. No lower bound; taking more than is held
+            // leaves a negative count.
+            GiveItem(itemId, -amount);
         }
 
         public static void BuyItem(string itemId, string payload = "")
