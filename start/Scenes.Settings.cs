@@ -15,7 +15,8 @@ namespace GameStart
             gdpr.adsPrivacyButton = Btn("Privacy", nav.settingsMenu.transform, popUpMenu, "ShowGDPR").gameObject;
             Btn("Consent", popUpMenu.gdprPopUp.transform, gdpr, "OnConsentClick");
             Btn("Dissent", popUpMenu.gdprPopUp.transform, gdpr, "OnDissentClick");
-            Btn("Sound", nav.settingsMenu.transform, Add<SoundSwitch>(nav.settingsMenu), "ToggleSound");
+            // The sound button turns the stored setting over and applies it to the effects and weather.
+            Btn("Sound", nav.settingsMenu.transform, null, null).onClick.AddListener(() => SoundManager.Instance.SetOnSound(Storage.ToggleEnableAudio()));
         }
     }
 }
