@@ -24,17 +24,23 @@ public class AchvTests : GameTest
         return StorageProvider.GetInt("Achv_" + type + "_curIndex");
     }
 
+    /// <summary>The achievements reported, read off the printed `Social:` lines.</summary>
+    static string[] Reported()
+    {
+        return log.ToString().Split('\n').Where(l => l.StartsWith("Social: progress")).Select(l => l.Substring(l.LastIndexOf(' ') + 1)).ToArray();
+    }
+
     [Fact]
     public void Tiers_AreCumulative_OneUnlockPerCall()
     {
         var achv = BuyCar();
         achv.IncAchv(10);
         Assert.Equal(1, Tier(AchvType.BuyCar));
-        Assert.Equal(new[] { "A1" }, Social.reportedProgress.Keys);
+        Assert.Equal(new[] { "A1" }, Reported());
         achv.IncAchv(0);
         achv.IncAchv(0);
         Assert.Equal(3, Tier(AchvType.BuyCar));
-        Assert.True(Social.reportedProgress.ContainsKey("A3"));
+        Assert.Contains("A3", Reported());
     }
 
     [Fact]
@@ -78,7 +84,7 @@ public class AchvTests : GameTest
         for (int i = 0; i < 2; i++)
             new CarOnePlayAchv(AchvType.DistanceReward, S, L, new AchvData("redcar2_id", 500)).TryUnlockAchv(600);
         Assert.Equal(1, StoreInventory.GetItemBalance("redcar2_id"));
-        Assert.Empty(Social.reportedProgress);
+        Assert.Empty(Reported());
     }
 
     [Fact]
@@ -90,7 +96,7 @@ public class AchvTests : GameTest
         reward.OnGameEnd();
         new CarPersistReward(AchvType.DistanceSumReward, S, L, new AchvData("Track_MIB_id", 2500)).IncAchv(1000);
         Assert.Equal(1, StoreInventory.GetItemBalance("Track_MIB_id"));
-        Assert.Empty(Social.reportedProgress);
+        Assert.Empty(Reported());
     }
 
     [Fact]
@@ -101,12 +107,12 @@ public class AchvTests : GameTest
         achv.IncAchv(AchvType.MedalsCount, 20);
         Assert.Equal(1, StoreInventory.GetItemBalance("katafalk_id"));
         Assert.Equal(0, StoreInventory.GetItemBalance("hammer_id"));
-        Assert.Equal(new[] { "ACHIEVEMENT_ID_16" }, Social.reportedProgress.Keys);
+        Assert.Equal(new[] { "ACHIEVEMENT_ID_16" }, Reported());
         // The count is saved on every increment, not only at game end.
         Assert.Equal(20, StorageProvider.GetInt("Achv_MedalsCount_count"));
         achv.GiveExtraAchiv();
         Assert.Equal(1, StoreInventory.GetItemBalance("hammer_id"));
-        Assert.True(Social.reportedProgress.ContainsKey("ACHIEVEMENT_ID_17"));
+        Assert.Contains("ACHIEVEMENT_ID_17", Reported());
     }
 
     [Fact]

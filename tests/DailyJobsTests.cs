@@ -1,49 +1,29 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Text.RegularExpressions;
-using GameStart;
-using MySoomla.Store;
 using UnityEngine;
 using Xunit;
 
 /// <summary>The daily quest played from the start: the slider, progress, finishing and the reward.</summary>
-public class DailyJobsTests : GameTest, IDisposable
+public class DailyJobsTests : StartTest
 {
-    readonly string file = Path.Combine(Path.GetTempPath(), "daily-test-" + Guid.NewGuid() + ".json");
     const BindingFlags Any = BindingFlags.Static | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-
-    public new void Dispose()
-    {
-        base.Dispose();
-        File.Delete(file);
-    }
 
     /// <summary>Starts the program on the prefs file, with today's quest chosen first if a type is given.
     /// Returns what it printed.</summary>
     string Start(DailyEnum? type = null, int count = 0, int index = 0)
     {
-        typeof(SoomlaStore).GetProperty("Initialized", Any).SetValue(null, false);
-        typeof(RateUsManager).GetField("sessionGameIndex", Any).SetValue(null, 0);
-        PlayerPrefs.Open(file);
         if (type != null) {
             Storage.SetLastDailyDay(Today);
             Storage.SetLastDailyType(type.Value);
             Storage.SetLastDailyCount(count);
             Storage.SetLastDailyIndex(index);
         }
-        Commands.Begin(file);
-        return Do("wait 2", "click Consent", "wait 2", "click Close");
+        return StartGame();
     }
 
     /// <summary>The day number the game keeps for today.</summary>
     static int Today { get { return (DateTime.Today - DateTime.MinValue).Days; } }
-
-    static string Do(params string[] lines) { return StartTest.Do(lines); }
-
-    static bool Dead { get { return GameObject.Find("PlayerCar(Clone)").GetComponent<HitManager>().hasBeenHit; } }
-    static int CoinBalance { get { return StoreInventory.GetItemBalance(Coins); } }
 
     /// <summary>A run: starts it, swipes to each x in turn (a lane change each), drives on into the
     /// traffic and waits for the lose menu. Returns the coins the lose menu paid.</summary>
@@ -55,16 +35,14 @@ public class DailyJobsTests : GameTest, IDisposable
             Do("wait 0.5", "drag " + x + " 900");
         Do("wait 0.5");
         Traffic(true);
-        for (int i = 0; i < 300 && !Dead; i++)
-            Do("wait 0.1");
-        Assert.True(Dead);
-        int before = CoinBalance;
+        Assert.True(Until(() => Dead, 30));
+        int before = Balance();
         Do("release", "wait 1.6", "click NoThanks");
         Assert.NotNull(GameObject.Find("LoseMenu"));
-        return CoinBalance - before - Mathf.FloorToInt(ScoreManager.score * 0.1f);
+        return Balance() - before - Mathf.FloorToInt(Score * 0.1f);
     }
 
-    static GameObject Slider(string part) { return EngineLoop.SceneObjects().First(g => g.name == part && g.transform.parent.name == "DailySlider"); }
+    static GameObject Slider(string part) { return Find(part, "DailySlider"); }
 
     [Fact]
     public void Slider_ShowsDayAndQuest_ButtonOpensAndCloses_GameStartCloses()
@@ -86,7 +64,7 @@ public class DailyJobsTests : GameTest, IDisposable
     [Fact]
     public void SingleGameQuest_StartsOverEachRun()
     {
-        Start(DailyEnum.ChangeLane);
+        Start(DailyEnum.ChangeLane, 3);
         Assert.Equal(0, Run(900, 540, 180));
         Assert.Equal(0, Run(900, 540, 180));
         Assert.False(Storage.GetLastDailyFinished());
@@ -101,7 +79,7 @@ public class DailyJobsTests : GameTest, IDisposable
         Assert.Equal(9, Storage.GetLastDailyCount());
         Start();
         Assert.Equal(0, Run());
-        Assert.Equal(1, StoreInventory.GetItemBalance("Tank_id"));
+        Assert.Equal(1, Balance("Tank_id"));
         Assert.True(Slider("Day6Stamp").activeSelf);
         Assert.False(Slider("Stamps").activeSelf);
     }
@@ -142,7 +120,6 @@ public class DailyJobsTests : GameTest, IDisposable
     public void SaveFromTheSameDayOfAnotherMonth_IsOld_NewQuest()
     {
         // A quest finished on this day of the month, as saved before: the day of the month alone.
-        PlayerPrefs.Open(file);
         Storage.SetLastDailyDay(DateTime.Now.Day);
         Storage.SetLastDailyType(DailyEnum.ChangeLane);
         Storage.SetLastDailyFinished(true);

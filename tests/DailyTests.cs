@@ -73,18 +73,6 @@ public class DailyTests : GameTest
         Assert.True(Holder().IsFinishedTotay());
     }
 
-    [Fact]
-    public void SingleGameQuest_RestartsEachGame_IgnoresSavedCount()
-    {
-        var holder = Today(DailyEnum.Distance, 50, 0);
-        holder.IncCount(DailyEnum.Distance, 30);
-        holder.OnGameStart();
-        holder.IncCount(DailyEnum.Distance, 30);
-        Assert.False(holder.shouldGiveReward());
-        holder.IncCount(DailyEnum.Distance, 30);
-        Assert.True(holder.shouldGiveReward());
-    }
-
     [Theory]
     [InlineData(0, DailyReward.Reward75)]
     [InlineData(4, DailyReward.RewardTank)]

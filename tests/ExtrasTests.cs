@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using DigitalRuby.RainMaker;
-using GameStart;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -43,8 +42,7 @@ public class ExtrasTests : StartTest
         Assert.DoesNotContain("First_time_fps", log);
         Assert.Contains("First_time_fps", Do("wait 0.2"));
         // The next start, after a first game, has it off.
-        FreshInstall();
-        Commands.Begin(prefs);
+        Restart();
         ToMainMenu();
         Assert.Null(GameObject.Find("FPSReporter"));
     }

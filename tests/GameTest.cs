@@ -1,26 +1,44 @@
 using System;
 using System.IO;
+using GDPRAdmob;
 using MySoomla.Store;
 using UnityEngine;
 using UnityEngine.Purchasing;
 
-/// <summary>Each test starts from fresh prefs, an empty engine and a declining store.</summary>
+/// <summary>Each test starts from fresh prefs, an empty engine, a declining store and a consent stand-in that answers
+/// in the EU; what the game prints is kept.</summary>
 public abstract class GameTest : IDisposable
 {
     protected readonly string prefs = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid() + ".json");
+    static readonly TextWriter console = Console.Out;
+    /// <summary>What the game printed since the test began.</summary>
+    protected static readonly StringWriter log = new StringWriter();
 
     protected GameTest()
     {
         PlayerPrefs.Open(prefs);
         EngineLoop.Reset();
         UnityPurchasing.ApprovePurchases = false;
-        Social.reportedProgress.Clear();
+        GDPRAdmobPlugin.IsInEU = true;
+        GDPRAdmobPlugin.Answers = true;
+        log.GetStringBuilder().Clear();
+        Console.SetOut(log);
     }
 
     public void Dispose()
     {
+        Console.SetOut(console);
         EngineLoop.Reset();
         File.Delete(prefs);
+    }
+
+    /// <summary>Runs the action; returns what the game printed meanwhile.</summary>
+    protected static string Printed(Action action)
+    {
+        var all = log.GetStringBuilder();
+        int from = all.Length;
+        action();
+        return all.ToString(from, all.Length - from).Replace("\r", "");
     }
 
     protected const string Coins = "coin_currency_ID";

@@ -1,11 +1,8 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using Firebase.Auth;
 using Firebase.Database;
-using GameStart;
-using MySoomla.Store;
 using Newtonsoft.Json;
 using UnityEngine;
 using UnityEngine.UI;
@@ -13,54 +10,28 @@ using Xunit;
 using D = System.Collections.Generic.Dictionary<string, object>;
 
 /// <summary>The league's jobs from the start: a fresh install, an empty database and a new anonymous user each test.</summary>
-public class LeagueJobsTests : IDisposable
+public class LeagueJobsTests : StartTest
 {
-    readonly string prefs = Path.Combine(Path.GetTempPath(), "league-test-" + Guid.NewGuid() + ".json");
-    readonly TextWriter console = Console.Out;
-    StringWriter log = new StringWriter();
-
     public LeagueJobsTests()
     {
         Set(FirebaseDatabase.DefaultInstance, "root", null);
-        ((System.Collections.IList)Get(FirebaseDatabase.DefaultInstance, "listeners")).Clear();
         Set(FirebaseAuth.DefaultInstance, "currentUser", null);
         Set(FirebaseAuth.DefaultInstance, "usersCreated", 0);
         Set(null, "endOfDay", new DateTime(2017), typeof(TimeConverter));
-        Set(null, "townIndexCahce", -1, typeof(Storage));
-        Set(null, "<Initialized>k__BackingField", false, typeof(SoomlaStore));
-        ScoreManager.score = 0;
         Interface.playerName = null;
-        Console.SetOut(log);
-    }
-
-    public void Dispose()
-    {
-        Console.SetOut(console);
-        EngineLoop.Reset();
-        File.Delete(prefs);
     }
 
     const BindingFlags Any = BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
     static object Get(object o, string field) { return o.GetType().GetField(field, Any).GetValue(o); }
     static void Set(object o, string field, object value, Type type = null) { (type ?? o.GetType()).GetField(field, Any).SetValue(o, value); }
 
-    /// <summary>Runs the lines, returns what they printed.</summary>
-    string Do(params string[] lines)
-    {
-        int from = log.GetStringBuilder().Length;
-        foreach (string line in lines)
-            Commands.Execute(line);
-        return log.ToString().Substring(from);
-    }
-
-    string Menus() { return Do("screen").Split('\n')[0].Trim(); }
-    string Buttons() { return Do("screen").Split('\n')[1].Trim(); }
+    static string Buttons() { return Screen().Split('\n')[1].Trim(); }
 
     /// <summary>Starts the program: the database keeps its data, as the server does, not the old run's listeners.</summary>
     void Start()
     {
         ((System.Collections.IList)Get(FirebaseDatabase.DefaultInstance, "listeners")).Clear();
-        Commands.Begin(prefs);
+        Restart();
         Do("wait 2", "click Consent", "wait 2");
     }
 
@@ -93,10 +64,8 @@ public class LeagueJobsTests : IDisposable
     }
 
     static D Inbox(string user = "user1") { return (D)Read("gameInbox/" + user); }
-    static T Menu<T>() where T : Component { return GameObject.Find("Menu").GetComponent<T>(); }
-    static string Text(string name) { return GameObject.Find(name).GetComponent<Text>().text; }
     static string Row(LeagueListItem r) { return r.placeText.text + " " + r.nameText.text + " " + r.scoreText.text; }
-    int Reports() { return log.ToString().Split("League:: Report score").Length - 1; }
+    static int Reports() { return log.ToString().Split("League:: Report score").Length - 1; }
 
     [Fact]
     public void Joining_InvitationShowsOnce_DecliningGoesBack()
@@ -303,11 +272,10 @@ public class LeagueJobsTests : IDisposable
     public void Rewards_EachOnceEver_PopUpNowOrAtTheNextLoseMenu()
     {
         Join();
-        Func<int> coins = () => StoreInventory.GetItemBalance(TrafficAssets.COIN_CURRENCY.ItemId);
         // No local cache yet: old rewards are only marked seen, the newest shows.
         Db("reward/user1", new D { { "old", Reward(100, 1, 5, -10) }, { "new", Reward(200, 2, 1, 0) } });
         Assert.Contains("LeagueReward", Menus());
-        Assert.Equal((200, 2), (coins(), AchvManager.Instance.GetCount(AchvType.MedalsCount)));
+        Assert.Equal((200, 2), (Balance(), AchvManager.Instance.GetCount(AchvType.MedalsCount)));
         Assert.Equal("200 2 1", Text("RewardCoins") + " " + Text("RewardMedals") + " " + Text("RewardPlace"));
         Assert.Equal("2", Menu<LeagueListUI>().medalDisplay.text);
         // From the garage it goes back to the main menu first.
@@ -316,15 +284,15 @@ public class LeagueJobsTests : IDisposable
         Assert.Equal("menus: MainMenu, LeagueLoading, LeagueReward", Menus());
         Do("click Close", "click Play");
         Db("reward/user1/r3", Reward(50, 0, 9, 0));
-        Assert.Equal(550, coins());
+        Assert.Equal(550, Balance());
         Assert.DoesNotContain("LeagueReward", Menus());
         Die(5);
         Assert.Equal("menus: LoseMenu, LeagueLoading, LeagueReward", Menus());
         Assert.Equal("50", Text("RewardCoins"));
-        int now = coins();
+        int now = Balance();
         Start();
         Do("wait 1");
-        Assert.Equal(now, coins());
+        Assert.Equal(now, Balance());
         Assert.DoesNotContain("LeagueReward", Menus());
     }
 
@@ -359,7 +327,7 @@ public class LeagueJobsTests : IDisposable
         Db("reward/user1", new D { { "r1", Reward(100, 1, 1, 0) } });
         GlobalListUI g = Menu<GlobalListUI>();
         Assert.Equal("5 99", g.scoreText.text + " " + g.placeText.text);
-        Assert.Equal(0, StoreInventory.GetItemBalance(TrafficAssets.COIN_CURRENCY.ItemId));
+        Assert.Equal(0, Balance());
     }
 
     [Fact]
@@ -374,7 +342,7 @@ public class LeagueJobsTests : IDisposable
         Assert.Equal(new[] { "user1", "L1", "Bob: 90\n-->Ann: 40\n" }, new[] { Text("UserId"), Text("LeagueId"), Text("LeagueData") });
         Assert.Equal(JsonConvert.SerializeObject(Read("reward/user1")), Text("RewardData"));
         Do("type NameInput Tess", "click OK", "click Play");
-        Assert.Equal("menus:", Menus());
+        Assert.Equal("menus: ", Menus());
         Assert.Equal(new object[] { "Tess", long.Parse(Text("GameScore")) }, new[] { Inbox()["name"], Inbox()["score"] });
         Assert.Equal("Tess", Text("UserName"));
         Do("click Relogin", "wait 0.1");

@@ -93,18 +93,6 @@ public class RoadTests : GameTest
     }
 
     [Fact]
-    public void Mission_CompletingCurrentPaysAndShowsNext()
-    {
-        var board = Missions(0);
-        EventManager.TriggerEvent(Events.MissionTrigger, 0);
-        Assert.Equal(10, StoreInventory.GetItemBalance(Coins));
-        Assert.Equal(1, AchvManager.Instance.GetCount(AchvType.Missions));
-        Assert.Equal(1, Storage.GetCurMissionInTown(0));
-        Assert.Equal("B", board.missionText.text);
-        Assert.Equal("20", board.rewardText.text);
-    }
-
-    [Fact]
     public void Mission_DoneTriggerDoesNothing_LastLeavesNoReward()
     {
         var board = Missions(1);

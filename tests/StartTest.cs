@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using GameStart;
 using MySoomla.Store;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>A fresh install started as the phone would, driven with the commands a person types.</summary>
@@ -13,12 +13,21 @@ public abstract class StartTest : GameTest
 {
     protected StartTest()
     {
+        Restart();
+    }
+
+    /// <summary>A new start of the program on this test's prefs, some set first (key, value, ...) as earlier runs
+    /// would have left them.</summary>
+    protected void Restart(params string[] keysAndValues)
+    {
         FreshInstall();
+        for (int i = 0; i < keysAndValues.Length; i += 2)
+            PlayerPrefs.SetString(keysAndValues[i], keysAndValues[i + 1]);
         Commands.Begin(prefs);
     }
 
-    /// <summary>Clears what the game keeps in statics during play and a fresh install wouldn't have.</summary>
-    protected static void FreshInstall()
+    /// <summary>Clears what the game keeps in statics during play and a new process wouldn't have.</summary>
+    static void FreshInstall()
     {
         Set(typeof(SoomlaStore), "Initialized", false);
         Set(typeof(RateUsManager), "sessionGameIndex", 0);
@@ -41,18 +50,12 @@ public abstract class StartTest : GameTest
     }
 
     /// <summary>Types the lines; returns what the program printed meanwhile.</summary>
-    public static string Do(params string[] lines)
+    protected static string Do(params string[] lines)
     {
-        TextWriter console = Console.Out;
-        var output = new StringWriter();
-        Console.SetOut(output);
-        try {
+        return Printed(() => {
             foreach (string line in lines)
                 Commands.Execute(line);
-        } finally {
-            Console.SetOut(console);
-        }
-        return output.ToString().Replace("\r", "");
+        });
     }
 
     protected static string Screen() { return Do("screen"); }
@@ -76,7 +79,15 @@ public abstract class StartTest : GameTest
         return int.Parse(string.Concat(Enumerable.Range(0, texts.Count / 2).Select(i => texts[2 * i + 1]).Reverse()));
     }
 
-    protected static void ToMainMenu() { Do("wait 2", "click Consent", "wait 2", "click Close"); }
+    /// <summary>Past the consent panel and the league invitation to the main menu; returns what was printed.</summary>
+    protected static string ToMainMenu() { return Do("wait 2", "click Consent", "wait 2", "click Close"); }
+
+    /// <summary>Restarts, some prefs set first (see Restart), on to the main menu; returns what was printed.</summary>
+    protected string StartGame(params string[] keysAndValues)
+    {
+        Restart(keysAndValues);
+        return ToMainMenu();
+    }
 
     protected static void StartRun()
     {
@@ -88,7 +99,17 @@ public abstract class StartTest : GameTest
     protected static float PlayerX { get { return Player.transform.position.x; } }
     protected static bool Dead { get { return Player.GetComponent<HitManager>().hasBeenHit; } }
     protected static float Score { get { return ScoreManager.score; } }
-    protected static int CoinBalance { get { return StoreInventory.GetItemBalance(TrafficAssets.COIN_CURRENCY.ItemId); } }
+    protected static int Balance(string id = Coins) { return StoreInventory.GetItemBalance(id); }
+
+    /// <summary>The first object of the scene, active or not, named so (under a parent named so).</summary>
+    protected static GameObject Find(string name, string parent = null)
+    {
+        return EngineLoop.SceneObjects().First(go => go.name == name && (parent == null || go.transform.parent.name == parent));
+    }
+
+    protected static string Text(string name, string parent = null) { return Find(name, parent).GetComponent<Text>().text; }
+    protected static T Menu<T>() where T : Component { return Find("Menu").GetComponent<T>(); }
+    protected static AudioSource Source(int i) { return SoundManager.Instance.GetComponents<AudioSource>()[i]; }
 
     protected static List<GameObject> Cars()
     {

@@ -14,8 +14,7 @@ public class StartTests : StartTest
         Assert.Equal("menus: ConsentPanel", Menus());
         Do("click Consent", "wait 2");
         Assert.True(Shows("MainMenu"));
-        FreshInstall();
-        Commands.Begin(prefs);
+        Restart();
         Do("wait 2");
         Assert.Equal("menus: MainMenu", Menus());
     }
@@ -66,7 +65,7 @@ public class StartTests : StartTest
             Do("touch 540 900", "drag 100 900", "release", "wait 0.5");
         Assert.Equal(4, Player.transform.position.z, 2);
         Assert.Equal(3, AchvManager.Instance.GetCount(AchvType.ChangeLaneSum));
-        Assert.Contains("ACHIEVEMENT_ID_10", Social.reportedProgress.Keys);
+        Assert.Contains("Social: progress 100 on achievement ACHIEVEMENT_ID_10", log.ToString());
     }
 
     [Fact]
@@ -113,14 +112,14 @@ public class StartTests : StartTest
         Assert.Equal("menus: ", Menus());
         Do("wait 0.3");
         Assert.True(Shows("ContinuePopUp"));
-        int coins = CoinBalance, score = Mathf.FloorToInt(Score);
+        int coins = Balance(), score = Mathf.FloorToInt(Score);
         Do("wait 5.5");
         Assert.Equal(new[] { "0" }, Texts("PopUpCanvas/ContinuePopUp/Countdown"));
         Do("wait 0.6");
         Assert.Equal("menus: LoseMenu", Menus());
         Assert.Equal(new[] { score.ToString() }, Texts("MenuCanvas/LoseMenu/Score"));
         Assert.Equal(new[] { "+" + Mathf.FloorToInt(Score * 0.1f) }, Texts("MenuCanvas/LoseMenu/FloatingCoins"));
-        Assert.Equal(coins + Mathf.FloorToInt(Score * 0.1f), CoinBalance);
+        Assert.Equal(coins + Mathf.FloorToInt(Score * 0.1f), Balance());
         Assert.Equal(new[] { "NEW BEST!" }, Texts("MenuCanvas/LoseMenu/HighScoreFlag"));
         Assert.Equal(1, AchvManager.Instance.GetCount(AchvType.GameCount));
     }
@@ -130,14 +129,13 @@ public class StartTests : StartTest
     {
         ToMainMenu();
         EngineLoop.Run(() => { StoreInventory.GiveItem("taxi_id", 1); Storage.SetCurCarInd(8); });
-        FreshInstall();
-        Commands.Begin(prefs);
+        Restart();
         Do("wait 2", "click Play", "touch 540 900", "drag 900 900");
         Crash();
         Assert.True(Until(() => Shows("LoseMenu"), 3));
         // The taxi doubles: about 13.6 points earn 2.7 coins, and 2 are paid.
         Assert.Equal(new[] { "+2" }, Texts("MenuCanvas/LoseMenu/FloatingCoins"));
-        Assert.Equal(2, CoinBalance);
+        Assert.Equal(2, Balance());
     }
 
     [Fact]
@@ -147,10 +145,10 @@ public class StartTests : StartTest
         EngineLoop.Run(() => StoreInventory.GiveItem(TrafficAssets.COIN_CURRENCY.ItemId, 299));
         CrashAfter(60);
         Assert.True(Until(() => Shows("ContinuePopUp"), 2));
-        int coins = CoinBalance;
+        int coins = Balance();
         float x = PlayerX, score = Score;
         Do("click PayCoins", "wait 0.5");
-        Assert.Equal(coins - 299, CoinBalance);
+        Assert.Equal(coins - 299, Balance());
         Assert.Equal("menus: ", Menus());
         Assert.False(Dead);
         Assert.Equal(x, PlayerX);
@@ -168,7 +166,7 @@ public class StartTests : StartTest
         CrashAfter(60);
         Assert.True(Until(() => Shows("ContinuePopUp"), 2));
         Do("click PayCoins", "wait 0.5", "click Pause");
-        Assert.Equal(new[] { CoinBalance.ToString() }, Texts("MenuCanvas/CoinsDisplay/Coins"));
+        Assert.Equal(new[] { Balance().ToString() }, Texts("MenuCanvas/CoinsDisplay/Coins"));
     }
 
     [Fact]

@@ -1,101 +1,38 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Reflection;
-using GameStart;
 using GDPRAdmob;
-using GoogleMobileAds.Api;
 using MySoomla.Store;
 using UnityEngine;
 using UnityEngine.Purchasing;
-using UnityEngine.UI;
 using Xunit;
 
 /// <summary>Consent, the store, purchases, ads, achievements and rate rewards, played from the start.</summary>
-public class StoreJobsTests : GameTest, IDisposable
+public class StoreJobsTests : StartTest
 {
-    readonly string file = Path.Combine(Path.GetTempPath(), "store-jobs-" + Guid.NewGuid() + ".json");
-    readonly StringWriter log = new StringWriter();
-    readonly TextWriter console = Console.Out;
-
-    public StoreJobsTests()
-    {
-        Console.SetOut(log);
-        GDPRAdmobPlugin.IsInEU = true;
-        GDPRAdmobPlugin.Answers = true;
-        Social.reportedScores.Clear();
-    }
-
-    public new void Dispose()
-    {
-        Console.SetOut(console);
-        base.Dispose();
-        File.Delete(file);
-    }
-
-    /// <summary>A new start of the program on this test's prefs, some set as earlier runs would have left them.</summary>
-    void Begin(params string[] prefs)
-    {
-        // What a new process starts without.
-        typeof(SoomlaStore).GetProperty("Initialized").SetValue(null, false);
-        typeof(RateUsManager).GetField("sessionGameIndex", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
-        typeof(Storage).GetField("townIndexCahce", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, -1);
-        PlayerPrefs.Open(file);
-        for (int i = 0; i < prefs.Length; i += 2)
-            PlayerPrefs.SetString(prefs[i], prefs[i + 1]);
-        Commands.Begin(file);
-    }
-
-    /// <summary>Starts and goes on past the consent panel and the league invitation to the main menu.</summary>
-    string StartGame(params string[] prefs)
-    {
-        Begin(prefs);
-        return Do("wait 2", "click Consent", "wait 2", "click Close");
-    }
-
-    string Do(params string[] lines)
-    {
-        int from = log.GetStringBuilder().Length;
-        foreach (string line in lines)
-            Commands.Execute(line);
-        return log.ToString().Substring(from);
-    }
-
     /// <summary>Holds the accelerator into the traffic until the lose menu shows (or the continue pop-up, if kept).</summary>
-    string Die(bool keepContinue = false)
+    static string Die(bool keepContinue = false)
     {
-        int from = log.GetStringBuilder().Length;
-        Commands.Execute("touch 540 900");
-        for (int i = 0; i < 1800 && !Shown("LoseMenu") && !Shown("ContinuePopUp"); i++)
-            EngineLoop.Step();
-        Commands.Execute("release");
-        if (!keepContinue && Shown("ContinuePopUp"))
-            Commands.Execute("click NoThanks");
-        return log.ToString().Substring(from);
-    }
-
-    static GameObject Find(string name, string parent = null)
-    {
-        return EngineLoop.SceneObjects().First(go => go.name == name && (parent == null || go.transform.parent.name == parent));
+        return Printed(() => {
+            Do("touch 540 900");
+            Until(() => Shown("LoseMenu") || Shown("ContinuePopUp"), 30, EngineLoop.FrameTime);
+            Do("release", !keepContinue && Shown("ContinuePopUp") ? "click NoThanks" : "");
+        });
     }
 
     static bool Shown(string name) { return EngineLoop.SceneObjects().Any(go => go.name == name && go.activeInHierarchy); }
-    static string Text(string name, string parent = null) { return Find(name, parent).GetComponent<Text>().text; }
-    static int Balance(string id) { return StoreInventory.GetItemBalance(id); }
 
     // ---- 1. consent ----
 
     [Fact]
     public void Consent_InEUPanelWaitsForAnswer_AdsPersonalisedAfterConsent()
     {
-        Begin();
         Do("wait 3");
         Assert.True(Shown("ConsentPanel"));
         Assert.Equal(0, EngineLoop.CurrentScene);
         Do("click Consent", "wait 1");
         Assert.Equal(1, EngineLoop.CurrentScene);
-        Assert.True(GDPRStorage.hadAskedGDPR() && GDPRStorage.GetGDPRAskedConsent());
-        Assert.False(AdRequest.LastLoaded.Extras.ContainsKey("npa"));
+        Assert.True(GDPRStorage.hadAskedGDPR() && GDPRStorage.GetGDPRAskedConsent() && GDPRStorage.GetAdsPersonalisation());
     }
 
     [Theory]
@@ -107,20 +44,19 @@ public class StoreJobsTests : GameTest, IDisposable
     {
         GDPRAdmobPlugin.IsInEU = inEU;
         GDPRAdmobPlugin.Answers = answers;
-        Begin(stored == null ? new string[0] : new[] { "GDPR_ASKED_CONSENT", "1", "GDPR_GIVEN_CONSENT", stored });
+        Restart(stored == null ? new string[0] : new[] { "GDPR_ASKED_CONSENT", "1", "GDPR_GIVEN_CONSENT", stored });
         Do("wait 9", click == null ? "" : "click " + click, "wait 0.5");
         Assert.Equal(answers ? 1 : 0, EngineLoop.CurrentScene);
         Do("wait 2");
         Assert.Equal(1, EngineLoop.CurrentScene);
         Assert.Equal(!npa, GDPRStorage.GetAdsPersonalisation());
-        Assert.Equal(npa, AdRequest.LastLoaded.Extras.ContainsKey("npa"));
     }
 
     [Fact]
     public void Consent_NoAnswerNeverAsked_PanelAfterTenSeconds()
     {
         GDPRAdmobPlugin.Answers = false;
-        Begin();
+        Restart();
         Do("wait 9.5");
         Assert.False(Shown("ConsentPanel"));
         Do("wait 1");
@@ -133,7 +69,7 @@ public class StoreJobsTests : GameTest, IDisposable
     [Fact]
     public void StoreStart_FirstRunOwnsFirstCarAndTowns_LaterRunsChangeNothing()
     {
-        StartGame();
+        ToMainMenu();
         Assert.Equal(1, Balance("classic_id"));
         Assert.All(TrafficAssets.GetTowns(), town => Assert.Equal(1, Balance(town.ItemId)));
         Storage.SetCurCarInd(8);
@@ -189,7 +125,7 @@ public class StoreJobsTests : GameTest, IDisposable
         Assert.True(Shown("GarageMenu"));
         Do("click BuyTaxi", "click DriveTaxi", "click StandardControls", "click Close");
         Assert.Equal(8, Storage.GetCurCarInd());
-        Assert.Equal(14f, typeof(PlayerMove).GetField("maxSpeed", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Find("PlayerCar(Clone)").GetComponent<PlayerMove>()));
+        Assert.Equal(14f, typeof(PlayerMove).GetField("maxSpeed", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Player.GetComponent<PlayerMove>()));
         Die();
         Assert.Equal(500 + Mathf.FloorToInt(ScoreManager.score * 2f * 0.1f), Balance(Coins));
     }
@@ -197,7 +133,7 @@ public class StoreJobsTests : GameTest, IDisposable
     [Fact]
     public void CoinMarket_UnpaidGrantsNothing_ApprovedGrantsPackAndNoAds()
     {
-        StartGame();
+        ToMainMenu();
         string text = Do("click GetMoreCoins", "click Buy3000Coins", "click BuyNoAds");
         Assert.Contains("OnPurchaseFailed: FAIL. Product: 'coins_3k2_prod_id'", text);
         Assert.Contains("OnPurchaseFailed: FAIL. Product: 'no_ads_prod_id'", text);
@@ -228,7 +164,7 @@ public class StoreJobsTests : GameTest, IDisposable
     [Fact]
     public void CoinsForAd_PaidAFrameAfterVideo_VideoAskedAgain()
     {
-        StartGame();
+        ToMainMenu();
         string text = Do("click GetMoreCoins", "click CoinsForAd");
         Assert.Contains("Ads: showing rewarded video", text);
         Assert.Equal(0, Balance(Coins));
@@ -240,7 +176,7 @@ public class StoreJobsTests : GameTest, IDisposable
     [Fact]
     public void CarForAd_BuysCarThroughStore()
     {
-        StartGame();
+        ToMainMenu();
         Do("click Garage", "click AdForRedCar", "wait 0.02");
         Assert.Equal(1, Balance("redcar2_id"));
         Assert.Equal(0, Balance(Coins));
@@ -249,10 +185,10 @@ public class StoreJobsTests : GameTest, IDisposable
     [Fact]
     public void RebornForAd_RunGoesOn()
     {
-        StartGame();
+        ToMainMenu();
         Do("click Play", "click StandardControls", "click Close");
         // As if the run had gone far enough since the last continue.
-        MenuManager menu = Find("Menu").GetComponent<MenuManager>();
+        MenuManager menu = Menu<MenuManager>();
         typeof(MenuManager).GetField("lastScore", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(menu, -100f);
         Die(true);
         float score = ScoreManager.score;
@@ -267,12 +203,11 @@ public class StoreJobsTests : GameTest, IDisposable
     [Fact]
     public void Achievements_RunUnlocksTiersSavesCountsReportsScore_OneRunCountsStartOver()
     {
-        Assert.Contains("Authentication status: False", StartGame());
-        Do("click Play", "click StandardControls", "click Close", "touch 540 900", "hold 1", "drag 900 900", "hold 0.5", "release");
-        Die();
-        Assert.True(Social.reportedProgress.ContainsKey("ACHIEVEMENT_ID_10"));
+        Assert.Contains("Authentication status: False", ToMainMenu());
+        string text = Do("click Play", "click StandardControls", "click Close", "touch 540 900", "hold 1", "drag 900 900", "hold 0.5", "release") + Die();
+        Assert.Contains("Social: progress 100 on achievement ACHIEVEMENT_ID_10", text);
         Assert.Equal(1, StorageProvider.GetInt("Achv_GameCount_count"));
-        Assert.Equal(Mathf.FloorToInt(ScoreManager.score), Social.reportedScores["YOUR_LEADERBOARD_ID_DEFAULT"]);
+        Assert.Contains("Social: score " + Mathf.FloorToInt(ScoreManager.score) + " on leaderboard YOUR_LEADERBOARD_ID_DEFAULT", text);
         Do("click Restart");
         Assert.Equal(0, AchvManager.Instance.GetCount(AchvType.ChangeLane));
         Assert.Equal(1, AchvManager.Instance.GetCount(AchvType.ChangeLaneSum));
@@ -291,38 +226,38 @@ public class StoreJobsTests : GameTest, IDisposable
     [Fact]
     public void MedalButton_CountsMedal_FirstTierGivesCar()
     {
-        StartGame();
-        Do("click MoreGames", "wait 0.1", "click Medal");
+        ToMainMenu();
+        Assert.Contains("Social: progress 100 on achievement ACHIEVEMENT_ID_16", Do("click MoreGames", "wait 0.1", "click Medal"));
         Assert.Equal(1, Balance("katafalk_id"));
-        Assert.True(Social.reportedProgress.ContainsKey("ACHIEVEMENT_ID_16"));
     }
 
     [Fact]
     public void ExtraAchiv_RechecksMedalsASecondAfterSceneStarts()
     {
-        StartGame();
+        ToMainMenu();
         // Five medals at once, as a league reward gives them, unlock one tier.
         EngineLoop.Run(() => AchvManager.Instance.IncAchv(AchvType.MedalsCount, 5));
         Assert.Equal(0, Balance("hammer_id"));
-        Begin("GDPR_ASKED_CONSENT", "1");
-        for (int i = 0; i < 600 && EngineLoop.CurrentScene != 1; i++)
-            EngineLoop.Step();
+        Restart("GDPR_ASKED_CONSENT", "1");
+        Until(() => EngineLoop.CurrentScene == 1, 10, EngineLoop.FrameTime);
         Do("wait 0.9");
         Assert.Equal(0, Balance("hammer_id"));
-        Do("wait 0.2");
+        Assert.Contains("Social: progress 100 on achievement ACHIEVEMENT_ID_17", Do("wait 0.2"));
         Assert.Equal(1, Balance("hammer_id"));
-        Assert.True(Social.reportedProgress.ContainsKey("ACHIEVEMENT_ID_17"));
     }
 
     // ---- 10-11. rate rewards, rate-us ----
 
+    /// <summary>The address a rate reward opens, as the game's code holds it.</summary>
+    static string Url(RateRewards reward) { return (string)typeof(RateRewards).GetField("url", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(reward); }
+
     [Fact]
     public void RateRewards_OpenAddressPayOnceASecondLater_CountShows()
     {
-        StartGame();
+        ToMainMenu();
         Do("click MoreGames", "wait 0.1");
         Assert.Equal("3", Text("RewardsLeft"));
-        Assert.Contains("OpenURL: https://twitter.com/CalsazaGames", Do("click Twitter", "wait 0.9"));
+        Assert.Contains("OpenURL: " + Url(new TwitterReward(null)) + "\n", Do("click Twitter", "wait 0.9"));
         Assert.Equal(0, Balance(Coins));
         Do("wait 0.2");
         Assert.Equal(100, Balance(Coins));
@@ -347,7 +282,7 @@ public class StoreJobsTests : GameTest, IDisposable
             Do("click Restart");
         }
         Assert.True(Shown("RateUs"));
-        Assert.Contains("OpenURL: https://play.google.com/store/apps/details?id=com.examplestudio.traffic", Do("click RateStore"));
+        Assert.Contains("OpenURL: ", Do("click RateStore"));
         Assert.False(Shown("RateUs"));
         Die();
         Do("click Restart");

@@ -1,99 +1,65 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Reflection;
 using GameStart;
 using MySoomla.Store;
 using UnityEngine;
 using Xunit;
 
 /// <summary>Towns, the wrong-way and two-way towns, missions, pickups and weather, from the start.</summary>
-public class TownJobsTests : GameTest
+public class TownJobsTests : StartTest
 {
-    const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static;
-
-    /// <summary>Starts the program; on a first start, consent and the league invitation's answer.</summary>
-    void Begin(params string[] first)
-    {
-        typeof(SoundManager).GetField("_instance", Any).SetValue(null, null);
-        typeof(AdProvider).GetField("_instance", Any).SetValue(null, null);
-        typeof(Purchaser).GetField("Instance", Any).SetValue(null, null);
-        typeof(AdmobAd).GetField("Instance", Any).SetValue(null, null);
-        typeof(SoomlaStore).GetProperty("Initialized").SetValue(null, false);
-        typeof(Storage).GetField("townIndexCahce", Any).SetValue(null, -1);
-        Social.reportedScores.Clear();
-        Random.InitState(1);
-        Commands.Begin(prefs);
-        Run("wait 2", "click Consent", "wait 2");
-        Run(first.Length > 0 ? first : new[] { "click Close" });
-    }
-
-    static string Run(params string[] lines) { return StartTest.Do(lines); }
-
     static IEnumerable<GameObject> All(string name) { return EngineLoop.SceneObjects().Where(go => go.name == name); }
-    static GameObject Find(string name) { return All(name).First(); }
     static IEnumerable<T> Each<T>() where T : Component { return EngineLoop.SceneObjects().Select(go => go.GetComponent<T>()).Where(c => c != null); }
-    static Transform Player() { return Each<PlayerMove>().First().transform; }
     static bool On(string name) { return Find(name).activeSelf; }
     static List<Transform> Kids(string name) { return All(name).SelectMany(p => p.transform.Cast<Transform>()).ToList(); }
     static List<Transform> Pieces() { return Kids("Blocks"); }
-    static AudioSource Source(int i) { return SoundManager.Instance.GetComponents<AudioSource>()[i]; }
-    static int Balance(string id = Coins) { return StoreInventory.GetItemBalance(id); }
-    static bool Dead { get { return Player().GetComponent<HitManager>().hasBeenHit; } }
     static void Near(Vector3 want, Vector3 got) { Assert.True(Vector3.Distance(want, got) < 0.1f, got + " is not " + want); }
 
-    static string Until(System.Func<bool> done, float seconds = 12)
-    {
-        string log = "";
-        for (int i = 0; i < seconds * 60 && !done(); i++)
-            log += Run("wait 0.02");
-        return log;
-    }
+    /// <summary>Runs frames, a fiftieth of a second at a time, until the condition holds or seconds pass; returns what was printed.</summary>
+    static string Until(System.Func<bool> done, float seconds = 12) { return Printed(() => Until(done, seconds, 0.02f)); }
 
-    static void Drive(float x, float seconds = 12) { Until(() => Player().position.x > x, seconds); }
-    static void Go() { Run("click StandardControls", "click Close", "touch 540 900"); }
+    static void Drive(float x, float seconds = 12) { Until(() => PlayerX > x, seconds); }
+    static void Go() { Do("click StandardControls", "click Close", "touch 540 900"); }
 
     /// <summary>A run in the current town with the lanes' traffic off.</summary>
     static void Play()
     {
-        Run("click Play");
+        Do("click Play");
         Go();
         Traffic(false);
     }
-    static void Swipe(bool left) { Run("drag " + (left ? 180 : 900) + " 900", "wait 0.4", "release", "touch 540 900"); }
+    static void Swipe(bool left) { Do("drag " + (left ? 180 : 900) + " 900", "wait 0.4", "release", "touch 540 900"); }
 
     static void Town(int pages, string button = "PlayTown")
     {
-        Run(new[] { "click Town", "wait 0.1" }.Concat(Enumerable.Repeat("click ScrollRight", pages)).Concat(new[] { "wait 2", "click " + button }).ToArray());
+        Do(new[] { "click Town", "wait 0.1" }.Concat(Enumerable.Repeat("click ScrollRight", pages)).Concat(new[] { "wait 2", "click " + button }).ToArray());
     }
 
     /// <summary>The traffic back until the player hits it; the lose menu.</summary>
-    static void Crash()
+    static void Lose()
     {
         Traffic(true);
-        Run("touch 540 900");
-        Until(() => Dead, 30);
-        Run("release", "wait 1.6", "click NoThanks", "wait 0.1");
+        Crash();
+        Do("wait 1.6", "click NoThanks", "wait 0.1");
     }
 
     [Fact]
     public void TownMenu_PagePerTown_PlayHiddenWhileScrolling_DoneOfTotal_PlayStartsThere()
     {
-        PlayerPrefs.Open(prefs);
         Storage.SetCurMissionInTown(1, 2);
-        Begin();
-        GameObject car = Player().gameObject, road = Pieces()[0].gameObject;
+        StartGame();
+        GameObject car = Player, road = Pieces()[0].gameObject;
         List<Transform> cars = Kids("Cars");
-        string shown = Run("click Town", "wait 0.1", "screen");
+        string shown = Do("click Town", "wait 0.1", "screen");
         Assert.All(TrafficAssets.GetTowns(), t => Assert.Contains("TownName: " + t.Description + "\n", shown));
         Assert.Contains("MissionCount: 0 / 7\n", shown);
-        Assert.DoesNotContain("PlayTown", Run("click ScrollRight", "screen"));
-        shown = Run("wait 0.4", "screen");
+        Assert.DoesNotContain("PlayTown", Do("click ScrollRight", "screen"));
+        shown = Do("wait 0.4", "screen");
         Assert.Contains(", PlayTown,", shown);
         Assert.Contains("MissionCount: 2 / 9\n", shown);
-        string log = Run("click PlayTown", "wait 0.1", "screen");
-        Assert.Contains("TownIndex: 1\n", log);
-        Assert.Contains("menus: HowToPlay", log);
+        string text = Do("click PlayTown", "wait 0.1", "screen");
+        Assert.Contains("TownIndex: 1\n", text);
+        Assert.Contains("menus: HowToPlay", text);
         Assert.True(car == null && road == null && cars.Count > 0 && cars.All(c => c == null));
         Assert.Equal("WhiteBase(Clone)", Pieces()[0].name);
         Assert.NotEmpty(Kids("Cars"));
@@ -102,18 +68,18 @@ public class TownJobsTests : GameTest
     [Fact]
     public void TownMenu_EachOpenStartsOnTheCurrentTown_ShowsItsCount()
     {
-        Begin();
-        Run("click Town", "wait 0.1", "click ScrollRight", "wait 0.4", "click Back");
+        ToMainMenu();
+        Do("click Town", "wait 0.1", "click ScrollRight", "wait 0.4", "click Back");
         Play();
         Until(() => Storage.GetCurMissionInTown(0) == 1);
-        Crash();
-        Assert.Contains("MissionCount: 1 / 7\n", Run("click Town", "wait 0.1", "screen"));
+        Lose();
+        Assert.Contains("MissionCount: 1 / 7\n", Do("click Town", "wait 0.1", "screen"));
     }
 
     [Fact]
     public void Road_TownsPieces_MissionsAtPlaceIndex_BillboardsShowCurrent()
     {
-        Begin();
+        ToMainMenu();
         Town(2);
         Go();
         Traffic(false);
@@ -132,7 +98,7 @@ public class TownJobsTests : GameTest
     [Fact]
     public void Mission_PaysPopsShowsNextCounts_NextRunTriggerOff()
     {
-        Begin();
+        ToMainMenu();
         Play();
         MissionCompleteTrigger trigger = Pieces()[1].GetComponentInChildren<MissionCompleteTrigger>();
         int coins = Balance();
@@ -141,24 +107,24 @@ public class TownJobsTests : GameTest
         Assert.Equal(new[] { "Activ" }, trigger.anim.triggers);
         Assert.All(Each<Bilboard>(), b => Assert.Equal("Drive to mission point 2 100", b.missionText.text + " " + b.rewardText.text));
         Assert.Equal(1, AchvManager.Instance.GetCount(AchvType.Missions));
-        Crash();
-        Assert.Contains("MissionCount: 1 / 7\n", Run("click Town", "wait 0.1", "screen"));
-        Run("click PlayTown", "wait 0.1");
+        Lose();
+        Assert.Contains("MissionCount: 1 / 7\n", Do("click Town", "wait 0.1", "screen"));
+        Do("click PlayTown", "wait 0.1");
         Assert.False(Pieces()[1].GetComponentInChildren<MissionCompleteTrigger>(true).gameObject.activeSelf);
     }
 
     [Fact]
     public void WrongWay_OncomingCarsTalkOnceRemoved_Camera_EveryFifth_TownRules()
     {
-        Begin("click Enter", "wait 0.1", "type NameField Ann", "click OK", "wait 0.5");
+        Do("wait 2", "click Consent", "wait 2", "click Enter", "wait 0.1", "type NameField Ann", "click OK", "wait 0.5");
         Town(3, "PlayWrongTurn");
         Assert.All(new[] { "Lane0", "Lane1", "Lane2", "CarStallDouble" }, n => Assert.False(On(n)));
         Assert.True(On("CarStall") && On("TalkTrigger"));
         Go();
-        Run("wait 2");
+        Do("wait 2");
         Near(new Vector3(30, 270, 0), Find("Main Camera").transform.rotation.eulerAngles);
         var seen = new HashSet<CarStateMachine>();
-        string log = Until(() => { seen.UnionWith(Each<CarStateMachine>().Where(c => c.isWrongWayCar)); return Dead; });
+        string text = Until(() => { seen.UnionWith(Each<CarStateMachine>().Where(c => c.isWrongWayCar)); return Dead; });
         Assert.Equal(5, Pieces().FindIndex(p => p.name == "WrongRepeat(Clone)"));
         Assert.All(seen, c => Assert.Contains(System.MathF.Round(c.transform.position.z), new[] { -4f, 0f, 4f }));
         // Those past the talk trigger and not in the crash said one phrase.
@@ -168,23 +134,22 @@ public class TownJobsTests : GameTest
         Assert.All(passed, c => Assert.Equal(new[] { "Activ" }, c.GetComponent<CarSpeech>().canvas.GetComponent<Animator>().triggers));
         float score = ScoreManager.score;
         int coins = Balance();
-        log += Run("release", "wait 1.6", "screen");
+        text += Do("release", "wait 1.6", "screen");
         // Past a normal town's 50 points for a continue, not this town's 170.
         Assert.InRange(score, 51, 170);
-        Assert.Contains("menus: LoseMenu, LeagueLoading\n", log);
+        Assert.Contains("menus: LoseMenu, LeagueLoading\n", text);
         Assert.Equal(coins + Mathf.FloorToInt(score * 0.15f), Balance());
-        Assert.Equal(new[] { "YOUR_LEADERBOARD_ID_TOWN_3" }, Social.reportedScores.Keys);
-        Assert.DoesNotContain("League:: Report score", log);
-        Run("wait 10");
+        Assert.EndsWith(" on leaderboard YOUR_LEADERBOARD_ID_TOWN_3", Assert.Single(log.ToString().Split('\n'), l => l.StartsWith("Social: score")));
+        Assert.DoesNotContain("League:: Report score", text);
+        Do("wait 10");
         Assert.Contains(seen, c => c == null);
     }
 
     [Fact]
     public void TwoWay_Lanes_FourForPlayer_EveryThird_Camera_TapText_NoHighScore()
     {
-        PlayerPrefs.Open(prefs);
         Storage.isNewHighScore(100);
-        Begin();
+        StartGame();
         Town(4, "PlayTwoWay");
         Assert.All(new[] { "Lane0", "Lane1", "Lane2", "CarStall", "TalkTrigger", "HighScorePost" }, n => Assert.False(On(n)));
         Assert.True(On("DoubleLane0") && On("DoubleLane1") && On("CarStallDouble"));
@@ -192,25 +157,25 @@ public class TownJobsTests : GameTest
         Go();
         for (int i = 0; i < 4; i++)
             Swipe(true);
-        Assert.Equal(8, Player().position.z);
+        Assert.Equal(8, Player.transform.position.z);
         Assert.Equal(3, Pieces().FindIndex(p => p.name == "DoubleRepeat(Clone)"));
         Near(new Vector3(35, 0, 0), Find("Main Camera").transform.rotation.eulerAngles);
         Until(() => Each<CarStateMachine>().Any(c => c.isWrongWayCar));
         Assert.All(Each<CarStateMachine>().Where(c => c.isWrongWayCar), c => Assert.Contains(System.MathF.Round(c.transform.position.z), new[] { 4f, 8f }));
-        Begin("wait 1");
+        Restart();
+        Do("wait 5");
         Assert.Equal(-300, ((RectTransform)Find("TapToStart").transform).anchoredPosition.y);
     }
 
     [Fact]
     public void HighScore_PostAndMarkerAtBest_PassingSpeaksOnce()
     {
-        PlayerPrefs.Open(prefs);
         Storage.isNewHighScore(100);
-        Begin();
+        StartGame();
         Play();
         Assert.Equal(new Vector3(101, 0, 0), Find("HighScorePost").transform.position);
         Assert.Contains(All("HighScoreMarker(Clone)"), m => m.transform.position.x == 100);
-        PlayerSpeech speech = Player().GetComponentInChildren<PlayerSpeech>();
+        PlayerSpeech speech = Player.GetComponentInChildren<PlayerSpeech>();
         Assert.False(speech.canvas.activeSelf);
         Drive(106, 20);
         Assert.True(speech.canvas.activeSelf);
@@ -221,17 +186,17 @@ public class TownJobsTests : GameTest
     [Fact]
     public void HighScore_AFreshRunRemovesTheLastRunsMarker()
     {
-        Begin();
+        ToMainMenu();
         Play();
-        Crash();
-        Run("click Restart", "wait 0.1");
+        Lose();
+        Do("click Restart", "wait 0.1");
         Assert.Single(All("HighScoreMarker(Clone)"));
     }
 
     [Fact]
     public void Pickups_Coins_Car_SecretByChanceWhileNotOwned_OneRow_BlockSteps()
     {
-        Begin();
+        ToMainMenu();
         Transform block = Pieces()[0].Find("MovingBlock");
         float z = block.position.z;
         Play();
@@ -252,7 +217,7 @@ public class TownJobsTests : GameTest
         Assert.Equal("coin", Source(0).oneShots.Last().name);
         Assert.Equal(new[] { "Activ" }, row.GetChild(0).GetComponent<Animator>().triggers);
 
-        for (z = Player().position.z; z < 4; z += 4)
+        for (z = Player.transform.position.z; z < 4; z += 4)
             Swipe(true);
         int cars = Balance("Car_orange_id"), sounds = 0;
         Until(() => { if (Balance("Car_orange_id") != cars) return true; sounds = Source(0).oneShots.Count; return false; });
@@ -263,7 +228,7 @@ public class TownJobsTests : GameTest
         System.Func<int> secrets = () => {
             var made = new List<GameObject>();
             EngineLoop.Run(() => made.AddRange(Enumerable.Range(0, 100).Select(i => Object.Instantiate(piece))));
-            Run("wait 0.02");
+            Do("wait 0.02");
             return made.Count(p => p.transform.Find("Secret/SecretCar").gameObject.activeSelf);
         };
         Assert.InRange(secrets(), 12, 40);
@@ -272,11 +237,10 @@ public class TownJobsTests : GameTest
     }
 
     [Fact]
-    public void Weather_RainFlashesThunders_GarageStopsIt_SoundsEachRun()
+    public void Weather_RainFlashesThunders_GarageStopsIt_SoundsEachDo()
     {
-        PlayerPrefs.Open(prefs);
         Storage.SetCurTownInd(6);
-        Begin();
+        StartGame();
         AudioSource weather = Source(3);
         GameObject rain = Pieces()[0].Find("Rain").gameObject;
         Assert.True(weather.clip.name == "rain" && weather.isPlaying && !weather.mute);
@@ -284,13 +248,13 @@ public class TownJobsTests : GameTest
         float bright = 0;
         Until(() => { bright = Mathf.Max(bright, light.intensity); return Source(0).oneShots.Any(c => c.name == "grom") && bright >= 3; });
         Assert.Equal(3, bright, 0);
-        Run("click Garage", "wait 0.1");
+        Do("click Garage", "wait 0.1");
         Assert.True(!rain.activeSelf && weather.mute);
 
-        Run("click Back");
+        Do("click Back");
         Play();
-        Crash();
-        Run("click Restart", "wait 0.1");
+        Lose();
+        Do("click Restart", "wait 0.1");
         Assert.False(weather.mute);
     }
 }

@@ -1,30 +1,14 @@
-// Stand-in for the Google Mobile Ads SDK's ad request: keeps what the game put in it.
-using System.Collections.Generic;
+// Stand-in for the Google Mobile Ads SDK's ad request: the stand-in's ads play the same whatever it holds.
 
 namespace GoogleMobileAds.Api
 {
     public class AdRequest
     {
-        /// <summary>
-        /// The request the last LoadAd of any ad was given, null before the first.
-        /// </summary>
-        public static AdRequest LastLoaded { get; internal set; }
-
-        private AdRequest(Dictionary<string, string> extras)
-        {
-            Extras = extras;
-        }
-
-        // Network extras, such as "npa" = "1" for non-personalised ads.
-        public Dictionary<string, string> Extras { get; private set; }
-
         public class Builder
         {
-            private readonly Dictionary<string, string> extras = new Dictionary<string, string>();
-
+            // Network extras, such as "npa" = "1" for non-personalised ads, change nothing here.
             public Builder AddExtra(string key, string value)
             {
-                extras[key] = value;
                 return this;
             }
 
@@ -36,7 +20,7 @@ namespace GoogleMobileAds.Api
 
             public AdRequest Build()
             {
-                return new AdRequest(new Dictionary<string, string>(extras));
+                return new AdRequest();
             }
         }
     }

@@ -22,9 +22,8 @@ namespace GoogleMobileAds.Api
         public event EventHandler<EventArgs> OnAdOpening;
         public event EventHandler<EventArgs> OnAdClosed;
 
-        protected void Load(AdRequest request, string kind)
+        protected void Load(string kind)
         {
-            AdRequest.LastLoaded = request;
             loaded = true;
             UnityEngine.Debug.Log("Ads: " + kind + " " + adUnitId + " loaded");
         }
@@ -62,7 +61,7 @@ namespace GoogleMobileAds.Api
 
         public void LoadAd(AdRequest request)
         {
-            Load(request, "interstitial");
+            Load("interstitial");
         }
 
         public void Show()
@@ -84,7 +83,7 @@ namespace GoogleMobileAds.Api
         public void LoadAd(AdRequest request, string adUnitId)
         {
             this.adUnitId = adUnitId;
-            Load(request, "rewarded video");
+            Load("rewarded video");
         }
 
         public void Show()

@@ -1,7 +1,6 @@
 // Stand-in for Unity's Social API (UnityEngine.Social, UnityEngine.SocialPlatforms) with Google Play
-// Games behind it: sign-in answers "not signed in"; reported progress and scores are recorded and printed.
+// Games behind it: sign-in answers "not signed in"; reported progress and scores are printed.
 using System;
-using System.Collections.Generic;
 using UnityEngine.SocialPlatforms;
 
 namespace UnityEngine.SocialPlatforms
@@ -20,43 +19,23 @@ namespace UnityEngine
     {
         private static readonly LocalUser user = new LocalUser();
 
-        /// <summary>
-        /// Achievement id to the highest progress reported (percent).
-        /// </summary>
-        public static readonly Dictionary<string, double> reportedProgress = new Dictionary<string, double>();
-
-        /// <summary>
-        /// Leaderboard id to the highest score reported.
-        /// </summary>
-        public static readonly Dictionary<string, long> reportedScores = new Dictionary<string, long>();
-
         public static ILocalUser localUser
         {
             get { return user; }
         }
 
         /// <summary>
-        /// Records the progress; the callback answers whether it reached the service, which it
+        /// Prints the progress; the callback answers whether it reached the service, which it
         /// does not while nobody is signed in.
         /// </summary>
         public static void ReportProgress(string achievementID, double progress, Action<bool> callback)
         {
-            double before;
-            if (!reportedProgress.TryGetValue(achievementID, out before) || progress > before)
-            {
-                reportedProgress[achievementID] = progress;
-            }
             Debug.Log("Social: progress " + progress + " on achievement " + achievementID);
             if (callback != null) callback(user.authenticated);
         }
 
         public static void ReportScore(long score, string board, Action<bool> callback)
         {
-            long before;
-            if (!reportedScores.TryGetValue(board, out before) || score > before)
-            {
-                reportedScores[board] = score;
-            }
             Debug.Log("Social: score " + score + " on leaderboard " + board);
             if (callback != null) callback(user.authenticated);
         }
