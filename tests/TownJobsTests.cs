@@ -237,7 +237,7 @@ public class TownJobsTests : StartTest
     }
 
     [Fact]
-    public void Weather_RainFlashesThunders_GarageStopsIt_SoundsEachDo()
+    public void Weather_RainFlashesThunders_GarageStopsIt_SoundsEachRun()
     {
         Storage.SetCurTownInd(6);
         StartGame();
