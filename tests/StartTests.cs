@@ -149,6 +149,7 @@ public class StartTests : StartTest
         float x = PlayerX, score = Score;
         Do("click PayCoins", "wait 0.5");
         Assert.Equal(coins - 299, Balance());
+        Assert.Equal(Balance().ToString(), Text("Coins", "CoinsDisplay"));
         Assert.Equal("menus: ", Menus());
         Assert.False(Dead);
         Assert.Equal(x, PlayerX);
@@ -156,17 +157,6 @@ public class StartTests : StartTest
         Do("touch 540 900", "hold 0.5", "release");
         Assert.True(PlayerX > x + 1);
         Assert.True(Score > score + 1);
-    }
-
-    [Fact]
-    public void J8_PayingToContinue_CoinsDisplayShowsTheNewBalance()
-    {
-        StartRun();
-        EngineLoop.Run(() => StoreInventory.GiveItem(TrafficAssets.COIN_CURRENCY.ItemId, 299));
-        CrashAfter(60);
-        Assert.True(Until(() => Shows("ContinuePopUp"), 2));
-        Do("click PayCoins", "wait 0.5", "click Pause");
-        Assert.Equal(new[] { Balance().ToString() }, Texts("MenuCanvas/CoinsDisplay/Coins"));
     }
 
     [Fact]
