@@ -25,6 +25,9 @@ public class AdmobAd : MonoBehaviour, IInterstitialAd, IRewardedVideoAd
     string interstitialAndroid = string.Empty;
     string rewardedAndroid = string.Empty;
 
+    // Set by the plugin's reward callback, which can come on another thread; the reward is given in Update.
+    volatile bool isRewardPending;
+
     #region UNITY MONOBEHAVIOR METHODS
 
     private void Start()
@@ -38,6 +41,15 @@ public class AdmobAd : MonoBehaviour, IInterstitialAd, IRewardedVideoAd
         Instance = this;
         DontDestroyOnLoad(this);
         Initialise();
+    }
+
+    private void Update()
+    {
+        if (isRewardPending)
+        {
+            isRewardPending = false;
+            StartCoroutine(GiveReward());
+        }
     }
 
     #endregion
@@ -207,7 +219,7 @@ public class AdmobAd : MonoBehaviour, IInterstitialAd, IRewardedVideoAd
     public void HandleRewardBasedVideoRewarded(object sender, Reward args)
     {
         Debug.Log("Rewarded callback");
-        StartCoroutine(GiveReward());
+        isRewardPending = true;
     }
 
     private IEnumerator GiveReward()

@@ -34,6 +34,7 @@ public class DailyHolder {
             int count = Storage.GetLastDailyCount();
             bool isFinished = Storage.GetLastDailyFinished();
             curDaily.InitDaliy(isFinished, count);
+            isPendingReward = Storage.GetLastDailyPendingReward();
             Debug.Log("Daily: loading daily data, type:" + type + " index:" + dailyIndex + " isF:" + isFinished);
         } else {
             Debug.Log("Daily: data is too old");
@@ -76,6 +77,7 @@ public class DailyHolder {
         Storage.SetLastDailyType(d);
         Storage.SetLastDailyCount(0);
         Storage.SetLastDailyFinished(false);
+        Storage.SetLastDailyPendingReward(false);
         Debug.Log("Daily: Set new daily(" + rndIndex + "): " + curDaily.GetDailyType());
     }
 
@@ -87,6 +89,7 @@ public class DailyHolder {
                 if (curDaily.IncCount(amount)) {
                     isPendingReward = true;
                     Storage.SetLastDailyFinished(true);
+                    Storage.SetLastDailyPendingReward(true);
                 }
             }
         }
@@ -105,6 +108,7 @@ public class DailyHolder {
         Analytics.CustomEvent("DailyFinised", new Dictionary<string, object>{
             { "index", dailyIndex.ToString()}});
         isPendingReward = false;
+        Storage.SetLastDailyPendingReward(false);
         // Advancing the index moves the reward schedule to the next day.
         dailyIndex++;
         Storage.SetLastDailyIndex(dailyIndex);

@@ -12,6 +12,7 @@ public class EngineSoundManager : MonoBehaviourEvent {
     private float curPitch;
     private float curVolume;
     private bool allowPitchChange;
+    private Coroutine laneChangeSound;
     private static EngineSoundManager _instance;
 
     public static EngineSoundManager Instance
@@ -51,7 +52,12 @@ public class EngineSoundManager : MonoBehaviourEvent {
 
     public void ChangeLane()
     {
-        StartCoroutine(ChangeLaneSound());
+        // A new lane change cuts the last one's rise short, so only one lets the speed set the pitch again.
+        if (laneChangeSound != null)
+        {
+            StopCoroutine(laneChangeSound);
+        }
+        laneChangeSound = StartCoroutine(ChangeLaneSound());
     }
 
     /// <summary>

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using System;
@@ -16,7 +17,7 @@ public class GDPRManager : MonoBehaviour {
     private bool registeredListeners = false;
 
     // dirty hack to run all events on the main thread
-    private static readonly Queue<Action> ExecuteOnMainThread = new Queue<Action>();
+    private static readonly ConcurrentQueue<Action> ExecuteOnMainThread = new ConcurrentQueue<Action>();
 
     public bool CanContinue { get; private set; }
 
@@ -37,8 +38,9 @@ public class GDPRManager : MonoBehaviour {
     /// Drains the static queue that SDK callbacks fill, so their work runs on the main thread.
     /// </summary>
     public virtual void Update() {
-        while (ExecuteOnMainThread.Count > 0)
-            ExecuteOnMainThread.Dequeue().Invoke();
+        Action action;
+        while (ExecuteOnMainThread.TryDequeue(out action))
+            action.Invoke();
     }
 
     private IEnumerator FailTimer() {

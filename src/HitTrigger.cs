@@ -35,7 +35,7 @@ public class HitTrigger: MonoBehaviour
 				other.gameObject.AddComponent<WreckRemover>();
 			}
 		}
-		else if(other.CompareTag("HighScore"))
+		else if(other.CompareTag("HighScore") && HitManager != null)
 		{
 			HitManager.TriggerSpeech();
 		}		

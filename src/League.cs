@@ -1,4 +1,5 @@
 using Firebase.Auth;
+using Firebase.Extensions;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -74,7 +75,7 @@ public class League
 
         SetStatus(LeagueStatus.Loading);
 
-        auth.SignInAnonymouslyAsync().ContinueWith(SignInCallBack);
+        auth.SignInAnonymouslyAsync().ContinueWithOnMainThread(SignInCallBack);
     }
 
     /// <summary>
@@ -169,7 +170,7 @@ public class League
         userId = null;
         bestScore = 0;
 
-        auth.SignInAnonymouslyAsync().ContinueWith(SignInCallBack);
+        auth.SignInAnonymouslyAsync().ContinueWithOnMainThread(SignInCallBack);
     }
 
     /// <summary>

@@ -145,7 +145,8 @@ public class LeagueListUI : MonoBehaviour
         int total = listCount;
         for (int I = 0; I < this.rewardList.Count; I++)
         {
-            if (listCount >= this.rewardList[I].index)
+            // The first tier row is always there; a later one only once a player row follows it.
+            if (I == 0 || listCount > this.rewardList[I].index)
             {
                 total += 1;
             }

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text;
 using Firebase.Auth;
 using Firebase.Database;
+using Firebase.Extensions;
 using UnityEngine;
 
 [System.Serializable]
@@ -61,8 +62,7 @@ public class LeagueTest : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        // ContinueWith can run the callback on a worker thread, not Unity's main thread.
-        auth.SignInAnonymouslyAsync().ContinueWith(SignInCallBack);
+        auth.SignInAnonymouslyAsync().ContinueWithOnMainThread(SignInCallBack);
     }
 
     private void SignInCallBack(System.Threading.Tasks.Task<FirebaseUser> task)
@@ -266,6 +266,11 @@ public class LeagueTest : MonoBehaviour
         FirebaseAuth.DefaultInstance.SignOut();
         this.leagueId = null;
         this.user = null;
-        auth.SignInAnonymouslyAsync().ContinueWith(SignInCallBack);
+        // The old league's rows have no user to mark until the new sign-in registers again.
+        if (this.leagueRef != null)
+        {
+            leagueRef.ValueChanged -= OnLeagueUpdate;
+        }
+        auth.SignInAnonymouslyAsync().ContinueWithOnMainThread(SignInCallBack);
     }
 }

@@ -20,6 +20,8 @@ public class Ligthning : MonoBehaviour {
     void OnEnable()
     {
         isEnable = true;
+        // The intensity every flash returns to, and OnDisable restores.
+        startIntencity = light.intensity;
         StartCoroutine(GromLoop());
     }
 
@@ -42,9 +44,6 @@ public class Ligthning : MonoBehaviour {
     IEnumerator Grom()
     {
         SoundManager.Instance.PlayGromSound();
-
-        // Each flash records the intensity it started from and returns to it.
-        startIntencity = light.intensity;
 
         while (light.intensity < maxIntencity)
         {

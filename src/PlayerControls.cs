@@ -4,7 +4,7 @@ using CnControls;
 public class PlayerControls : MonoBehaviourEvent
 {
     private PlayerMove playerMove;
-    int upperWindow = Mathf.CeilToInt ( Screen.height * 0.1875f);
+    int upperWindow;
     private LaneChanger laneChanger;
 
     private Vector2 startPos;
@@ -19,6 +19,7 @@ public class PlayerControls : MonoBehaviourEvent
 
     private void Awake()
     {
+        upperWindow = Mathf.CeilToInt ( Screen.height * 0.1875f);
 		RegisterEvents (
 			new KGEvent (Events.SoftReborn, OnReborn),
 			new KGEvent (Events.StartGame, OnGameStart)

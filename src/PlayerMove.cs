@@ -22,8 +22,6 @@ public class PlayerMove : MonoBehaviour
     {
         laneChanger = GetComponent<LaneChanger>();
         hitManager = GetComponent<HitManager>();
-
-        SetupSpecialEngine();
     }
 
     private void SetupSpecialEngine()
@@ -49,6 +47,8 @@ public class PlayerMove : MonoBehaviour
 
     void Start()
     {
+        // After PlayerCreator has set the car's speeds.
+        SetupSpecialEngine();
         curSpeed = 0;
         EventManager.TriggerEvent<float>(Events.SetZeroPosition, transform.position.x); 
     }

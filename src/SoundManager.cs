@@ -106,7 +106,8 @@ public class SoundManager : MonoBehaviour {
     }
 
     public void DisableWeatherSound() {
-        // Muted rather than stopped; the clip keeps playing silently.
+        // Stopped as well, so turning the sound on again plays no weather outside its area.
         audioSourceWeather.mute = true;
+        audioSourceWeather.Stop();
     }
 }

@@ -33,6 +33,7 @@ public class Storage {
     static string dailyCount = "KG_daily_count";
     static string dailyIndex = "KG_daily_index";
     static string dailyFinished = "KG_daily_finished";
+    static string dailyPendingReward = "KG_daily_pending_reward";
 
     static string leagueName = "KG_league_name";
     static string leagueEnterFirstTimePrompt = "KG_league_ft_prompt";
@@ -68,6 +69,7 @@ public class Storage {
         dailyCount,
         dailyIndex,
         dailyFinished,
+        dailyPendingReward,
         leagueName,
         leagueEnterFirstTimePrompt,
         hasTwitterReward,
@@ -312,6 +314,14 @@ public class Storage {
 
     public static bool GetLastDailyFinished() {
         return StorageProvider.GetBool(dailyFinished);
+    }
+
+    public static void SetLastDailyPendingReward(bool isPending) {
+        StorageProvider.SetBool(dailyPendingReward, isPending);
+    }
+
+    public static bool GetLastDailyPendingReward() {
+        return StorageProvider.GetBool(dailyPendingReward);
     }
 
     public static bool GetTwitterReward() {

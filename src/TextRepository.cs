@@ -51,7 +51,7 @@ public class TextRepository : MonoBehaviour
             return item.En;
         }
 
-        return item.En;
+        return item.Ru;
     }
 
     public static string GetScoreText()

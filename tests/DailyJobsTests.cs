@@ -117,6 +117,19 @@ public class DailyJobsTests : StartTest
     }
 
     [Fact]
+    public void FinishedThenClosedBeforeTheLoseMenu_PaysAtTheNextStartsLoseMenu()
+    {
+        Start(DailyEnum.ChangeLane);
+        Do("click Play", "click StandardControls", "click Close", "touch 540 900");
+        Traffic(false);
+        foreach (int x in new[] { 900, 540, 180, 540 })
+            Do("wait 0.5", "drag " + x + " 900", "wait 0.1");
+        Assert.True(Storage.GetLastDailyFinished());
+        StartGame();
+        Assert.Equal(75, Run());
+    }
+
+    [Fact]
     public void SaveFromTheSameDayOfAnotherMonth_IsOld_NewQuest()
     {
         // A quest finished on this day of the month, as saved before: the day of the month alone.

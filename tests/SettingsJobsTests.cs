@@ -185,7 +185,7 @@ public class SettingsJobsTests : StartTest
         Assert.Contains(path.Zip(path.Skip(1), (a, b) => b.x < a.x), back => back);
         Do("wait 1");
         Vector3 at = cam.position;
-        Do("click WatchAd", "wait 0.0167");
+        Do("click WatchAd", "wait 0.03");
         Assert.False(Dead);
         Assert.True(Vector3.Distance(at, cam.position) < 0.1f);
         Crash();

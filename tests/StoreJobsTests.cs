@@ -131,6 +131,16 @@ public class StoreJobsTests : StartTest
     }
 
     [Fact]
+    public void Garage_DriveHoverCar_TiltsNoFurtherThanItsLimit()
+    {
+        StartGame("Track_MIB_id", "1");
+        Do("click Garage", "click DriveMIB", "click StandardControls", "click Close");
+        Traffic(false);
+        Do("touch 540 900", "hold 2");
+        Assert.InRange(GameObject.Find("HoverCar(Clone)").transform.Find("Model").localRotation.eulerAngles.x, 1, 10.01f);
+    }
+
+    [Fact]
     public void CoinMarket_UnpaidGrantsNothing_ApprovedGrantsPackAndNoAds()
     {
         ToMainMenu();
@@ -162,13 +172,15 @@ public class StoreJobsTests : StartTest
     }
 
     [Fact]
-    public void CoinsForAd_PaidAFrameAfterVideo_VideoAskedAgain()
+    public void CoinsForAd_PaidTwoFramesAfterVideo_VideoAskedAgain()
     {
         ToMainMenu();
         string text = Do("click GetMoreCoins", "click CoinsForAd");
         Assert.Contains("Ads: showing rewarded video", text);
-        Assert.Equal(0, Balance(Coins));
         Assert.True(AdmobAd.Instance.isVideoReady());
+        // The first frame's Update takes the reward from the ad's callback; the next gives it.
+        Do("wait 0.02");
+        Assert.Equal(0, Balance(Coins));
         Do("wait 0.02");
         Assert.Equal(250, Balance(Coins));
     }
@@ -177,7 +189,7 @@ public class StoreJobsTests : StartTest
     public void CarForAd_BuysCarThroughStore()
     {
         ToMainMenu();
-        Do("click Garage", "click AdForRedCar", "wait 0.02");
+        Do("click Garage", "click AdForRedCar", "wait 0.03");
         Assert.Equal(1, Balance("redcar2_id"));
         Assert.Equal(0, Balance(Coins));
     }
@@ -218,7 +230,7 @@ public class StoreJobsTests : StartTest
     {
         StartGame(Coins, "2000");
         Assert.Contains("Social: progress 100 on achievement ACHIEVEMENT_ID_01", Do("click Garage", "click BuyTaxi"));
-        Do("click AdForRedCar", "wait 0.02", "click Back", "click Play", "click StandardControls", "click Close");
+        Do("click AdForRedCar", "wait 0.03", "click Back", "click Play", "click StandardControls", "click Close");
         Die();
         Assert.Equal(2, StorageProvider.GetInt("Achv_BuyCar_count"));
     }

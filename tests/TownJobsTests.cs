@@ -245,16 +245,19 @@ public class TownJobsTests : StartTest
         GameObject rain = Pieces()[0].Find("Rain").gameObject;
         Assert.True(weather.clip.name == "rain" && weather.isPlaying && !weather.mute);
         Light light = rain.GetComponentInChildren<Light>();
-        float bright = 0;
-        Until(() => { bright = Mathf.Max(bright, light.intensity); return Source(0).oneShots.Any(c => c.name == "grom") && bright >= 3; });
-        Assert.Equal(3, bright, 0);
+        // Before the first flash: the light keeps its intensity.
         Do("click Garage", "wait 0.1");
-        Assert.True(!rain.activeSelf && weather.mute);
+        Assert.True(!rain.activeSelf && weather.mute && light.intensity == 1);
 
         Do("click Back");
         Play();
         Lose();
         Do("click Restart", "wait 0.1");
         Assert.False(weather.mute);
+        Traffic(false);
+        light = Pieces()[0].Find("Rain").GetComponentInChildren<Light>();
+        float bright = 0;
+        Until(() => { bright = Mathf.Max(bright, light.intensity); return Source(0).oneShots.Any(c => c.name == "grom") && bright >= 3; });
+        Assert.Equal(3, bright, 0);
     }
 }

@@ -1,4 +1,6 @@
-// Stand-in for the Firebase core SDK: the dependency check answers that everything is available.
+// Stand-in for the Firebase core SDK: the dependency check answers that everything is available, and
+// ContinueWithOnMainThread runs a continuation on the frame loop.
+using System;
 using System.Threading.Tasks;
 
 namespace Firebase
@@ -13,6 +15,18 @@ namespace Firebase
         public static Task<DependencyStatus> CheckAndFixDependenciesAsync()
         {
             return Task.FromResult(DependencyStatus.Available);
+        }
+    }
+}
+
+namespace Firebase.Extensions
+{
+    public static class TaskExtension
+    {
+        /// <summary>Called in a frame, whose scheduler is the frame loop's, so the continuation runs there.</summary>
+        public static Task ContinueWithOnMainThread<T>(this Task<T> task, Action<Task<T>> continuation)
+        {
+            return task.ContinueWith(continuation, TaskScheduler.Current);
         }
     }
 }
