@@ -25,7 +25,8 @@ public class AdmobAd : MonoBehaviour, IInterstitialAd, IRewardedVideoAd
     string interstitialAndroid = string.Empty;
     string rewardedAndroid = string.Empty;
 
-    // Set by the plugin's reward callback, which can come on another thread; the reward is given in Update.
+    // Set by the plugin's reward callback, which can come on another thread; Update gives the
+    // reward.
     volatile bool isRewardPending;
 
     #region UNITY MONOBEHAVIOR METHODS

@@ -52,7 +52,8 @@ public class EngineSoundManager : MonoBehaviourEvent {
 
     public void ChangeLane()
     {
-        // A new lane change cuts the last one's rise short, so only one lets the speed set the pitch again.
+        // A new lane change cuts the last one's rise short, so only the newest lets speed set the
+        // pitch again.
         if (laneChangeSound != null)
         {
             StopCoroutine(laneChangeSound);

@@ -123,7 +123,8 @@ public class DailyJobsTests : StartTest
         Do("click Play", "click StandardControls", "click Close", "touch 540 900");
         Traffic(false);
         foreach (int x in new[] { 900, 540, 180, 540 })
-            Do("wait 0.5", "drag " + x + " 900", "wait 0.1");
+            Do("wait 0.5", "drag " + x + " 900");
+        Do("wait 0.5");
         Assert.True(Storage.GetLastDailyFinished());
         StartGame();
         Assert.Equal(75, Run());

@@ -23,7 +23,8 @@ namespace Firebase.Extensions
 {
     public static class TaskExtension
     {
-        /// <summary>Called in a frame, whose scheduler is the frame loop's, so the continuation runs there.</summary>
+        /// <summary>Called in a frame, whose scheduler is the frame loop's, so the continuation runs
+        /// there.</summary>
         public static Task ContinueWithOnMainThread<T>(this Task<T> task, Action<Task<T>> continuation)
         {
             return task.ContinueWith(continuation, TaskScheduler.Current);
