@@ -66,12 +66,12 @@ namespace GameStart
                     Input.KeyUp(key);
                     return true;
                 case "type":
-                    return Type(args[0], line.Substring(line.IndexOf(args[0], 4) + args[0].Length).Trim());
+                    return Type(args[0], line.Substring(line.IndexOf(args[0], command.Length) + args[0].Length).Trim());
                 case "screen":
                     Screen();
                     return true;
                 case "db":
-                    string json = line.Substring(line.IndexOf(args[0], 2) + args[0].Length).Trim();
+                    string json = line.Substring(line.IndexOf(args[0], command.Length) + args[0].Length).Trim();
                     EngineLoop.Run(() => Firebase.Database.FirebaseDatabase.DefaultInstance.GetReference(args[0]).SetValueAsync(Firebase.Database.FirebaseDatabase.ParseJson(json)));
                     return true;
                 case "quit":

@@ -1,4 +1,4 @@
-// The scripts that no job above needs: debug panels and tests, and the decoration of road pieces.
+// The rest of the scenes' scripts: debug panels and tests, and the decoration of road pieces.
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -6,17 +6,17 @@ using Xunit;
 
 public class AchvTests : GameTest
 {
-    static readonly Action<string, int> S = StorageProvider.SaveKey;
-    static readonly Func<string, int> L = StorageProvider.LoadKey;
+    static readonly Action<string, int> Save = StorageProvider.SaveKey;
+    static readonly Func<string, int> Load = StorageProvider.LoadKey;
 
     static PersistAchv BuyCar()
     {
-        return new PersistAchv(AchvType.BuyCar, S, L, new AchvData("A1", 1), new AchvData("A2", 5), new AchvData("A3", 10));
+        return new PersistAchv(AchvType.BuyCar, Save, Load, new AchvData("A1", 1), new AchvData("A2", 5), new AchvData("A3", 10));
     }
 
     static OnePlayAchv ChangeLane()
     {
-        return new OnePlayAchv(AchvType.ChangeLane, S, L, new AchvData("L1", 1), new AchvData("L2", 5));
+        return new OnePlayAchv(AchvType.ChangeLane, Save, Load, new AchvData("L1", 1), new AchvData("L2", 5));
     }
 
     static int Tier(AchvType type)
@@ -46,7 +46,7 @@ public class AchvTests : GameTest
     [Fact]
     public void TryUnlock_ComparesWithCurrentTierOnly()
     {
-        var achv = new OnePlayAchv(AchvType.Distance, S, L, new AchvData("D1", 100), new AchvData("D2", 200));
+        var achv = new OnePlayAchv(AchvType.Distance, Save, Load, new AchvData("D1", 100), new AchvData("D2", 200));
         achv.TryUnlockAchv(150);
         achv.TryUnlockAchv(150);
         Assert.Equal(1, Tier(AchvType.Distance));
@@ -82,7 +82,7 @@ public class AchvTests : GameTest
     {
         InitStore();
         for (int i = 0; i < 2; i++)
-            new CarOnePlayAchv(AchvType.DistanceReward, S, L, new AchvData("redcar2_id", 500)).TryUnlockAchv(600);
+            new CarOnePlayAchv(AchvType.DistanceReward, Save, Load, new AchvData("redcar2_id", 500)).TryUnlockAchv(600);
         Assert.Equal(1, StoreInventory.GetItemBalance("redcar2_id"));
         Assert.Empty(Reported());
     }
@@ -91,10 +91,10 @@ public class AchvTests : GameTest
     public void CarPersist_GrantsWhenCountAddsUpOverGames()
     {
         InitStore();
-        var reward = new CarPersistReward(AchvType.DistanceSumReward, S, L, new AchvData("Track_MIB_id", 2500));
+        var reward = new CarPersistReward(AchvType.DistanceSumReward, Save, Load, new AchvData("Track_MIB_id", 2500));
         reward.IncAchv(1500);
         reward.OnGameEnd();
-        new CarPersistReward(AchvType.DistanceSumReward, S, L, new AchvData("Track_MIB_id", 2500)).IncAchv(1000);
+        new CarPersistReward(AchvType.DistanceSumReward, Save, Load, new AchvData("Track_MIB_id", 2500)).IncAchv(1000);
         Assert.Equal(1, StoreInventory.GetItemBalance("Track_MIB_id"));
         Assert.Empty(Reported());
     }

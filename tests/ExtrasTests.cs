@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>The scripts no other job needs: the debug panel, the frame-rate counters and the self-tests.</summary>
+/// <summary>The rest of the scripts: the debug panel, the frame-rate counters and the self-tests.</summary>
 public class ExtrasTests : StartTest
 {
     [Fact]

@@ -72,7 +72,7 @@ public abstract class GameTest : IDisposable
         return EngineLoop.MakePrefab(car);
     }
 
-    /// <summary>Takes the lanes' traffic off the road (or puts it back), for tests whose job is not the traffic.</summary>
+    /// <summary>Takes the lanes' traffic off the road (or puts it back), for tests not about the traffic.</summary>
     protected static void Traffic(bool on)
     {
         EngineLoop.Run(() => {

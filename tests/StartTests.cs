@@ -4,11 +4,11 @@ using MySoomla.Store;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The jobs of issue 3, each played from a fresh install with typed commands.</summary>
+/// <summary>First start, a run, lanes, traffic, a crash, continuing, restarting, menus, horn and pause, each played from a fresh install with typed commands.</summary>
 public class StartTests : StartTest
 {
     [Fact]
-    public void J1_FirstStart_ConsentLeadsToMainMenu_SecondStartSkipsIt()
+    public void FirstStart_ConsentLeadsToMainMenu_SecondStartSkipsIt()
     {
         Do("wait 2");
         Assert.Equal("menus: ConsentPanel", Menus());
@@ -20,7 +20,7 @@ public class StartTests : StartTest
     }
 
     [Fact]
-    public void J2_Play_HidesMenu_ShowsHudAndHowToPlay_StartsTraffic()
+    public void Play_HidesMenu_ShowsHudAndHowToPlay_StartsTraffic()
     {
         ToMainMenu();
         Transform cam = Camera.main.transform;
@@ -35,7 +35,7 @@ public class StartTests : StartTest
     }
 
     [Fact]
-    public void J3_HeldTouchAccelerates_ReleaseSlows_OdometerAndPitchFollow()
+    public void HeldTouchAccelerates_ReleaseSlows_OdometerAndPitchFollow()
     {
         StartRun();
         AudioSource engine = GameObject.Find("SoundManager").GetComponents<AudioSource>()[2];
@@ -56,7 +56,7 @@ public class StartTests : StartTest
     }
 
     [Fact]
-    public void J4_SwipesChangeLaneWithinTheRoad_CountAchievements()
+    public void SwipesChangeLaneWithinTheRoad_CountAchievements()
     {
         StartRun();
         Do("touch 540 900", "drag 900 900", "release", "wait 0.5");
@@ -69,7 +69,7 @@ public class StartTests : StartTest
     }
 
     [Fact]
-    public void J5_AfterAMinuteEachLaneStillHasItsCarsAroundThePlayer()
+    public void AfterAMinuteEachLaneStillHasItsCarsAroundThePlayer()
     {
         StartRun();
         DriveCarefully(() => false, 60);
@@ -83,7 +83,7 @@ public class StartTests : StartTest
     }
 
     [Fact]
-    public void J6_RunningIntoACar_DiesOnce_WreckFlies_CameraShakes_CarSpeaks()
+    public void RunningIntoACar_DiesOnce_WreckFlies_CameraShakes_CarSpeaks()
     {
         StartRun();
         Transform cam = Camera.main.transform;
@@ -104,7 +104,7 @@ public class StartTests : StartTest
     }
 
     [Fact]
-    public void J7_AfterDeathWithNewDistance_ContinuePopUpCountsDownIntoLoseMenu()
+    public void AfterDeathWithNewDistance_ContinuePopUpCountsDownIntoLoseMenu()
     {
         StartRun();
         CrashAfter(60);
@@ -125,7 +125,7 @@ public class StartTests : StartTest
     }
 
     [Fact]
-    public void J7_LoseMenuShowsTheFlooredCoinsItPays()
+    public void LoseMenuShowsTheFlooredCoinsItPays()
     {
         ToMainMenu();
         EngineLoop.Run(() => { StoreInventory.GiveItem("taxi_id", 1); Storage.SetCurCarInd(8); });
@@ -139,7 +139,7 @@ public class StartTests : StartTest
     }
 
     [Fact]
-    public void J8_ContinueForCoins_GoesOnFromTheWreckWithTheSameScore()
+    public void ContinueForCoins_GoesOnFromTheWreckWithTheSameScore()
     {
         StartRun();
         EngineLoop.Run(() => StoreInventory.GiveItem(TrafficAssets.COIN_CURRENCY.ItemId, 299));
@@ -160,7 +160,7 @@ public class StartTests : StartTest
     }
 
     [Fact]
-    public void J9_Restart_NewCarAtStart_RoadAndLanesAnew_ScoreFromZero()
+    public void Restart_NewCarAtStart_RoadAndLanesAnew_ScoreFromZero()
     {
         StartRun();
         Crash();
@@ -181,7 +181,7 @@ public class StartTests : StartTest
     }
 
     [Fact]
-    public void J10_RoadKeepsSpawningAheadOfThePlayer()
+    public void RoadKeepsSpawningAheadOfThePlayer()
     {
         StartRun();
         Transform blocks = GameObject.Find("Blocks").transform;
@@ -195,7 +195,7 @@ public class StartTests : StartTest
     }
 
     [Fact]
-    public void J11_MenusOpen_BackAndEscapeGoBack_BackAtRootQuits()
+    public void MenusOpen_BackAndEscapeGoBack_BackAtRootQuits()
     {
         ToMainMenu();
         Do("click Garage");
@@ -218,7 +218,7 @@ public class StartTests : StartTest
     }
 
     [Fact]
-    public void J12_HornMakesACarSpeak_PauseFreezesUntilResume()
+    public void HornMakesACarSpeak_PauseFreezesUntilResume()
     {
         StartRun();
         Do("touch 540 900", "hold 1", "release");
@@ -237,7 +237,7 @@ public class StartTests : StartTest
     }
 
     [Fact]
-    public void J12_HornAtTheMissionPoint_OnlyCarsAnswer()
+    public void HornAtTheMissionPoint_OnlyCarsAnswer()
     {
         StartRun();
         Traffic(false);

@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>The daily quest played from the start: the slider, progress, finishing and the reward.</summary>
-public class DailyJobsTests : StartTest
+public class DailyPlayTests : StartTest
 {
     const BindingFlags Any = BindingFlags.Static | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 

@@ -9,10 +9,10 @@ using UnityEngine.UI;
 using Xunit;
 using D = System.Collections.Generic.Dictionary<string, object>;
 
-/// <summary>The league's jobs from the start: a fresh install, an empty database and a new anonymous user each test.</summary>
-public class LeagueJobsTests : StartTest
+/// <summary>The league played from the start: a fresh install, an empty database and a new anonymous user each test.</summary>
+public class LeaguePlayTests : StartTest
 {
-    public LeagueJobsTests()
+    public LeaguePlayTests()
     {
         Set(FirebaseDatabase.DefaultInstance, "root", null);
         Set(FirebaseAuth.DefaultInstance, "currentUser", null);

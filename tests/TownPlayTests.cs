@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>Towns, the wrong-way and two-way towns, missions, pickups and weather, from the start.</summary>
-public class TownJobsTests : StartTest
+public class TownPlayTests : StartTest
 {
     static IEnumerable<GameObject> All(string name) { return EngineLoop.SceneObjects().Where(go => go.name == name); }
     static IEnumerable<T> Each<T>() where T : Component { return EngineLoop.SceneObjects().Select(go => go.GetComponent<T>()).Where(c => c != null); }

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>Settings, controls, privacy, sound and camera, through the start's scenes and commands.</summary>
-public class SettingsJobsTests : StartTest
+public class SettingsPlayTests : StartTest
 {
     const BindingFlags Any = BindingFlags.NonPublic | BindingFlags.Instance;
 

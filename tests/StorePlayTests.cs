@@ -8,7 +8,7 @@ using UnityEngine.Purchasing;
 using Xunit;
 
 /// <summary>Consent, the store, purchases, ads, achievements and rate rewards, played from the start.</summary>
-public class StoreJobsTests : StartTest
+public class StorePlayTests : StartTest
 {
     /// <summary>Holds the accelerator into the traffic until the lose menu shows (or the continue pop-up, if kept).</summary>
     static string Die(bool keepContinue = false)
@@ -22,7 +22,7 @@ public class StoreJobsTests : StartTest
 
     static bool Shown(string name) { return EngineLoop.SceneObjects().Any(go => go.name == name && go.activeInHierarchy); }
 
-    // ---- 1. consent ----
+    // ---- consent ----
 
     [Fact]
     public void Consent_InEUPanelWaitsForAnswer_AdsPersonalisedAfterConsent()
@@ -64,7 +64,7 @@ public class StoreJobsTests : StartTest
         Assert.Equal(0, EngineLoop.CurrentScene);
     }
 
-    // ---- 2-5. store start, coins, buying ----
+    // ---- store start, coins, buying ----
 
     [Fact]
     public void StoreStart_FirstRunOwnsFirstCarAndTowns_LaterRunsChangeNothing()
@@ -155,7 +155,7 @@ public class StoreJobsTests : StartTest
         Assert.True(TrafficAssets.hasNoAds());
     }
 
-    // ---- 6-8. ads ----
+    // ---- ads ----
 
     [Theory]
     [InlineData("4", "0", true)]
@@ -210,7 +210,7 @@ public class StoreJobsTests : StartTest
         Assert.True(ScoreManager.score >= score);
     }
 
-    // ---- 9. achievements ----
+    // ---- achievements ----
 
     [Fact]
     public void Achievements_RunUnlocksTiersSavesCountsReportsScore_OneRunCountsStartOver()
@@ -258,7 +258,7 @@ public class StoreJobsTests : StartTest
         Assert.Equal(1, Balance("hammer_id"));
     }
 
-    // ---- 10-11. rate rewards, rate-us ----
+    // ---- rate rewards, rate-us ----
 
     /// <summary>The address a rate reward opens, as the game's code holds it.</summary>
     static string Url(RateRewards reward) { return (string)typeof(RateRewards).GetField("url", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(reward); }
