@@ -91,12 +91,12 @@ public class AbstractCarState : ICarState {
     }
 
     //Move forward by acceleration. Clamp speed between sero and max
-    protected void MoveForward(float speed)
+    protected void MoveForward(float acceleration)
     {
         float deltaTime = Time.deltaTime;
         // Speed is clamped to 0..maxSpeed, so a negative acceleration can slow the car to a stop
         // but never reverse it.
-        state.curSpeed = Mathf.Clamp(state.curSpeed + speed * deltaTime, 0, state.maxSpeed);
+        state.curSpeed = Mathf.Clamp(state.curSpeed + acceleration * deltaTime, 0, state.maxSpeed);
         // Translate works in local space, so a car rotated 180 degrees also moves forward along
         // its own heading.
         state.transform.Translate(Vector3.right * deltaTime * state.curSpeed);

@@ -75,10 +75,10 @@ public class AchvManager : MonoBehaviour
 
         // For the reward types, id is the store item granted, not an achievement reported to the
         // game service.
-        var CarPersistReward = new CarPersistReward(AchvType.DistanceSumReward, save, load,
+        var DistanceSumReward = new CarPersistReward(AchvType.DistanceSumReward, save, load,
               new AchvData("Track_MIB_id", 2500));
 
-        var CarReward = new CarOnePlayAchv(AchvType.DistanceReward, save, load,
+        var DistanceReward = new CarOnePlayAchv(AchvType.DistanceReward, save, load,
               new AchvData("redcar2_id", 500));
         var ChangeLaneReward = new CarOnePlayAchv(AchvType.ChangeLaneReward, save, load,
               new AchvData("Car_orange_id", 7));
@@ -92,8 +92,8 @@ public class AchvManager : MonoBehaviour
 
         achvHolder = new AchvHolder(
             BuyCarPersist, MissionsPersist, GamesPlayedPersist,
-            ChangeLanePlaySession, ChangeLaneSum, DistanceCover, CarPersistReward,
-            CarReward, ChangeLaneReward, MedalsCountReward);
+            ChangeLanePlaySession, ChangeLaneSum, DistanceCover, DistanceSumReward,
+            DistanceReward, ChangeLaneReward, MedalsCountReward);
     }
 
     public void UnlockAchv(AchvType achv, int count)

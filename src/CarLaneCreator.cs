@@ -147,9 +147,9 @@ public class CarLaneCreator : MonoBehaviour {
         // Starts with the car just behind the split and places cars rearward, so its front edge
         // touches playerZoneStart.
         GameObject car = carLane[halfIndex - 1];
-        float privCarHalfSize = CarHalfSize(car);
+        float prevCarHalfSize = CarHalfSize(car);
 
-        float pos = playerZoneStart - privCarHalfSize;
+        float pos = playerZoneStart - prevCarHalfSize;
         PlaceCarAtPosition(car, pos);
 
         //place all car before playe ONE BY ONE begining from the END moving to FRONT
@@ -169,10 +169,10 @@ public class CarLaneCreator : MonoBehaviour {
             
             float curCarHalfSize = CarHalfSize(car);
             //pos -= (safe distance) + (car sizes);
-            pos -= Random.Range(maxSafeDist / 2, maxSafeDist) + privCarHalfSize + curCarHalfSize;
+            pos -= Random.Range(maxSafeDist / 2, maxSafeDist) + prevCarHalfSize + curCarHalfSize;
 
             PlaceCarAtPosition(car, pos);
-            privCarHalfSize = curCarHalfSize;
+            prevCarHalfSize = curCarHalfSize;
             // One car is placed per frame.
             yield return null; //wait
         }
@@ -181,11 +181,11 @@ public class CarLaneCreator : MonoBehaviour {
     IEnumerator PlaceCarsAfter(int halfIndex, float playerZoneEnd)
     {
         GameObject car = carLane[halfIndex];
-        float privCarHalfSize = CarHalfSize(car);
+        float prevCarHalfSize = CarHalfSize(car);
 
         // The car at halfIndex sits with its rear edge at playerZoneEnd, and each next car goes
         // further forward.
-        float pos = playerZoneEnd + privCarHalfSize; 
+        float pos = playerZoneEnd + prevCarHalfSize; 
         PlaceCarAtPosition(car, pos);
 
         //place all ONE BY ONE begining from center(not counting car in center) moving to FRONT
@@ -205,10 +205,10 @@ public class CarLaneCreator : MonoBehaviour {
 
             float curCarHalfSize = CarHalfSize(car);
             //pos+= (safe distance) + (car sizes);
-            pos += Random.Range(maxSafeDist / 2, maxSafeDist) + privCarHalfSize + curCarHalfSize;
+            pos += Random.Range(maxSafeDist / 2, maxSafeDist) + prevCarHalfSize + curCarHalfSize;
   
             PlaceCarAtPosition(car, pos);
-            privCarHalfSize = curCarHalfSize;
+            prevCarHalfSize = curCarHalfSize;
             yield return null; //wait
         }      
     }

@@ -67,14 +67,14 @@ public class DailyHolder {
 		int rndIndex = NonRepeatRandom (index);
 
 
-        DailyEnum d = (DailyEnum)rndIndex;
-        curDaily = holder[d];
+        DailyEnum newType = (DailyEnum)rndIndex;
+        curDaily = holder[newType];
         curDaily.InitDaliy(false);
 
         // dailyIndex is not reset, so the reward day sequence carries over into the new quest.
         Storage.SetLastDailyIndex(dailyIndex);
         Storage.SetLastDailyDay(currentDay);
-        Storage.SetLastDailyType(d);
+        Storage.SetLastDailyType(newType);
         Storage.SetLastDailyCount(0);
         Storage.SetLastDailyFinished(false);
         Storage.SetLastDailyPendingReward(false);

@@ -68,13 +68,13 @@ public class DailyManager : MonoBehaviourEvent {
     /// </summary>
     public DailyReward TryUnlockDaily()
     {
-        var reward = holder.shouldGiveReward();
+        var hasReward = holder.shouldGiveReward();
 
         // Runs before the reward is returned, so the panel text is already updated when the caller
         // sees the result.
         FinishedCheck();
 
-        if(reward)
+        if(hasReward)
         {
             return holder.GetCurrentReward();
         }

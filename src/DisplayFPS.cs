@@ -40,8 +40,8 @@ public class DisplayFPS : MonoBehaviour
         // Interval ended - update GUI text and start new interval
         if (timeleft <= 0.0)
         {
-            float fps2 = accum / frames;
-            string format = string.Format("{0:F0} FPS <size=24>[{1} - {2}]</size>", fps2, min, max);
+            float averageFps = accum / frames;
+            string format = string.Format("{0:F0} FPS <size=24>[{1} - {2}]</size>", averageFps, min, max);
             textDisplay.text = format;
             timeleft = updateInterval;
             accum = 0.0F;

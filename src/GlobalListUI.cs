@@ -34,9 +34,9 @@ public class GlobalListUI : MonoBehaviour {
     }
 
 	private void CreateItem(GameObject pref) {
-        GameObject t = GameObject.Instantiate(pref, listRoot);
+        GameObject item = GameObject.Instantiate(pref, listRoot);
         // Both prefabs need a LeagueListItem component, or a null entry is stored here.
-        list.Add(t.GetComponent<LeagueListItem>());
+        list.Add(item.GetComponent<LeagueListItem>());
     }
 
 

@@ -88,10 +88,10 @@ public class LaneChanger : MonoBehaviour
 
 		isChangingLanes = true;
 
-		Quaternion toRotation = transform.rotation;
+		Quaternion initialRotation = transform.rotation;
 
-		Vector3 startRotation = toRotation.eulerAngles;
-		Vector3 midRotation = new Vector3 (transform.rotation.eulerAngles.x,toRotation.eulerAngles.y + (goLeft ? -angle : angle), toRotation.eulerAngles.z);
+		Vector3 startRotation = initialRotation.eulerAngles;
+		Vector3 midRotation = new Vector3 (transform.rotation.eulerAngles.x,initialRotation.eulerAngles.y + (goLeft ? -angle : angle), initialRotation.eulerAngles.z);
 
 		while (t <= duration)
 		{

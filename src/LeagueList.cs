@@ -104,9 +104,9 @@ public class LeagueList
         string scoreStr = "<LeagueList>: [ ";
         if (scoreBoard != null)
         {
-            foreach (ScoreName name in scoreBoard)
+            foreach (ScoreName entry in scoreBoard)
             {
-                scoreStr += name.userId + ":" + name.score + ", ";
+                scoreStr += entry.userId + ":" + entry.score + ", ";
             }
         }
         

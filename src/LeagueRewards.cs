@@ -63,13 +63,13 @@ public class LeagueRewards
         }
     }
 
-    private Tuple<string, long> GetMaxTimestamp(Dictionary<string, object> r, string newKey, Tuple<string, long> lastStamp)
+    private Tuple<string, long> GetMaxTimestamp(Dictionary<string, object> reward, string newKey, Tuple<string, long> lastStamp)
     {
         // Throws if a reward has no timestamp or it isn't stored as a long.
-        long rtS = (long)r["timestamp"];
-        if ( rtS > lastStamp.Item2)
+        long rewardTimestamp = (long)reward["timestamp"];
+        if ( rewardTimestamp > lastStamp.Item2)
         {
-            return new Tuple<string, long>(newKey, rtS);
+            return new Tuple<string, long>(newKey, rewardTimestamp);
         }
         return lastStamp;
     }

@@ -113,12 +113,12 @@ public class MenuManager : MonoBehaviourEvent
     {
         // City3 needs more than 170 points since the last death; other tracks need more than
         // minScoreForReborn.
-        int k = Storage.GetCurTownInd() == (int)TrackEnum.City3
+        int scoreNeeded = Storage.GetCurTownInd() == (int)TrackEnum.City3
             ? 170
             : minScoreForReborn;
         // The offer also requires a way to pay: at least rebornPrice coins or an available
         // rewarded ad.
-        bool isShow = ScoreManager.score - lastScore > k
+        bool isShow = ScoreManager.score - lastScore > scoreNeeded
                       && (TrafficAssets.COIN_CURRENCY.GetBalance() >= rebornPrice || AdProvider.Instance.CanShowRewardedAd());
         return isShow;
     }

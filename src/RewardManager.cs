@@ -9,7 +9,7 @@ public class RewardManager
     /// <summary>
     /// Defaults to the enum's first value until SetMode is called.
     /// </summary>
-    private RewardEnum currentGameType;
+    private RewardEnum currentRewardType;
 
     private CoinForAdReward coinReward;
 
@@ -36,12 +36,12 @@ public class RewardManager
 
     public void GiveReward()
     {
-        modeSelector[currentGameType].GiveReward();
+        modeSelector[currentRewardType].GiveReward();
     }
 
     public void AfterReward()
     {
-        modeSelector[currentGameType].AfterReward();
+        modeSelector[currentRewardType].AfterReward();
     }
 
     /// <summary>
@@ -49,18 +49,18 @@ public class RewardManager
     /// </summary>
     public void SetMode(RewardEnum rtype, string car_id)
     {
-        currentGameType = rtype;
+        currentRewardType = rtype;
         Debug.Log("Selecting gameType: " + rtype.ToString());
-        modeSelector[currentGameType].InitRewardMode(car_id);
+        modeSelector[currentRewardType].InitRewardMode(car_id);
     }
 
     public bool ShouldShowRewardedAd()
     {
-        return modeSelector[currentGameType].ShouldShowRewardedAd();
+        return modeSelector[currentRewardType].ShouldShowRewardedAd();
     }
 
     public bool CanShowInterstitalAd()
     {
-        return modeSelector[currentGameType].ShouldShowInterstitial();
+        return modeSelector[currentRewardType].ShouldShowInterstitial();
     }
 }

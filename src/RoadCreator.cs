@@ -153,8 +153,8 @@ public class RoadCreator : MonoBehaviourEvent
     private void SpawnMissionPrefab()
     {
         
-        var currentPrefab = missionPrefabs[nextMissionPrefabNum];
-        InstantiatePrefab(currentPrefab.prefab);
+        var currentMission = missionPrefabs[nextMissionPrefabNum];
+        InstantiatePrefab(currentMission.prefab);
         
         var missionCompleteTrigger = lastSpawnedPrefab.GetComponentInChildren<MissionCompleteTrigger>();
         var bilboard = lastSpawnedPrefab.GetComponentInChildren<Bilboard>();

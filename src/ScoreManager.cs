@@ -46,9 +46,9 @@ public class ScoreManager : MonoBehaviourEvent {
         x0 = playerStartPosition.position.x;
     }
 
-    void OnPlayerMove (float ppos) {
+    void OnPlayerMove (float playerPos) {
         // score is static so other classes can read the last value without a reference.
-        score = (ppos - x0) / scoreDivider;
+        score = (playerPos - x0) / scoreDivider;
         odometr.SetValue (score);
     }
 }

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 
 public class TimeConverter{
-    private static DateTime dtDateTime = new DateTime(1970, 1, 1, 0, 0, 0, 0, System.DateTimeKind.Utc);
+    private static DateTime unixEpoch = new DateTime(1970, 1, 1, 0, 0, 0, 0, System.DateTimeKind.Utc);
     /// <summary>
     /// Kind is Unspecified. DateTime subtraction ignores Kind, so this acts as UTC midnight.
     /// </summary>
@@ -52,7 +52,7 @@ public class TimeConverter{
 
     void SetEndOfDayAndChallangeNumber()
     {
-        DateTime dtDate = dtDateTime.AddMilliseconds(timeStamp);
+        DateTime dtDate = unixEpoch.AddMilliseconds(timeStamp);
 
         endOfDay = new DateTime(dtDate.Year, dtDate.Month, dtDate.Day, 23, 59, 59, System.DateTimeKind.Utc);
 
@@ -72,7 +72,7 @@ public class TimeConverter{
 
     public static bool isTimestampOverdue(double timeStamp)
     {
-        DateTime dtDate = dtDateTime.AddMilliseconds(timeStamp);
+        DateTime dtDate = unixEpoch.AddMilliseconds(timeStamp);
 
         // This marks the end of the timestamp's UTC day.
         DateTime endOfDay = new DateTime(dtDate.Year, dtDate.Month, dtDate.Day, 23, 59, 59, 999);
@@ -82,7 +82,7 @@ public class TimeConverter{
 
     public static int DaysPassed(long timeStamp)
     {
-        DateTime dtDate = dtDateTime.AddMilliseconds(timeStamp);
+        DateTime dtDate = unixEpoch.AddMilliseconds(timeStamp);
         // Today is local midnight while dtDate is UTC. Days truncates partial days.
         DateTime today = DateTime.Today;
         TimeSpan diff = today - dtDate;
@@ -91,7 +91,7 @@ public class TimeConverter{
     }
 
     public static long CurTimestamp(){
-        return (DateTime.UtcNow - dtDateTime).Ticks / TimeSpan.TicksPerMillisecond;
+        return (DateTime.UtcNow - unixEpoch).Ticks / TimeSpan.TicksPerMillisecond;
     }
 
     public static long TicksLeft()

@@ -12,7 +12,7 @@ public class TrafficAssets : IStoreAssets
             new VirtualCurrency("Coin", "Coin currency", "coin_currency_ID");
 
     //currency packs
-    public static VirtualCurrencyPack COIN_PACK_1K = new VirtualCurrencyPack(
+    public static VirtualCurrencyPack COIN_PACK_3K = new VirtualCurrencyPack(
             "3000 Coins", // name
             "Get 3000 Coins!", // description
             "coins_3k2_ID", // item id
@@ -21,11 +21,7 @@ public class TrafficAssets : IStoreAssets
             new PurchaseWithMarket("coins_3k2_prod_id", 0.99)
     );
 
-    /// <summary>
-    /// Field names do not match amounts; the item id and the amount argument are what the store
-    /// uses.
-    /// </summary>
-    public static VirtualCurrencyPack COIN_PACK_5K = new VirtualCurrencyPack(
+    public static VirtualCurrencyPack COIN_PACK_9K = new VirtualCurrencyPack(
             "9000 Coins", // name
             "Get 9000 Coins!", // description
             "coins_9k2_ID", // item id
@@ -268,7 +264,7 @@ public class TrafficAssets : IStoreAssets
 
     public VirtualCurrencyPack[] GetCurrencyPacks() {
         return new VirtualCurrencyPack[] {
-            COIN_PACK_1K, COIN_PACK_5K, COIN_PACK_50K
+            COIN_PACK_3K, COIN_PACK_9K, COIN_PACK_50K
         };
     }
 

@@ -36,7 +36,7 @@ namespace GameStart
 
             // The coin market: the packs and no-ads through the billing, coins for a video.
             Transform coins = nav.coinMenu.transform;
-            foreach (PurchasableVirtualItem item in new PurchasableVirtualItem[] { TrafficAssets.COIN_PACK_1K, TrafficAssets.COIN_PACK_5K, TrafficAssets.COIN_PACK_50K, TrafficAssets.NO_ADS })
+            foreach (PurchasableVirtualItem item in new PurchasableVirtualItem[] { TrafficAssets.COIN_PACK_3K, TrafficAssets.COIN_PACK_9K, TrafficAssets.COIN_PACK_50K, TrafficAssets.NO_ADS })
                 Btn("Buy" + item.Name.Replace(" ", ""), coins, null, null).onClick.AddListener(() => item.Buy(""));
             Button coinsForAd = Btn("CoinsForAd", coins, null, null);
             coinsForAd.onClick.AddListener(() => AdProvider.Instance.ShowRewardedAd(RewardEnum.MoneyReward));

@@ -443,11 +443,11 @@ namespace UnityEngine
 
         static void RunInvokes()
         {
-            foreach (Tuple<MonoBehaviour, string, float> i in invokes.ToArray())
-                if (Time.time >= i.Item3 - 1e-5f) {
-                    invokes.Remove(i);
-                    if (!i.Item1.destroyed)
-                        Call(i.Item1, i.Item2);
+            foreach (Tuple<MonoBehaviour, string, float> invoke in invokes.ToArray())
+                if (Time.time >= invoke.Item3 - 1e-5f) {
+                    invokes.Remove(invoke);
+                    if (!invoke.Item1.destroyed)
+                        Call(invoke.Item1, invoke.Item2);
                 }
         }
 
