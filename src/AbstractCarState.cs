@@ -65,7 +65,7 @@ public class AbstractCarState : ICarState {
             (!(state.isWrongWayCar)) ? Vector3.right : Vector3.left,
             out hit,
             maxDistance,
-            (int)layer);
+            layer);
 
         if (success) {
             isPlayer = hit.collider.CompareTag("Player");

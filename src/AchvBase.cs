@@ -87,7 +87,7 @@ public abstract class AchvBase
     /// </summary>
     protected virtual void UnlockAchv()
     {
-        Debug.Log($"Unlocking achivement" + achvType + " " + curIndex + " / " + maxIndex);
+        Debug.Log("Unlocking achivement" + achvType + " " + curIndex + " / " + maxIndex);
         Social.ReportProgress(achvDataArr[curIndex].id, 100.0f, (bool success) => { });
         curIndex++;
         if (hasAchvLeft())

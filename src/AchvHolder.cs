@@ -64,7 +64,6 @@ public class AchvHolder
     /// </summary>
     public void GiveExtraAchiv(AchvType achv)
     {
-        AchvBase extraCheck = achvDict[achv];
-        extraCheck.IncAchv(0);
+        achvDict[achv].IncAchv(0);
     }
 }

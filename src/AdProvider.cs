@@ -12,10 +12,6 @@ public class AdProvider : MonoBehaviour
 
     private static AdProvider _instance;
 
-    public AdProvider()
-    {
-    }
-
     private IInterstitialAd interstitialAd
     {
         get { return AdmobAd.Instance; }
@@ -41,7 +37,7 @@ public class AdProvider : MonoBehaviour
         {
             _instance = this;
             Initialise();
-            DontDestroyOnLoad(gameObject.transform.gameObject);
+            DontDestroyOnLoad(gameObject);
         }
         else
         {
@@ -92,10 +88,9 @@ public class AdProvider : MonoBehaviour
 
     public void ShowRewardedAd()
     {
-        bool successfullyShowed = false;
         if (isRewardedAdReady())
         {
-            successfullyShowed = rewardedAd.TryShowVideo();
+            rewardedAd.TryShowVideo();
         }
     }
 

@@ -179,13 +179,13 @@ public class AdmobAd : MonoBehaviour, IInterstitialAd, IRewardedVideoAd
 
     public void HandleOnAdClosed(object sender, System.EventArgs args)
     {
-        Debug.Log($"On Interstitial -- Closed");
+        Debug.Log("On Interstitial -- Closed");
         RequestInterstitial();
     }
 
     public void HandleOnAdOpened(object sender, System.EventArgs args)
     {
-        Debug.Log($"On Interstitial -- Opened");
+        Debug.Log("On Interstitial -- Opened");
 
         if (FirebaseCheckDependencies.canUse)
             FirebaseAnalytics.LogEvent("ShowInterstitial");
@@ -213,7 +213,7 @@ public class AdmobAd : MonoBehaviour, IInterstitialAd, IRewardedVideoAd
 
     public void HandleRewardBasedVideoClosed(object sender, System.EventArgs args)
     {
-        Debug.Log($"On Rewarded -- Closed");
+        Debug.Log("On Rewarded -- Closed");
         RequestRewardBasedVideo();
     }
 
@@ -226,13 +226,13 @@ public class AdmobAd : MonoBehaviour, IInterstitialAd, IRewardedVideoAd
     private IEnumerator GiveReward()
     {
         yield return null; // To execute on main thread.
-        Debug.Log($"On Rewarded -- Reward");
+        Debug.Log("On Rewarded -- Reward");
         AdProvider.Instance.GiveReward();
     }
 
     public void HandleRewardBasedVideoOpened(object sender, System.EventArgs args)
     {
-        Debug.Log($"On Rewarded -- Opened");
+        Debug.Log("On Rewarded -- Opened");
     }
 
     #endregion

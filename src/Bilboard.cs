@@ -21,10 +21,6 @@ public class Bilboard : MonoBehaviourEvent
     public Text missionText;
     public Text rewardText;
 
-    public Bilboard()
-    {
-    }
-
     private void Awake()
     {
         RegisterEvents(

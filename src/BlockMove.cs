@@ -17,10 +17,6 @@ public class BlockMove : MonoBehaviourEvent
 
     private Coroutine savedCoroutine;
 
-    public BlockMove()
-    {
-    }
-
     private void Awake()
     {
         RegisterEvents(

@@ -8,10 +8,6 @@ public class BreakPress : MonoBehaviourEvent
 {
     private Shadow shadow;
 
-    public BreakPress()
-    {
-    }
-
     private void Awake()
     {
         shadow = GetComponent<Shadow>();

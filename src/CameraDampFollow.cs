@@ -33,10 +33,6 @@ public class CameraDampFollow : MonoBehaviourEvent
     private bool wrongTurnMode;
     private bool doubleTownMode;
 
-    public CameraDampFollow()
-    {
-    }
-
     private void Awake()
     {
         // Registration runs in Awake, so events raised before Start still reach this camera.

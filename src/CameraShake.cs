@@ -11,10 +11,6 @@ public class CameraShake : MonoBehaviourEvent
 
     public bool fallow = false;
 
-    public CameraShake()
-    {
-    }
-
     private void Awake()
     {
         RegisterEvents(new KGEvent(Events.PlayerDeath, ShakeCamera));

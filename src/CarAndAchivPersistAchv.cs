@@ -15,7 +15,7 @@ public class CarAndAchivPersistAchv : AchvBase, ISaveAchvData
     /// </summary>
     protected override void UnlockAchv()
     {
-        Debug.Log($"Unlocking Reward" + achvType + " " + curIndex + " / " + maxIndex);
+        Debug.Log("Unlocking Reward" + achvType + " " + curIndex + " / " + maxIndex);
         MySoomla.Store.StoreInventory.GiveItem(achvDataArr[curIndex].carId, 1);
         string eventName = "BuyCar";
         var eventDic = new System.Collections.Generic.Dictionary<string, object>();

@@ -14,7 +14,7 @@ public class CarPersistReward : PersistAchv
     /// </summary>
     protected override void UnlockAchv()
     {
-        Debug.Log($"Unlocking Reward" + achvType + " " + curIndex + " / " + maxIndex);
+        Debug.Log("Unlocking Reward" + achvType + " " + curIndex + " / " + maxIndex);
         MySoomla.Store.StoreInventory.GiveItem(achvDataArr[curIndex].id, 1);
         string eventName = "BuyCar";
         var eventDic = new System.Collections.Generic.Dictionary<string, object>();

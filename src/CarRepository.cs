@@ -52,22 +52,18 @@ public class CarRepository : MonoBehaviour {
 
     public static GameObject CreateCar()
     {
-        GameObject newCar = (GameObject)Instantiate(carTypesStatic[GetRandomCarIndex()],
-                                                    new Vector3(-100.0f,-100.0f,-100.0f),
-                                                    Quaternion.identity);
-
-        return newCar;
+        return Instantiate(carTypesStatic[GetRandomCarIndex()],
+                           new Vector3(-100.0f,-100.0f,-100.0f),
+                           Quaternion.identity);
     }
 
     public static GameObject CreateBackwardCar(Vector3 position, Transform parent) {
         // Backward cars use the same weighted index as forward cars, so backwardCarTypes needs at
         // least as many entries as carTypes.
-        GameObject newCar = (GameObject)Instantiate(backwardCarTypesStatic[GetRandomCarIndex()],
-                                                    position,
-                                                    backwardRotation,
-                                                    parent);
-
-        return newCar;
+        return Instantiate(backwardCarTypesStatic[GetRandomCarIndex()],
+                           position,
+                           backwardRotation,
+                           parent);
     }
 
     static private int GetRandomCarIndex() {

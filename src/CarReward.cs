@@ -8,10 +8,6 @@ public class CarReward : RewardBase
 {
     private string car_id;
 
-    public CarReward()
-    {
-    }
-
     /// <summary>
     /// The car id must be set here before GiveReward, otherwise the previous or null id is used.
     /// </summary>

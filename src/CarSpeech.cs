@@ -14,10 +14,6 @@ public class CarSpeech : MonoBehaviour
     public bool adjustSize = false;
     private bool alreadyShowedBackwardText = false;
 
-    public CarSpeech()
-    {
-    }
-
     private void Start()
     {
         // Includes inactive children, since the bubble canvas may start hidden.

@@ -11,10 +11,6 @@ public class CoinForAdReward : RewardBase
     /// </summary>
     public static int rewardAmount = 250;
 
-    public CoinForAdReward()
-    {
-    }
-
     public override void GiveReward(string payload = "")
     {
         StoreInventory.GiveItem(TrafficAssets.COIN_CURRENCY.ItemId, rewardAmount);

@@ -41,8 +41,7 @@ public class DisplayFPS : MonoBehaviour
         if (timeleft <= 0.0)
         {
             float averageFps = accum / frames;
-            string format = string.Format("{0:F0} FPS <size=24>[{1} - {2}]</size>", averageFps, min, max);
-            textDisplay.text = format;
+            textDisplay.text = string.Format("{0:F0} FPS <size=24>[{1} - {2}]</size>", averageFps, min, max);
             timeleft = updateInterval;
             accum = 0.0F;
             frames = 0;

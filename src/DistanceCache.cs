@@ -9,10 +9,6 @@ public class DistanceCache : MonoBehaviour
     public float halfSize;
     
 
-    public DistanceCache()
-    {
-    }
-
     private void Awake()
     {
         halfSize = GetComponent<BoxCollider>().size.x / 2;

@@ -95,11 +95,10 @@ public class EndPlayScoreManager : MonoBehaviour
     bool IsDoubleCoinCar()
     {
         int carInd = Storage.GetCurCarInd();
-        CarList carArr = Resources.Load<CarList>("CarArray");
-        CarInfo[] arr = carArr.carArray;
+        CarList carList = Resources.Load<CarList>("CarArray");
 
         // carInd must be a valid index into the CarArray resource.
-        return arr[carInd].isDoubleCoin;
+        return carList.carArray[carInd].isDoubleCoin;
     }
 
     void AddCoins()

@@ -17,9 +17,7 @@ public class GDPRStorage : MonoBehaviour {
     }
 
     public static bool hadAskedGDPR() {      
-        bool asked = StorageProvider.GetBool(asked_gdpr_key, false);
-
-        return asked;
+        return StorageProvider.GetBool(asked_gdpr_key, false);
     }
 
     public static bool GetGDPRAskedConsent() {

@@ -224,8 +224,7 @@ public class League
         // Direct casts: a non-string leagueId or a non-integer timestamp throws
         // InvalidCastException.
         leagueId = ((string)leagueData["leagueId"]);
-        long timestamp = (long)leagueData["timestamp"];
-        return timestamp;
+        return (long)leagueData["timestamp"];
     }
 
     private static Dictionary<string, object> GetSnapshotValue(Firebase.Database.ValueChangedEventArgs args)
@@ -308,14 +307,9 @@ public class League
 
         if (args.Snapshot != null && args.Snapshot.Exists && leagueRewards != null)
         {
-            leagueRewards.Update(SnapshotValue(args));
+            leagueRewards.Update(GetSnapshotValue(args));
         }
         
-    }
-
-    private static Dictionary<string, object> SnapshotValue(Firebase.Database.ValueChangedEventArgs args)
-    {
-        return (Dictionary<string, object>)args.Snapshot.Value;
     }
 
     // Check whether database caught error, return true if it's true

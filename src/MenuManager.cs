@@ -118,9 +118,8 @@ public class MenuManager : MonoBehaviourEvent
             : minScoreForReborn;
         // The offer also requires a way to pay: at least rebornPrice coins or an available
         // rewarded ad.
-        bool isShow = ScoreManager.score - lastScore > scoreNeeded
-                      && (TrafficAssets.COIN_CURRENCY.GetBalance() >= rebornPrice || AdProvider.Instance.CanShowRewardedAd());
-        return isShow;
+        return ScoreManager.score - lastScore > scoreNeeded
+               && (TrafficAssets.COIN_CURRENCY.GetBalance() >= rebornPrice || AdProvider.Instance.CanShowRewardedAd());
     }
 
     private void ShowPopUp()

@@ -43,10 +43,8 @@ public class OdometrDigit : MonoBehaviour
         SetCurrentDigit(digit);
         for (int i = 0; i < 2; i++)
         {
-            Vector2 text = digitRectArr[i].anchoredPosition;
             // Rest position: the next digit sits one digitSize above, with the current one at 0.
-            text = new Vector2(0, digitSize - (i * digitSize));
-            digitRectArr[i].anchoredPosition = text;
+            digitRectArr[i].anchoredPosition = new Vector2(0, digitSize - (i * digitSize));
         }
     }
 
@@ -67,25 +65,19 @@ public class OdometrDigit : MonoBehaviour
         // Holds at 0 until the fraction passes 0.9, then maps 0.9..1.0 onto about 0.09..1.0, doing
         // the whole roll in the last tenth.
         newDigitPos = (newDigitPos > 0.9f) ? (newDigitPos - 0.89f) * (10 / 1.1f) : 0;
-        Vector2 text;
         for (int i = 0; i < 2; i++)
         {
-            text = digitRectArr[i].anchoredPosition;
-            text = new Vector2(0, -(newDigitPos * digitSize + digitSize * (i - 1)));
-            digitRectArr[i].anchoredPosition = text;
+            digitRectArr[i].anchoredPosition = new Vector2(0, -(newDigitPos * digitSize + digitSize * (i - 1)));
         }
     }
 
     void SmoothTextPosition(float newDigitPos)
     {
-        Vector2 text;
         for (int i = 0; i < 2; i++)
         {
-            text = digitRectArr[i].anchoredPosition;
             // Row 0 sits at digitSize*(1-p) and row 1 at -p*digitSize, so p = 1 moves the next
             // digit into place.
-            text = new Vector2(0, -(newDigitPos * digitSize + digitSize * (i - 1)));
-            digitRectArr[i].anchoredPosition = text;
+            digitRectArr[i].anchoredPosition = new Vector2(0, -(newDigitPos * digitSize + digitSize * (i - 1)));
         }
     }
 

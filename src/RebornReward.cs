@@ -6,10 +6,6 @@ using UnityEngine.Analytics;
 /// </summary>
 public class RebornReward : RewardBase
 {
-    public RebornReward()
-    {
-    }
-
     public override bool ShouldShowRewardedAd()
     {
         return true;

@@ -9,10 +9,6 @@ public abstract class RewardBase
 
     public abstract bool ShouldShowRewardedAd();
 
-    protected RewardBase()
-    {
-    }
-
     public virtual void InitRewardMode(string car_id = "")
     {
     }

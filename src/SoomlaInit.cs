@@ -6,10 +6,6 @@ using UnityEngine;
 /// </summary>
 public class SoomlaInit : MonoBehaviour
 {
-    public SoomlaInit()
-    {
-    }
-
     private void Start()
     {
         // Guards against re-initialising the store when this object is loaded again.

@@ -249,8 +249,7 @@ public class Storage {
     /// Device default is 2 on capable devices, else 1; a saved value always takes priority.
     /// </summary>
     public static int GetQualitySettings() {
-        int defaultQlt = 1;
-        defaultQlt = IsModern() ? 2 : 1;
+        int defaultQlt = IsModern() ? 2 : 1;
         return StorageProvider.GetInt(qualitySettings, defaultQlt);
     }
 

@@ -10,10 +10,6 @@ public class TextRepository : MonoBehaviour
     private static MultiText[] backwardText;
     private static bool isEnglish;
 
-    public TextRepository()
-    {
-    }
-
     private void Awake()
     {
         // Throws if the asset is missing from a Resources folder.

@@ -59,7 +59,7 @@ public class TimeConverter{
         TimeSpan diff = dtDate - startDate;
 
         Debug.Log("Date Diff " + diff.Duration().ToString());
-        Debug.LogFormat("d: {0}, dTicks: {1}, dur: {2}, res: {3} ", diff, (long)(diff.Ticks/1000) + 10, challangeDuration, (diff.Ticks / 1000) / challangeDuration);
+        Debug.LogFormat("d: {0}, dTicks: {1}, dur: {2}, res: {3} ", diff, (diff.Ticks/1000) + 10, challangeDuration, (diff.Ticks / 1000) / challangeDuration);
         // The +10 adds 1 ms before truncating. Example: 3.5 days after startDate gives 3.024e9
         // units, and dividing by 8.64e8 yields challenge 3.
         challengeNumbler = (int) (((diff.Ticks/1000) + 10)/ challangeDuration);

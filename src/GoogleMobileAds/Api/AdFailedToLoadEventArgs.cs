@@ -8,13 +8,6 @@ namespace GoogleMobileAds.Api
     public class AdFailedToLoadEventArgs : EventArgs
     {
         /// <summary>
-        /// Message stays null until it is assigned.
-        /// </summary>
-        public AdFailedToLoadEventArgs()
-        {
-        }
-
-        /// <summary>
         /// Gets the load failure message.
         /// </summary>
         /// <value>The message.</value>

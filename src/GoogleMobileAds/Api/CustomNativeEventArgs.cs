@@ -8,13 +8,6 @@ namespace GoogleMobileAds.Api
     public class CustomNativeEventArgs : EventArgs
     {
         /// <summary>
-        /// nativeAd stays null until it is assigned.
-        /// </summary>
-        public CustomNativeEventArgs()
-        {
-        }
-
-        /// <summary>
         /// Gets or sets the native ad type of the new template ad.
         /// </summary>
         public CustomNativeTemplateAd nativeAd { get; set; }
