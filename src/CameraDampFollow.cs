@@ -96,8 +96,8 @@ public class CameraDampFollow : MonoBehaviourEvent
     private void OnPlayerCarCreate(RebornStruct reborn)
     {
         // Town indices 3 and 4 match WrongTown and DoubleTown in GetTowns.
-        wrongTurnMode = Storage.GetCurTownInd() == 3;
-        doubleTownMode = Storage.GetCurTownInd() == 4;
+        wrongTurnMode = Storage.GetCurTownInd() == (int)TrackEnum.City3;
+        doubleTownMode = Storage.GetCurTownInd() == (int)TrackEnum.City4;
 
         // On reborn the camera keeps its place; a fresh car snaps it back and clears the damping
         // velocity.

@@ -22,7 +22,7 @@ public class HighScoreMarker : MonoBehaviourEvent {
         {
             Destroy(marker);
         }
-        if (!reborn.isReborn && Storage.GetCurTownInd() != 4)
+        if (!reborn.isReborn && Storage.GetCurTownInd() != (int)TrackEnum.City4)
         {
             var highScore = Storage.GetHighScore();
 

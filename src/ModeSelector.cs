@@ -22,7 +22,7 @@ public class ModeSelector : MonoBehaviourEvent {
 
     void OnPlayerCarCreate(RebornStruct reborn)
     {
-        if (Storage.GetCurTownInd() == 4)
+        if (Storage.GetCurTownInd() == (int)TrackEnum.City4)
         {
             for (var ii = 0; ii < carLaneCreatorArr.Length; ii++)
             {
@@ -45,7 +45,7 @@ public class ModeSelector : MonoBehaviourEvent {
                 carLaneDobuleCreatorArr[ii].OnPlayerCarCreate(reborn);
             }
         }
-        else if (Storage.GetCurTownInd() == 3)
+        else if (Storage.GetCurTownInd() == (int)TrackEnum.City3)
         {
             for (var ii = 0; ii < carLaneDobuleCreatorArr.Length; ii++)
             {

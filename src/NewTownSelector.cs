@@ -54,7 +54,7 @@ public class NewTownSelector : MonoBehaviour
     /// </summary>
     public void PlayTwoWay()
     {
-        PlayTown(4);
+        PlayTown((int)TrackEnum.City4);
     }
 
     /// <summary>
@@ -62,7 +62,7 @@ public class NewTownSelector : MonoBehaviour
     /// </summary>
     public void PlayWrongTurn()
     {
-        PlayTown(3);
+        PlayTown((int)TrackEnum.City3);
     }
 
     public void PlaySelected()

@@ -56,7 +56,7 @@ public class PlayerCreator : MonoBehaviourEvent
 		SetCarParams(playerCar, equippedCar);
 		CarStateMachine.playerCarSize = GetCarSize(playerCar);
 		playerCar.GetComponent<DeathEmitter>().ChangeColor(equippedCar.kakahColor);
-	    playerCar.GetComponent<LaneChanger>().Set4LaneMode(Storage.GetCurTownInd() == 4);
+	    playerCar.GetComponent<LaneChanger>().Set4LaneMode(Storage.GetCurTownInd() == (int)TrackEnum.City4);
         playerCar.GetComponent<LaneChanger>().SetLanechangeParams( startRotationTime,  endRotationTime,  duration,  speed,  angle);
 	    EventManager.TriggerEvent<RebornStruct>(Events.PlayerCarCreate, new RebornStruct (false, position));
 	}

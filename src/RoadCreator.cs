@@ -104,11 +104,11 @@ public class RoadCreator : MonoBehaviourEvent
         {
             SpawnMissionPrefab();
         } 
-        else if (nextMissionAtIndex == -1 && (((curIndex + 1) % 5) == 0) && Storage.GetCurTownInd() == 3)
+        else if (nextMissionAtIndex == -1 && (((curIndex + 1) % 5) == 0) && Storage.GetCurTownInd() == (int)TrackEnum.City3)
         {
             InstantiatePrefab(missionPrefabs[0].prefab);
         }
-        else if (nextMissionAtIndex == -1 && (((curIndex + 1) % 3) == 0) && Storage.GetCurTownInd() == 4)
+        else if (nextMissionAtIndex == -1 && (((curIndex + 1) % 3) == 0) && Storage.GetCurTownInd() == (int)TrackEnum.City4)
         {
             InstantiatePrefab(missionPrefabs[0].prefab);
         }

@@ -39,7 +39,7 @@ public class ScoreManager : MonoBehaviourEvent {
             highScorePost.transform.position = pos;
         }
         // Town 4 never shows the post.
-        highScorePost.SetActive(Storage.GetCurTownInd() != 4);
+        highScorePost.SetActive(Storage.GetCurTownInd() != (int)TrackEnum.City4);
     }
 
     void OnRestart() {

@@ -46,10 +46,10 @@ public class SocialProvider : MonoBehaviour {
     /// </summary>
     public static void ReportScore(float scoreFlt) {
         string levelLeaderboardID;
-        if (Storage.GetCurTownInd() == 3) {
+        if (Storage.GetCurTownInd() == (int)TrackEnum.City3) {
             levelLeaderboardID = "YOUR_LEADERBOARD_ID_TOWN_3";
         }
-        else if (Storage.GetCurTownInd() == 4) {
+        else if (Storage.GetCurTownInd() == (int)TrackEnum.City4) {
             levelLeaderboardID = "YOUR_LEADERBOARD_ID_TOWN_4";
         } else {
             levelLeaderboardID = "YOUR_LEADERBOARD_ID_DEFAULT";

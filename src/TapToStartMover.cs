@@ -15,7 +15,7 @@ public class TapToStartMover : MonoBehaviour {
     /// the Y offset, other towns use 0.
     /// </summary>
     void OnEnable () {
-        if (Storage.GetCurTownInd () == 4) {
+        if (Storage.GetCurTownInd () == (int)TrackEnum.City4) {
             Vector2 pos = rectText.anchoredPosition;
             pos.y = moveLeftTo;
             rectText.anchoredPosition = pos;
