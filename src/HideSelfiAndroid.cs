@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Bindings;
 
 /// <summary>
 /// Hides its object as soon as it starts.

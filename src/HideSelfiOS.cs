@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Bindings;
 
 public class HideSelfiOS : MonoBehaviour
 {

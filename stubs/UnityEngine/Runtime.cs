@@ -1,4 +1,5 @@
-// Stand-in for Unity's runtime services: Time, Debug, Application, Screen, SystemInfo, Input.
+// Stand-in for Unity's runtime services: Time, Debug, Application, Screen, SystemInfo (with its
+// UnityEngine.Rendering device type), Input.
 using System;
 using System.Collections.Generic;
 
@@ -171,10 +172,4 @@ namespace UnityEngine
 namespace UnityEngine.Rendering
 {
     public enum GraphicsDeviceType { OpenGLES3, Vulkan }
-}
-
-namespace UnityEngine.Bindings
-{
-    /// <summary>Stand-in: the engine's bindings namespace, imported by scripts that use none of it.</summary>
-    class BindingsNamespace { }
 }
